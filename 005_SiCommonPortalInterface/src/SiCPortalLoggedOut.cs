@@ -1,0 +1,8 @@
+namespace SiCommonPortalInterface
+{
+    public class SiCPortalLoggedOut
+    {
+        public bool bSuccess;
+        public string sErrorMessage;
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace SiCommonPortalInterface
+{
+    [Serializable]
+    public class SiCPortalUserContextData
+    {
+        public string DataJson { get; set; }
+        public SiEPortalUserContextDataType Type { get; set; }
+    }
+}

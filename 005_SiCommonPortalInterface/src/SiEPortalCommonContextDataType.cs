@@ -1,0 +1,11 @@
+using System;
+
+namespace SiCommonPortalInterface
+{
+    [Flags]
+    public enum SiEPortalCommonContextDataType
+    {
+        DateTime = 0,
+        WorkstationInfo = 1,
+    }
+}

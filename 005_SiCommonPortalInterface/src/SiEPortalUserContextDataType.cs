@@ -1,0 +1,10 @@
+using System;
+
+namespace SiCommonPortalInterface
+{
+    [Flags]
+    public enum SiEPortalUserContextDataType
+    {
+        LabProfile = 0,
+    }
+}

@@ -1,0 +1,9 @@
+namespace SiCommonPortalInterface
+{
+    public enum SiePortalCaseFileUploadResult
+    {
+        None = 0,
+        UploadOk = 1,
+        UploadFailed = 2,
+    }
+}

@@ -1,0 +1,10 @@
+namespace FenraNo.CustomControls.ToothSelector.Descriptions {
+    public enum SiEElementGroups
+    {
+        None,
+        Edit,
+        Veneer,
+        Inlay,
+        NoneTooths
+    }
+}

@@ -1,0 +1,10 @@
+namespace FenraNo.CustomControls.ToothSelector.Descriptions {
+    public enum SiEToothSelectorBarMode
+    {
+        DefaultBar,
+        Dolder,
+        Hader,
+        Cylindric,
+        Squared
+    }
+}

@@ -1,0 +1,11 @@
+namespace FenraNo.Diagnostics
+{
+	/// <summary>
+	/// Description of ProductStateProviderBase.
+	/// </summary>
+   public interface SiIProductStateInformationProvider
+	{
+		string ActiveSubSystem { get; }
+		string GetStringSubsystem(int x);
+   }
+}

@@ -1,0 +1,11 @@
+namespace FenraNo.Markup
+{
+   /// <summary>
+   /// Defines the output type of a color value.
+   /// </summary>
+   public enum SiEColorOutputType
+   {
+      Brush,
+      Color
+   }
+}

@@ -1,0 +1,8 @@
+namespace FenraNo.Markup
+{
+    public enum SiERectSource
+    {
+        Default,
+        RenderSize
+    }
+}

@@ -1,0 +1,7 @@
+namespace WelsaZo.Base.Capsel
+{
+    public class PhaseInfo_Ms : PhaseInfo
+    {
+        public int duration { get; set; }
+    }
+}

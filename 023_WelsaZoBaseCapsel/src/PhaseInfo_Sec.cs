@@ -1,0 +1,7 @@
+namespace WelsaZo.Base.Capsel
+{
+    public class PhaseInfo_Sec : PhaseInfo
+    {
+        public int duration_sec { get; set; }
+    }
+}

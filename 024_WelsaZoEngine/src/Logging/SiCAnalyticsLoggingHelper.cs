@@ -1,0 +1,135 @@
+/*
+ * Builds JSON analytics records and hands each one to SiCLogger.LogWithLoggerName at info level
+ * under the "Analytics" logger name. One overload serializes a whole object as is. The others wrap
+ * caller values in an object with logtype, actiontype, optional subtype and data keys, parsing the
+ * result before writing it. Callers reach the single instance through Instance.
+ */
+using System;
+using WelsaZo.Base.Interfaces;
+using WelsaZo.Base.Values;
+using WelsaZo.Base.Enums;
+using Newtonsoft.Json;
+
+namespace WelsaZo.Engine.Logging
+{
+    public class SiCAnalyticsLoggingHelper : SiIAnalyticsLogger
+    {
+        private const string _analyticsLoggerName = "Analytics";
+        private const string _logTypeString = "logtype";
+        private const string _actionTypeString = "actiontype";
+        private const string _subTypeString = "subtype";
+        private const string _dataString = "data";
+        private const SiELogLevel _analyticsLogLevel = SiELogLevel.Info;
+        private static SiCAnalyticsLoggingHelper _instance = null;
+        /// <summary>
+        /// Creates the instance on the first get and returns that same object afterwards; the
+        /// private constructor keeps other code from making more.
+        /// </summary>
+        public static SiCAnalyticsLoggingHelper Instance
+        {
+            get
+            {
+                if (_instance == null)
+                    _instance = new SiCAnalyticsLoggingHelper();
+                return _instance;
+            }
+        }
+
+        private SiCAnalyticsLoggingHelper()
+        {
+
+        }
+
+        public void LogToAnalytics(object objToSerialize)
+        {
+            // The whole serialized text is lowercased, values included, so an object with Name =
+            // "Open" is written as {"name":"open"}.
+            string dataToSerialize = JsonConvert.SerializeObject(objToSerialize).ToLower();
+            SiCLogger.LogWithLoggerName(_analyticsLogLevel, _analyticsLoggerName, dataToSerialize);
+        }
+
+        public void LogToAnalytics(string logType, string actionType, string subType, object dataToSerialize)
+        {
+            // A null argument serializes to the JSON literal null, giving "data":null.
+            string dataToSerialize1 = JsonConvert.SerializeObject(dataToSerialize);
+            // The type values go between quotes exactly as given. For example, ui, click, menu and
+            // data {X:1} give
+            // {"logtype":"ui","actiontype":"click","subtype":"menu","data":{"X":1}}.
+            string dataToSerialize2 = "{" +
+                    string.Format("\"{0}\":\"{1}\",", _logTypeString, logType) +
+                    string.Format("\"{0}\":\"{1}\",", _actionTypeString, actionType) +
+                    string.Format("\"{0}\":\"{1}\",", _subTypeString, subType) +
+                    string.Format("\"{0}\":{1}", _dataString, dataToSerialize1)+
+                    "}";
+
+            // Parsing the assembled text checks it is JSON before it is logged; the parsed value
+            // itself is discarded.
+            object deserializedData = JsonConvert.DeserializeObject(dataToSerialize2);
+            if (deserializedData != null)
+            {
+                SiCLogger.LogWithLoggerName(_analyticsLogLevel, _analyticsLoggerName, dataToSerialize2);
+            }
+
+        }
+
+        /// <summary>
+        /// Same as the four-argument object overload, but the record has no subtype key.
+        /// </summary>
+        public void LogToAnalytics(string logType, string actionType, object dataToSerialize)
+        {
+            string dataToSerialize1 = JsonConvert.SerializeObject(dataToSerialize);
+            string dataToSerialize2 = "{" +
+                    string.Format("\"{0}\":\"{1}\",", _logTypeString, logType) +
+                    string.Format("\"{0}\":\"{1}\",", _actionTypeString, actionType) +
+                    string.Format("\"{0}\":{1}", _dataString, dataToSerialize1) +
+                    "}";
+
+            object deserializedData = JsonConvert.DeserializeObject(dataToSerialize2);
+            if (deserializedData != null)
+            {
+                SiCLogger.LogWithLoggerName(_analyticsLogLevel, _analyticsLoggerName, dataToSerialize2);
+            }
+
+        }
+        /// <summary>
+        /// A string argument selects this overload over the object one, because string is the more
+        /// specific type. The text is inserted unquoted, so dataJson must already be JSON: "[1,2]"
+        /// gives "data":[1,2].
+        /// </summary>
+        public void LogToAnalytics(string logType, string actionType, string dataJson)
+        {
+            string dataToSerialize2 = "{" +
+                 string.Format("\"{0}\":\"{1}\",", _logTypeString, logType) +
+                 string.Format("\"{0}\":\"{1}\",", _actionTypeString, actionType) +
+                 string.Format("\"{0}\":{1}", _dataString, dataJson) +
+                 "}";
+
+            object deserializedData = JsonConvert.DeserializeObject(dataToSerialize2);
+            if (deserializedData != null)
+            {
+                SiCLogger.LogWithLoggerName(_analyticsLogLevel, _analyticsLoggerName, dataToSerialize2);
+            }
+
+        }
+
+        /// <summary>
+        /// Like the overload above, with a quoted subtype key before data.
+        /// </summary>
+        public void LogToAnalytics(string logType, string actionType, string subType, string dataJson)
+        {
+            string dataToSerialize2 = "{" +
+                 string.Format("\"{0}\":\"{1}\",", _logTypeString, logType) +
+                 string.Format("\"{0}\":\"{1}\",", _actionTypeString, actionType) +
+                 string.Format("\"{0}\":\"{1}\",", _subTypeString, subType) +
+                 string.Format("\"{0}\":{1}", _dataString, dataJson) +
+                 "}";
+
+            object deserializedData = JsonConvert.DeserializeObject(dataToSerialize2);
+            if (deserializedData != null)
+            {
+                SiCLogger.LogWithLoggerName(_analyticsLogLevel, _analyticsLoggerName, dataToSerialize2);
+            }
+
+        }
+    }
+}
