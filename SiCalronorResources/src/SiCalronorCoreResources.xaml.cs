@@ -1,0 +1,13 @@
+using System.Windows;
+
+namespace SiCalronorResources
+{
+    public partial class SiCalronorCoreResources : ResourceDictionary
+    {
+        public SiCalronorCoreResources()
+            : base()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows;
+
+namespace SiCalronorSysResources
+{
+    public partial class SiCalronorSysCoreResources : ResourceDictionary
+    {
+        public SiCalronorSysCoreResources()
+            : base()
+        {
+            this.InitializeComponent();
+        }
+    }
+}
