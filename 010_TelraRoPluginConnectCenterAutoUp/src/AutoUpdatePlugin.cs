@@ -25,6 +25,7 @@ namespace TelraRo.Plugin.ConnectCenterAutoUpdate
                                      });
             _thread.SetApartmentState(ApartmentState.STA);
             _thread.Start();
+            IsStarted = true;
         }
 
         public void Stop()
