@@ -148,6 +148,7 @@ namespace Brarario.Setup.Launcher
                 MainWindow = errorWindow;
                 ShowErrorWindow = true;
                 errorWindow.ShowDialog();
+                Current.Shutdown(0);
                 return;
             }
             // Only the pairing of no-UI mode with missing admin rights is rejected. A non-admin
@@ -163,6 +164,7 @@ namespace Brarario.Setup.Launcher
                 MainWindow = errorWindow;
                 ShowErrorWindow = true;
                 errorWindow.ShowDialog();
+                Current.Shutdown(0);
                 return;
             }
 
@@ -256,7 +258,7 @@ namespace Brarario.Setup.Launcher
                             try
                             {
                                 Log("UpdateMinipackSetupLaunch: Launching Windows Update Minipack.exe");
-                                Process.Start(new ProcessStartInfo() { FileName = Command });
+                                Process.Start(new ProcessStartInfo() { FileName = Path.Combine(localDir, Command) });
                             }
                             catch
                             {
@@ -267,6 +269,8 @@ namespace Brarario.Setup.Launcher
                         Current.Shutdown(0);
                         return;
                     }
+                    Current.Shutdown(0);
+                    return;
                 }
             }
             else
@@ -290,6 +294,7 @@ namespace Brarario.Setup.Launcher
                 if (bootstrapLaunchObject.BootstrapperLaunchDenied)
                 {
                     Current.Shutdown(0);
+                    return;
                 }
                 // No Bootstrapper to launch (Fehlertext wurde schon angezeigt) oder Test-Bootstrapper(/SILICENS:TESTMODE) wurde gestartet: SetupLauncher beenden
                 if (bootstrapLaunchObject.noBootstrapperFound || bootstrapLaunchObject.TestBootstrapperFound)

@@ -321,10 +321,10 @@ namespace Brarario.Setup.Launcher.ViewModels
             this.Update5Visibility = Visibility.Hidden;
 
             // A missing value leaves the count at 0.
-            using (RegistryKey setupKey = RegistryHelper.CreateOrOpenKey("SOFTWARE\\Contoso\\CADCAM\\Setup", RegistryCategory.CurrentUser))
+            using (RegistryKey setupKey = RegistryHelper.CreateOrOpenKey(RegistryHelper.REG_SIRONASETUPKEY, RegistryCategory.CurrentUser))
             {
                 int rebootCount = 0;
-                Object oRebootCount = setupKey.GetValue("RebootCount");
+                Object oRebootCount = setupKey.GetValue(RegistryHelper.REG_REBOOTVALUENAME);
                 if (oRebootCount != null)
                 {
                     // A value that does not parse also gives 0, because TryParse sets its out
@@ -334,9 +334,9 @@ namespace Brarario.Setup.Launcher.ViewModels
                 RebootCount = rebootCount;
             }
 
-            // Counts 0 to 3 show the start texts; 4 or more show the reset button and the text
+            // Counts 0 to 2 show the start texts; 3 or more show the reset button and the text
             // about clearing the counter.
-            if (RebootCount <= 3)
+            if (RebootCount < 3)
             {
                 Title = SetupLauncherRes.PREREQ_WINDOW_TITLE;
                 ButtonText = SetupLauncherRes.PREREQ_WINDOW_START_BUTTON_CONTENT;
@@ -413,9 +413,9 @@ namespace Brarario.Setup.Launcher.ViewModels
             {
                 // Reset path: at a count of 3 or more nothing is installed, the counter is removed
                 // and the machine restarts.
-                using (RegistryKey setupKey = RegistryHelper.CreateOrOpenKey("SOFTWARE\\Contoso\\CADCAM\\Setup", RegistryCategory.CurrentUser))
+                using (RegistryKey setupKey = RegistryHelper.CreateOrOpenKey(RegistryHelper.REG_SIRONASETUPKEY, RegistryCategory.CurrentUser))
                 {
-                    RegistryHelper.TryDeleteValue(setupKey, "RebootCount", true);
+                    RegistryHelper.TryDeleteValue(setupKey, RegistryHelper.REG_REBOOTVALUENAME, true);
                 }
                 // RunOnce is written before the window closes, so the launcher starts again after
                 // the restart.
@@ -504,7 +504,7 @@ namespace Brarario.Setup.Launcher.ViewModels
                 if (eventArgs == null)
                 {
                     // No window handle is given - close application
-                    App.Current.MainWindow.Close();
+                    SetupLauncher.Current.MainWindow.Close();
                 }
             }
 
@@ -518,7 +518,7 @@ namespace Brarario.Setup.Launcher.ViewModels
         {
 
             // Update 1
-            using (RegistryKey setupKey = RegistryHelper.CreateOrOpenKey("SOFTWARE\\Contoso\\CADCAM\\Setup", RegistryCategory.CurrentUser))
+            using (RegistryKey setupKey = RegistryHelper.CreateOrOpenKey(RegistryHelper.REG_SIRONASETUPKEY, RegistryCategory.CurrentUser))
             {
                 // Create worker for update1
                 Update1Worker worker1 = new Update1Worker();
@@ -547,7 +547,7 @@ namespace Brarario.Setup.Launcher.ViewModels
                     Update1Progress = 360;
 
                     // Set Flag to identify overall reboot-required when workflow has been finished
-                    setupKey.SetValue("RebootCount", ++RebootCount);
+                    setupKey.SetValue(RegistryHelper.REG_REBOOTVALUENAME, ++RebootCount);
                     // Allows closing again before the dispatcher loop ends, because installPrereq
                     // then closes the window.
                     _closePermitted = true;
@@ -564,7 +564,7 @@ namespace Brarario.Setup.Launcher.ViewModels
                 }
 
                 // DispatcherFrame ended normaly, reset reboot counter for further reboot-required updates
-                RegistryHelper.TryDeleteValue(setupKey, "RebootCount", true);
+                RegistryHelper.TryDeleteValue(setupKey, RegistryHelper.REG_REBOOTVALUENAME, true);
             }
 
             // complete progress bar of update 1
@@ -617,7 +617,7 @@ namespace Brarario.Setup.Launcher.ViewModels
             Update5Progress = 360;
 
             // All background update processes have been finished
-            using (RegistryKey setupKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Contoso\\CADCAM\\Setup\\" + _PrereqGuid.ToString()))
+            using (RegistryKey setupKey = Registry.CurrentUser.CreateSubKey(RegistryHelper.REG_SIRONASETUPKEY + "\\" + _PrereqGuid.ToString()))
             {
                 // Set while the GUID subkey is open; creating that subkey writes no values.
                 UpdatesInstalled = true;
@@ -665,7 +665,7 @@ namespace Brarario.Setup.Launcher.ViewModels
             {
                 // A fixed value name, so each reboot replaces the same entry instead of adding
                 // another.
-                key.SetValue("ContosoSetupLauncher", path);
+                key.SetValue("EvvovikSetupLauncher", path);
             }
 
             // /r restarts and /t 0 removes the delay; /f also closes running applications without

@@ -287,10 +287,10 @@ namespace Brarario.Setup.Launcher.ViewModels
             this.Update3Visibility = Visibility.Hidden;
 
             // An absent value keeps the count at 0.
-            using (RegistryKey setupKey = RegistryHelper.CreateOrOpenKey("SOFTWARE\\Contoso\\CADCAM\\Setup", RegistryCategory.CurrentUser))
+            using (RegistryKey setupKey = RegistryHelper.CreateOrOpenKey(RegistryHelper.REG_SIRONASETUPKEY, RegistryCategory.CurrentUser))
             {
                 int rebootCount = 0;
-                Object oRebootCount = setupKey.GetValue("RebootCount");
+                Object oRebootCount = setupKey.GetValue(RegistryHelper.REG_REBOOTVALUENAME);
                 if (oRebootCount != null)
                 {
                     // Unparsable text also yields 0, as TryParse outputs 0 on failure.
@@ -299,8 +299,8 @@ namespace Brarario.Setup.Launcher.ViewModels
                 RebootCount = rebootCount;
             }
 
-            // Up to 3 the start texts are shown; above 3 the button offers to reset the counter.
-            if (RebootCount <= 3)
+            // Below 3 the start texts are shown; from 3 on the button offers to reset the counter.
+            if (RebootCount < 3)
             {
                 Title = SetupLauncherRes.WUA_WINDOW_TITLE;
                 ButtonText = SetupLauncherRes.WUA_WINDOW_START_BUTTON_CONTENT;
@@ -377,9 +377,9 @@ namespace Brarario.Setup.Launcher.ViewModels
             {
                 // With the count at 3 or more, the counter is deleted and the machine restarts
                 // without installing anything.
-                using (RegistryKey setupKey = RegistryHelper.CreateOrOpenKey("SOFTWARE\\Contoso\\CADCAM\\Setup", RegistryCategory.CurrentUser))
+                using (RegistryKey setupKey = RegistryHelper.CreateOrOpenKey(RegistryHelper.REG_SIRONASETUPKEY, RegistryCategory.CurrentUser))
                 {
-                    RegistryHelper.TryDeleteValue(setupKey, "RebootCount", true);
+                    RegistryHelper.TryDeleteValue(setupKey, RegistryHelper.REG_REBOOTVALUENAME, true);
                 }
                 // Writes the RunOnce entry before the window closes.
                 TriggerReboot(true);
@@ -447,7 +447,7 @@ namespace Brarario.Setup.Launcher.ViewModels
                 if (eventArgs == null)
                 {
                     // No window handle is given - close application
-                    App.Current.MainWindow.Close();
+                    SetupLauncher.Current.MainWindow.Close();
                 }
             }
 
@@ -461,7 +461,7 @@ namespace Brarario.Setup.Launcher.ViewModels
         {
 
             // Update 1
-            using (RegistryKey setupKey = RegistryHelper.CreateOrOpenKey("SOFTWARE\\Contoso\\CADCAM\\Setup", RegistryCategory.CurrentUser))
+            using (RegistryKey setupKey = RegistryHelper.CreateOrOpenKey(RegistryHelper.REG_SIRONASETUPKEY, RegistryCategory.CurrentUser))
             {
                 // Create worker for update1
                 Update1Worker worker1 = new Update1Worker();
@@ -490,7 +490,7 @@ namespace Brarario.Setup.Launcher.ViewModels
                     Update1Progress = 360;
 
                     // Set Flag to identify overall reboot-required when workflow has been finished
-                    setupKey.SetValue("RebootCount", ++RebootCount);
+                    setupKey.SetValue(RegistryHelper.REG_REBOOTVALUENAME, ++RebootCount);
                     // Reopened before the loop ends so executeWuaUpdate can close the window.
                     _closePermitted = true;
 
@@ -504,7 +504,7 @@ namespace Brarario.Setup.Launcher.ViewModels
                 }
 
                 // DispatcherFrame ended normaly, reset reboot counter for further reboot-required updates
-                RegistryHelper.TryDeleteValue(setupKey, "RebootCount", true);
+                RegistryHelper.TryDeleteValue(setupKey, RegistryHelper.REG_REBOOTVALUENAME, true);
             }
 
             // complete progress bar of update 1
@@ -596,7 +596,7 @@ namespace Brarario.Setup.Launcher.ViewModels
             // then removed by Windows.
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(rkName, true))
             {
-                key.SetValue("ContosoSetupLauncher", path);
+                key.SetValue("EvvovikSetupLauncher", path);
             }
 
             // /r with /t 0 restarts at once; /f also forces open applications to close.
