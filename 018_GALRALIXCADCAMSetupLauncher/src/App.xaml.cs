@@ -273,6 +273,8 @@ namespace GALRALIX.CADCAM.Setup.Launcher
 
                 var errorViewModel = new ErrorViewModel(ErrorReason.CacheSpaceShortage);
 
+                exitCode = 1;
+
                 errorViewModel.CloseAction = delegate { errorWindow.Close(); };
 
                 errorWindow.DataContext = errorViewModel;
@@ -295,6 +297,8 @@ namespace GALRALIX.CADCAM.Setup.Launcher
 
                 var errorViewModel = new ErrorViewModel(ErrorReason.InstallSpaceShortage);
 
+                exitCode = 1;
+
                 errorViewModel.CloseAction = delegate { errorWindow.Close(); };
 
                 errorWindow.DataContext = errorViewModel;
@@ -316,6 +320,8 @@ namespace GALRALIX.CADCAM.Setup.Launcher
                 var errorWindow = new ErrorWindow();
 
                 var errorViewModel = new ErrorViewModel(ErrorReason.VerificationError);
+
+                exitCode = 1;
 
                 errorViewModel.CloseAction = delegate { errorWindow.Close(); };
 
@@ -357,6 +363,8 @@ namespace GALRALIX.CADCAM.Setup.Launcher
                 var errorWindow = new ErrorWindow();
 
                 var errorViewModel = new ErrorViewModel(ErrorReason.PrerequisitesError);
+
+                exitCode = 1;
 
                 errorViewModel.CloseAction = delegate { errorWindow.Close(); };
 
@@ -406,6 +414,8 @@ namespace GALRALIX.CADCAM.Setup.Launcher
 
                 var errorViewModel = new ErrorViewModel(ErrorReason.Windows7RTM);
 
+                exitCode = 1;
+
                 errorViewModel.CloseAction = delegate { errorWindow.Close(); };
 
                 errorWindow.DataContext = errorViewModel;
@@ -424,6 +434,8 @@ namespace GALRALIX.CADCAM.Setup.Launcher
                 var errorWindow = new ErrorWindow();
 
                 var errorViewModel = new ErrorViewModel(ErrorReason.UnsupportedOSVersion);
+
+                exitCode = 1;
 
                 errorViewModel.CloseAction = delegate { errorWindow.Close(); };
 
@@ -444,6 +456,8 @@ namespace GALRALIX.CADCAM.Setup.Launcher
 
                 var errorViewModel = new ErrorViewModel(ErrorReason.StartedFromUNCPath);
 
+                exitCode = 1;
+
                 errorViewModel.CloseAction = delegate { errorWindow.Close(); };
 
                 errorWindow.DataContext = errorViewModel;
@@ -463,6 +477,8 @@ namespace GALRALIX.CADCAM.Setup.Launcher
 
                 var errorViewModel = new ErrorViewModel(ErrorReason.InsufficientRights);
 
+                exitCode = 1;
+
                 errorViewModel.CloseAction = delegate { errorWindow.Close(); };
 
                 errorWindow.DataContext = errorViewModel;
@@ -477,7 +493,7 @@ namespace GALRALIX.CADCAM.Setup.Launcher
         private void onCheckFinished(object sender, EventArgs e)
         {
             // Synchronisationsobjekt für SetupLauncherApplication erzeugen
-            ewhSetupLauncher = NamedEventService.OpenOrCreate("DSSetupLauncher", true, EventResetMode.ManualReset);
+            ewhSetupLauncher = Brarario.Setup.Launcher.NamedEvents.OpenOrCreate("DSSetupLauncher", true, EventResetMode.ManualReset);
 
             StartApplicationsService.RunCbaExe(cmdLine);
         }

@@ -101,36 +101,52 @@ namespace Setup.Tests
         [TestCase("exit 0", false)]
         public void Update1WorkerAsksForRebootOnExitCodeOne(string script, bool rebootRequired)
         {
-            string launcherDir = Path.GetDirectoryName(typeof(Update1Worker).Assembly.Location);
-            string binDir = Path.Combine(Path.GetTempPath(), "SetupTests-" + Guid.NewGuid());
-            string path = Environment.GetEnvironmentVariable("PATH");
-            Directory.CreateDirectory(binDir);
-            Directory.CreateDirectory(Path.Combine(launcherDir, "Scripts"));
-            try
+            using (var scripts = new UpdateScripts())
             {
-                // cmd.exe stand-in for this test: runs the script named after /c and returns its exit code.
-                string cmd = Path.Combine(binDir, "cmd.exe");
-                File.WriteAllText(cmd, "#!/bin/sh\nsh \"$(echo \"$2\" | tr '\\\\' /)\"\n");
-                System.Diagnostics.Process.Start("chmod", "+x " + cmd).WaitForExit();
-                Environment.SetEnvironmentVariable("PATH", binDir + ":" + path);
-
                 var worker = new Update1Worker();
                 bool done = false;
                 worker.UpdateDone += (sender, args) => done = true;
                 worker.DoWork();
                 Assert.That(done, Is.False, "no script, no update");
 
-                File.WriteAllText(Path.Combine(launcherDir, "Scripts", "Update1.cmd"), script + "\n");
+                scripts.Write(1, script);
                 worker.DoWork();
                 Assert.That(done, Is.True);
                 Assert.That(worker.RebootRequired, Is.EqualTo(rebootRequired));
             }
-            finally
-            {
-                Environment.SetEnvironmentVariable("PATH", path);
-                Directory.Delete(binDir, true);
-                Directory.Delete(Path.Combine(launcherDir, "Scripts"), true);
-            }
+        }
+    }
+
+    /// <summary>
+    /// Scripts\UpdateN.cmd beside the launcher, and a cmd.exe for this test run that runs the
+    /// script named after /c and returns its exit code.
+    /// </summary>
+    internal class UpdateScripts : IDisposable
+    {
+        private readonly string scriptDir = Path.Combine(Path.GetDirectoryName(typeof(Update1Worker).Assembly.Location), "Scripts");
+        private readonly string binDir = Path.Combine(Path.GetTempPath(), "SetupTests-" + Guid.NewGuid());
+        private readonly string path = Environment.GetEnvironmentVariable("PATH");
+
+        public UpdateScripts()
+        {
+            Directory.CreateDirectory(binDir);
+            Directory.CreateDirectory(scriptDir);
+            string cmd = Path.Combine(binDir, "cmd.exe");
+            File.WriteAllText(cmd, "#!/bin/sh\nsh \"$(echo \"$2\" | tr '\\\\' /)\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + cmd).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", binDir + ":" + path);
+        }
+
+        public void Write(int update, string script)
+        {
+            File.WriteAllText(Path.Combine(scriptDir, "Update" + update + ".cmd"), script + "\n");
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PATH", path);
+            Directory.Delete(binDir, true);
+            Directory.Delete(scriptDir, true);
         }
     }
 }

@@ -1,0 +1,8 @@
+namespace GALRALIX.CADCAM.Setup.Launcher.Enums
+{
+    public enum Displaymode
+    {
+        normal,
+        quiet
+    }
+}
