@@ -1,0 +1,10 @@
+using System;
+
+namespace SiCommonPortalInterface
+{
+    [Serializable]
+    public class SiCPortalEnvironmentData
+    {
+        public string m_sCulture;
+    }
+}

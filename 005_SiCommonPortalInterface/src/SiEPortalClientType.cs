@@ -1,0 +1,10 @@
+namespace SiCommonPortalInterface
+{
+    public enum SiEPortalClientType
+    {
+        ORTHO,
+        CerecOverview,
+        VIPBoxOM,
+        FenteVex
+    }
+}
