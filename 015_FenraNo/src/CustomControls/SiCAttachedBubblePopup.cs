@@ -9,9 +9,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using NLog;
-using SiGlobalization;
-using SiGlobalization.Contracts;
-using SiGlobalization.Managers;
 
 namespace FenraNo.CustomControls
 {

@@ -20,7 +20,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Controls.Primitives;
 using System.Windows.Controls;
 using WPFLocalizeExtension.Engine;
-using Microsoft.Expression.Interactivity.Core;
 
 namespace FenraNo.CustomControls
 {

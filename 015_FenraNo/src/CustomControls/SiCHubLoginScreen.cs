@@ -201,7 +201,7 @@ namespace FenraNo.CustomControls
          _postLogoutRedirectUri = postLogoutRedirectUri;
       }
 
-      public async Task<BrowserResult> InvokeAsync(BrowserOptions options)
+      public async Task<BrowserResult> InvokeAsync(BrowserOptions options, System.Threading.CancellationToken cancellationToken = default)
       {
          var handler = new AuthCefRequestHandler(options.EndUrl, _postLogoutRedirectUri);
          _chromiumWebBrowser.RequestHandler = handler;

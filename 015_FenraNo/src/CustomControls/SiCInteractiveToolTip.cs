@@ -1,7 +1,6 @@
 namespace FenraNo.CustomControls
 {
     #region [Using Directives]
-    using Microsoft.Expression.Interactivity.Layout;
     using System;
     using System.ComponentModel;
     using System.Windows;

@@ -1,4 +1,3 @@
-using FenraNo.Messages;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using FenraNo.DragDrop;
 using FenraNo.Events;
-using FenraNo.Logger;
 using SiEffects;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -1,5 +1,4 @@
 using FenraNo.CustomControls.ToothSelector.Model;
-using FenraNo.CustomControls.View.Converter;
 using System;
 using System.Windows;
 using System.Windows.Data;

@@ -1,0 +1,10 @@
+namespace FenraNo.CustomControls.Shapes
+{
+    public enum SiESeparatorFillStrategy
+    {
+        None,
+        Flat,
+        FlatInvert,
+        RadialGlow
+    }
+}

@@ -1,0 +1,11 @@
+namespace FenraNo.CustomControls
+{
+    public enum SiEAddOn
+    {
+        None,
+        Progress,
+        ErrorProgress,
+        Count,
+        CountFlat
+    }
+}

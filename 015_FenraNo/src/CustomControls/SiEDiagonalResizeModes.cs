@@ -1,0 +1,12 @@
+namespace FenraNo.CustomControls
+{
+    public enum SiEDiagonalResizeModes
+    {
+        None,
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight,
+        All
+    }
+}

@@ -1,0 +1,10 @@
+namespace FenraNo.CustomControls
+{
+    public enum SiEHorizontalResizeModes
+    {
+        None,
+        Left,
+        Right,
+        Both
+    }
+}

@@ -1,0 +1,9 @@
+namespace FenraNo.CustomControls
+{
+    public enum SiEInfoType
+    {
+        Info,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,9 @@
+namespace FenraNo.CustomControls
+{
+    public enum SiEInputPatternTextBox
+    {
+        Default,
+        IntOnly,
+        FloatOnly
+    }
+}

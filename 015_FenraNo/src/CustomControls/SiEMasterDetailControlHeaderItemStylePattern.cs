@@ -1,0 +1,10 @@
+namespace FenraNo.CustomControls
+{
+    public enum SiEMasterDetailControlHeaderItemStylePattern
+    {
+        Default,
+        Button,
+        ToggleButton,
+        TextBox
+    }
+}

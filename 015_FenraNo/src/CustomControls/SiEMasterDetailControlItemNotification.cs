@@ -1,0 +1,10 @@
+namespace FenraNo.CustomControls
+{
+    public enum SiEMasterDetailControlItemNotification
+    {
+        NoNotification,
+        Info,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,14 @@
+namespace FenraNo.CustomControls
+{
+    public enum SiEResizeThumbLocation
+    {
+        Top,
+        TopLeft,
+        TopRight,
+        Left,
+        Right,
+        Bottom,
+        BottomLeft,
+        BottomRight
+    }
+}

@@ -1,0 +1,10 @@
+namespace FenraNo.CustomControls
+{
+    public enum SiESliderState
+    {
+        Unknown,
+        Started,
+        ValueChanged,
+        Completed
+    }
+}

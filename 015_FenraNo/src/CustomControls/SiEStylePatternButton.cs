@@ -1,0 +1,8 @@
+namespace FenraNo.CustomControls
+{
+    public enum SiEStylePatternButton
+    {
+        Default,
+        OnlyContent
+    }
+}

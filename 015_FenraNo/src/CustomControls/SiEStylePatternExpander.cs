@@ -1,0 +1,7 @@
+namespace FenraNo.CustomControls
+{
+    public enum SiEStylePatternExpander
+    {
+        Default
+    }
+}

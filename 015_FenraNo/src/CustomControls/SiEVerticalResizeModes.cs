@@ -1,0 +1,10 @@
+namespace FenraNo.CustomControls
+{
+    public enum SiEVerticalResizeModes
+    {
+        None,
+        Top,
+        Bottom,
+        Both
+    }
+}

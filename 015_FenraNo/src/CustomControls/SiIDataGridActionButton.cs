@@ -1,0 +1,9 @@
+namespace FenraNo.CustomControls
+{
+    /// <summary>
+    /// An action shown as a button column.
+    /// </summary>
+    public interface SiIDataGridActionButton : SiIDataGridAction
+    {
+    }
+}

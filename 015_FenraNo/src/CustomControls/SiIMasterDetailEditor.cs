@@ -1,0 +1,9 @@
+namespace FenraNo.CustomControls
+{
+    /// <summary>
+    /// View model of a SiCMasterDetailEditor.
+    /// </summary>
+    public interface SiIMasterDetailEditor
+    {
+    }
+}
