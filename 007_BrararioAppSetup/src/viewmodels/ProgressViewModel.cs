@@ -281,7 +281,7 @@ namespace Brarario.AppSetup.viewmodels
 					break;
 				case ApplyRestart.RestartRequired:
 					this.appBAModel.IsRestartNeeded = true;
-					e.Result                        = Result.RequestedRestart;
+					e.Result                        = Result.Restart;
 					break;
 			}
 
