@@ -1015,7 +1015,7 @@ namespace FenraNo.StepMenu
             }
         }
 
-        private static void SetStepMenuItemType(UIElement uiElement, SiEStepMenuItemType itemType)
+        private static void SetStepMenuItemType(DependencyObject uiElement, SiEStepMenuItemType itemType)
         {
             SiCStepMenuItem stepItem = uiElement as SiCStepMenuItem;
             if (stepItem != null)

@@ -112,7 +112,7 @@ namespace FenraNo.CustomControls.ToothSelector.Model
          {
             var restoreType = _toothRestorationType;
 
-            if ((IsMouseOver || IsGroupHighlighted) && SiCToothSelectorController.Instance.ActiveRestorationType != SiEToothRestorationType.Nothing)
+            if ((IsMouseOver || IsGroupHighlighted) && SiCToothSelectorController.Instance.ActiveRestorationType != SiEToothRestorationType.None)
             {
                var candidateRestoreType = SiCToothSelectorController.Instance.ActiveRestorationType;
 
