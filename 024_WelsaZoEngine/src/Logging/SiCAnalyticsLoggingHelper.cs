@@ -5,9 +5,6 @@
  * result before writing it. Callers reach the single instance through Instance.
  */
 using System;
-using WelsaZo.Base.Interfaces;
-using WelsaZo.Base.Values;
-using WelsaZo.Base.Enums;
 using Newtonsoft.Json;
 
 namespace WelsaZo.Engine.Logging

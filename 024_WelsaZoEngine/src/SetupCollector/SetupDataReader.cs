@@ -220,7 +220,7 @@ namespace WelsaZo.Engine.SetupCollector
             VersionSplitter productVersion = new VersionSplitter(launchInfo.ProductVersion);
             string productname = launchInfo.ProductFullName;
 
-            if (setupType != "Install")
+            if (setupType != "Install" && bundleInfo != null)
             {
                 // Process on Maintenance
 
