@@ -40,6 +40,11 @@ namespace FenraNo
         public static readonly DependencyProperty StrokeThicknessProperty = DependencyProperty.Register("StrokeThickness", typeof(double), typeof(SiCShape), new FrameworkPropertyMetadata(1.0, FrameworkPropertyMetadataOptions.AffectsRender, OnPenChanged));
 
         /// <summary>
+        /// Gibt den Identifizierer für die Abhängigkeitseigenschaft StrokeLineJoin an.
+        /// </summary>
+        public static readonly DependencyProperty StrokeLineJoinProperty = Shape.StrokeLineJoinProperty.AddOwner(typeof(SiCShape), new FrameworkPropertyMetadata(PenLineJoin.Miter, FrameworkPropertyMetadataOptions.AffectsRender, OnPenChanged));
+
+        /// <summary>
         /// Abhängige Klassen müssen diese Methode implementieren, um die Geometrie der Form zurückgeben.
         /// </summary>
         /// <returns>Die Geometrie der Form.</returns>
@@ -150,6 +155,40 @@ namespace FenraNo
         }
 
         /// <summary>
+        /// Ruft die Art der Ecken der Umrandung ab oder legt diese fest.
+        /// </summary>
+        public PenLineJoin StrokeLineJoin
+        {
+            get
+            {
+                return (PenLineJoin)GetValue(StrokeLineJoinProperty);
+            }
+
+            set
+            {
+                SetValue(StrokeLineJoinProperty, value);
+            }
+        }
+
+        /// <summary>
+        /// Gibt die Dicke der gezeichneten Umrandung zurück (0, wenn keine gezeichnet wird).
+        /// </summary>
+        protected double GetStrokeThickness()
+        {
+            return this.IsPenNoOp ? 0 : Math.Abs(this.StrokeThickness);
+        }
+
+        /// <summary>
+        /// Gibt die Größe zurück, die die Geometrie samt Umrandung einnimmt.
+        /// </summary>
+        protected Size GetNaturalSize()
+        {
+            this.EnsureGeometryInternal(false);
+            Rect bounds = this.Geometry.GetRenderBounds(this.GetPen());
+            return bounds.IsEmpty ? new Size() : new Size(Math.Max(bounds.Right, 0), Math.Max(bounds.Bottom, 0));
+        }
+
+        /// <summary>
         /// Bei Änderung der Stroke- bzw. StrokeThickness-Eigenschaft wird der Cache geleert.
         /// </summary>
         /// <param name="d">DependencyObject, das den Cache für den Stift enthält.</param>
@@ -190,6 +229,7 @@ namespace FenraNo
                 this._pen = new Pen();
                 this._pen.Thickness = thickness;
                 this._pen.Brush = this.Stroke;
+                this._pen.LineJoin = this.StrokeLineJoin;
             }
 
             return this._pen;

@@ -212,7 +212,7 @@ namespace FenraNo.CustomControls
             {
                 newButton.Height = 40;
                 newButton.Width = 40;
-                newButton.HorizontalContentAlignment = BelreTro.Center;
+                newButton.HorizontalContentAlignment = HorizontalAlignment.Center;
                 newButton.StylePattern = SiEStylePatternButton.OnlyContent;
                 newButton.SetValue(DockPanel.DockProperty, Dock.Right);
             }

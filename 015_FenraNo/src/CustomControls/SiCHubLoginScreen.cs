@@ -115,7 +115,7 @@ namespace FenraNo.CustomControls
 
          try
          {
-            result = await _client.LoginAsync(new LoginRequest { FrontChannelExtraParameters = new { login = "login" }});
+            result = await _client.LoginAsync(new LoginRequest { FrontChannelExtraParameters = new System.Collections.Generic.Dictionary<string, string> { { "login", "login" } }});
          }
          catch(Exception e)
          {

@@ -33,7 +33,7 @@ namespace FenraNo.CustomControls
         {
             // Registered as an inheriting attached property, so a pattern set on the control flows
             // down to its items and their contents unless they set their own value.
-            StylePatternProperty = DependencyProperty.RegisterAttached(nameof(StylePattern), typeof(SiEStylePatternSegmentedControl), typeof(SiCSegmentedControl), new FrameworkPropertyMetadata(SiEStylePatternSegmentedControl.Default, FrameworkPropertyMetadataOptions.Inherits));
+            StylePatternProperty = DependencyProperty.RegisterAttached("StylePattern", typeof(SiEStylePatternSegmentedControl), typeof(SiCSegmentedControl), new FrameworkPropertyMetadata(SiEStylePatternSegmentedControl.Default, FrameworkPropertyMetadataOptions.Inherits));
             // Off by default, so generated containers keep their inherited DataContext.
             ForwardItemAsDataContextProperty = DependencyProperty.Register(nameof(ForwardItemAsDataContext), typeof(bool), typeof(SiCSegmentedControl), new FrameworkPropertyMetadata(false));
 

@@ -88,7 +88,7 @@ namespace FenraNo.CustomControls
         ///     Registers a dependency property as backing store for the HasClearTextButton property.
         /// </summary>
         public static readonly DependencyProperty HasClearTextButtonProperty
-            = DependencyProperty.Register("HasClearTextButtonProperty", typeof(bool), typeof(SiCTextBox),
+            = DependencyProperty.Register("HasClearTextButton", typeof(bool), typeof(SiCTextBox),
                 new FrameworkPropertyMetadata(false));
 
         /// <summary>
