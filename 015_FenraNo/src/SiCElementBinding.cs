@@ -153,7 +153,7 @@ namespace FenraNo
 						{
 							if (SiCLogger.IsDevelopmentLoggingEnabled)
 							{
-								SiCDebugHelper.ErrorWithSource(GetType().Name, "Target is not a FrameworkElement");
+								SiCDebugHelper.ErrorWithSource(new SiCCallSiteInfo(), GetType().Name, "Target is not a FrameworkElement");
 							}
 							return null;
 						}
@@ -162,7 +162,7 @@ namespace FenraNo
 						{
 							if (SiCLogger.IsDevelopmentLoggingEnabled)
 							{
-								SiCDebugHelper.ErrorWithSource(GetType().Name, "Target.TemplatedParent is null or not a Control");
+								SiCDebugHelper.ErrorWithSource(new SiCCallSiteInfo(), GetType().Name, "Target.TemplatedParent is null or not a Control");
 							}
 							return null;
 						}
@@ -171,7 +171,7 @@ namespace FenraNo
 						{
 							if (SiCLogger.IsDevelopmentLoggingEnabled)
 							{
-								SiCDebugHelper.ErrorWithSource(GetType().Name, "Target.TemplatedParent has not a Template");
+								SiCDebugHelper.ErrorWithSource(new SiCCallSiteInfo(), GetType().Name, "Target.TemplatedParent has not a Template");
 							}
 							return null;
 						}

@@ -48,7 +48,7 @@ namespace FenraNo
 			Style result = SiCStyleManager.TryFindStyle(resourceKey, item, container: container);
 			if (SiCLogger.IsDevelopmentLoggingEnabled && result == null)
 			{
-				SiCDebugHelper.DebugWithSource("SiCStyleResourceSelector", "Cannot find Resource '{0}'", resourceKey);
+				SiCDebugHelper.DebugWithSource(new SiCCallSiteInfo(), "SiCStyleResourceSelector", "Cannot find Resource '{0}'", resourceKey);
 			}
 			return result;
 		}

@@ -295,7 +295,7 @@ namespace FenraNo.BackgroundEffect
                     {
                         if (SiCLogger.IsDevelopmentLoggingEnabled)
                         {
-                            _ = SiCDebugHelper.ErrorWithSource(new SiCCallSiteInfo(), this.GetType().Name, "Target is not a FrameworkElement");
+                            SiCDebugHelper.ErrorWithSource(new SiCCallSiteInfo(), this.GetType().Name, "Target is not a FrameworkElement");
                         }
                         return null;
                     }
@@ -303,7 +303,7 @@ namespace FenraNo.BackgroundEffect
                     {
                         if (SiCLogger.IsDevelopmentLoggingEnabled)
                         {
-                            _ = SiCDebugHelper.ErrorWithSource(new SiCCallSiteInfo(), this.GetType().Name, "Target.TemplatedParent is null or not a Control");
+                            SiCDebugHelper.ErrorWithSource(new SiCCallSiteInfo(), this.GetType().Name, "Target.TemplatedParent is null or not a Control");
                         }
                         return null;
                     }
@@ -312,7 +312,7 @@ namespace FenraNo.BackgroundEffect
                     {
                         if (SiCLogger.IsDevelopmentLoggingEnabled)
                         {
-                            _ = SiCDebugHelper.ErrorWithSource(new SiCCallSiteInfo(), this.GetType().Name, "Target.TemplatedParent has not a Template");
+                            SiCDebugHelper.ErrorWithSource(new SiCCallSiteInfo(), this.GetType().Name, "Target.TemplatedParent has not a Template");
                         }
                         return null;
                     }

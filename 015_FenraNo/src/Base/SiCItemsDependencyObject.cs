@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using FenraNo.Data;
 using FenraNo.Collection;
 
 namespace FenraNo.Base

@@ -7,6 +7,7 @@
  */
 using System;
 using System.Windows;
+using FenraNo.Base;
 
 namespace FenraNo.Data
 {

@@ -10,6 +10,7 @@ namespace FenraNo.Data
 {
     using System;
     using FenraNo.Collections;
+    using FenraNo.Base;
 
     /// <summary>
     /// Provides a collection of items taking care of parent/child relationship.

@@ -10,6 +10,7 @@ using System;
 using System.ComponentModel;
 using System.Threading;
 using System.Windows;
+using FenraNo.Base;
 
 namespace FenraNo.Data
 {

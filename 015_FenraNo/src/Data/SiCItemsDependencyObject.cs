@@ -13,6 +13,7 @@ namespace FenraNo.Data
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Windows;
+    using FenraNo.Base;
 
     /// <summary>
     /// Implements a DependencyObject to host a collection of items which can be bound to.

@@ -3,6 +3,8 @@
  * value that differs under object.Equals raises PropertyChanged for both names. Assigning an equal
  * value, including null over null, raises nothing.
  */
+using FenraNo.Base;
+
 namespace FenraNo.Data
 {
     /// <summary>

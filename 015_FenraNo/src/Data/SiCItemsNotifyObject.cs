@@ -12,6 +12,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using FenraNo.Diagnostics;
+using FenraNo.Base;
 
 namespace FenraNo.Data
 {
@@ -102,6 +103,7 @@ namespace FenraNo.Data
             base.OnPropertyChanged(propertyName);
 
             SiCDebugHelper.TraceWithSource(
+                new SiCCallSiteInfo(),
                 this, 
                 "OnPropertyChanged(\"{0}\") - > '{1}'",
                 propertyName,

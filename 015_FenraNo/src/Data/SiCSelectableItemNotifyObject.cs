@@ -5,6 +5,7 @@
  */
 using System;
 using System.Windows;
+using FenraNo.Base;
 
 namespace FenraNo.Data
 {

@@ -10,6 +10,7 @@ using System.Windows.Controls;
 using System.Collections;
 using System.Collections.Specialized;
 using System;
+using FenraNo.Base;
 
 namespace FenraNo.Data
 {

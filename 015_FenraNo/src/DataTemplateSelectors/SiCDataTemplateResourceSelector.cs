@@ -84,7 +84,7 @@ namespace FenraNo.DataTemplateSelectors
 
       var result = SiCDataTemplateManager.TryFindDataTemplate(value, item, resourceSelectorContext, container);
       if (Diagnostics.SiCLogger.IsDevelopmentLoggingEnabled && result == null)
-        Diagnostics.SiCDebugHelper.DebugWithSource($"Cannot find Resource '{value}'");
+        Diagnostics.SiCDebugHelper.DebugWithSource(new Diagnostics.SiCCallSiteInfo(), this, $"Cannot find Resource '{value}'");
       return result;
     }
 

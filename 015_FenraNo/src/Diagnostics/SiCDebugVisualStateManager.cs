@@ -19,13 +19,13 @@ public class SiCDebugVisualStateManager : System.Windows.VisualStateManager
 			SiCDebugHelper.SetTraceLevel( this, SiEDebugReason.Debug );
 			
 			// Only trace if trace level is set to message instance level or above.
-			if( SiCDebugHelper.GetTraceLevel( this ) <= SiEDebugLevel.Message )
+			if( SiCDebugHelper.GetTraceLevel( this ) <= SiEDebugReason.Debug )
 			{
 				StringBuilder stringBuilder = new StringBuilder( );
 				stringBuilder.AppendFormat( "{0}: GotoState('{1}', '{2}') = {3} in Group '{4}'", SiCDebugHelper.IndentifyObject( control ), stateName, useTransitions, retVal, group.Name );
 			
 				// Include additional trace information if trace level is set ot slow.
-				if( SiCDebugHelper.GetTraceLevel( this ) <= SiEDebugLevel.Slow )
+				if( SiCDebugHelper.GetTraceLevel( this ) <= SiEDebugReason.Trace )
 				{
 					// output all groups and states, marking current state
 					foreach( VisualStateGroup g in VisualStateManager.GetVisualStateGroups( stateGroupsRoot ) )
@@ -51,10 +51,10 @@ public class SiCDebugVisualStateManager : System.Windows.VisualStateManager
 							}
 						}
 					}
-				} // if( SiCDebugHelper.GetTraceLevel( this ) <= SiEDebugLevel.Slow )
+				} // if( SiCDebugHelper.GetTraceLevel( this ) <= SiEDebugReason.Trace )
 				
 				SiCDebugHelper.TraceWithSource( new SiCCallSiteInfo( ), this, "{0}", stringBuilder );
-			} // if( SiCDebugHelper.GetTraceLevel( this ) <= SiEDebugLevel.Message )
+			} // if( SiCDebugHelper.GetTraceLevel( this ) <= SiEDebugReason.Debug )
 		}
 		
 		return retVal;

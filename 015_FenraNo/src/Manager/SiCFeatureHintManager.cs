@@ -1,6 +1,5 @@
 using FenraNo.Commands;
 using FenraNo.CustomControls;
-using FenraNo.Primitives;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using static FenraNo.SiCLanguageManager;
+using static FenraNo.Manager.SiCLanguageManager;
 using static FenraNo.CustomControls.SiCFeatureHint;
 
 namespace FenraNo.Manager

@@ -2,7 +2,7 @@ using System;
 
 using System.Runtime.InteropServices;
 
-using FenraNo.Helpers.SiCWin32Helper;
+using static FenraNo.Helpers.SiCWin32Helper;
 
 namespace FenraNo.Manager
 {

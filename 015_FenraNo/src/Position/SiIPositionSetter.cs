@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 
-using FenraNo.Helpers.SiCWin32Helper.Types;
+using static FenraNo.Helpers.SiCWin32Helper.Types;
 
 namespace FenraNo.Position
 {

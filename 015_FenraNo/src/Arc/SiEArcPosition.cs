@@ -1,0 +1,13 @@
+namespace FenraNo.Arc
+{
+    /// <summary>
+    /// How a child of SiCArcPanel is placed.
+    /// </summary>
+    public enum SiEArcPosition
+    {
+        Default,
+        Ignore,
+        Arc,
+        Center
+    }
+}

@@ -1,0 +1,12 @@
+namespace FenraNo
+{
+    /// <summary>
+    /// How an edge region of SiCExtensionPanel follows the shift of the panel.
+    /// </summary>
+    public enum SiEDockAlignment
+    {
+        Fixed,
+        Moveable,
+        MoveableOnBoundedExtension
+    }
+}
