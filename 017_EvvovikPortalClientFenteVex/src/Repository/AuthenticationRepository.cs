@@ -53,7 +53,7 @@ namespace Evvovik.PortalClient.FenteVex.Repository
                         messageHandler.HandleResultUnknownAsync(PortalClientResourceManager.SiEStringResource.LogonView,
                                                                 true, false, false, param);
                     break;
-                case UserLoginResultCode.Successful:
+                case UserLoginResultCode.Ok:
                     messageHandler.HandleResultSuccessful(PortalClientResourceManager.SiEStringResource.LogonView, param);
 
                     if (runtimeData.CheckExternalPartnerCredentialsOnLogin)
@@ -83,7 +83,7 @@ namespace Evvovik.PortalClient.FenteVex.Repository
                                                                                           .SiEStringResource
                                                                                           .ERRSpecifyCredentialForExternalPartner),
                                         runtimeData.CurrentPartnerName),
-                                    MessageBoxEnums.PortalMessageBoxType.Error);
+                                    Evvovik.PortalClient.Domain.Model.Enum.MessageBoxEnums.PortalMessageBoxType.Error);
                                 userLoginResult.Status = UserLoginResultCode.NotExistingExternalPartnerCredentials;
                                 break;
 

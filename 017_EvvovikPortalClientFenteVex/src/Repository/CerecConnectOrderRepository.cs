@@ -4,12 +4,11 @@ using Evvovik.PortalClient.DataService.Repository;
 using Evvovik.PortalClient.DataService.Repository.Interface;
 using Evvovik.PortalClient.Domain;
 using Evvovik.PortalClient.Domain.Model.Enum;
-using Evvovik.PortalClient.Domain.Model.ViewData;
 using Evvovik.PortalClient.Domain.Model.Results;
 using System;
 using System.Threading.Tasks;
 using AutoMapper;
-using Evvovik.PortalClient.Domain.PortalClientResourceManager;
+using static Evvovik.PortalClient.Domain.PortalClientResourceManager;
 
 namespace Evvovik.PortalClient.FenteVex.Repository
 {

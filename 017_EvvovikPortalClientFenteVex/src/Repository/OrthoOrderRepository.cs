@@ -9,7 +9,7 @@ using Evvovik.PortalClient.DataService.Repository;
 using Evvovik.PortalClient.Domain;
 using Evvovik.PortalClient.Domain.Model.Enum;
 using Evvovik.PortalClient.Domain.Model.Results;
-using Evvovik.PortalClient.Domain.PortalClientResourceManager;
+using static Evvovik.PortalClient.Domain.PortalClientResourceManager;
 using Evvovik.PortalClient.FenteVex.Repository.Interfaces;
 
 #endregion

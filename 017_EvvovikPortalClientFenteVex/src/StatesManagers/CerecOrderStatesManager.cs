@@ -13,10 +13,9 @@ using Evvovik.PortalClient.Domain;
 using Evvovik.PortalClient.Domain.GoogleAnalytics;
 using Evvovik.PortalClient.Domain.Helper;
 using Evvovik.PortalClient.Domain.Model;
-using Evvovik.PortalClient.Domain.Model.Nova;
 using Evvovik.PortalClient.Domain.Model.Enum;
 using Evvovik.PortalClient.Domain.Model.Results;
-using Evvovik.PortalClient.Domain.PortalClientResourceManager;
+using static Evvovik.PortalClient.Domain.PortalClientResourceManager;
 using Evvovik.PortalClient.Domain.RuntimeData;
 using Evvovik.PortalClient.Domain.RuntimeData.Interface;
 using Evvovik.PortalClient.Domain.StateMachine;
@@ -634,7 +633,6 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
         protected override ILoginViewModel initializeLoginViewModel()
         {
             this.loginViewModel = (ILoginViewModel)this.getViewModel<ILoginViewModel>();
-            this.loginViewModel.StateMachineActionRequested += (HandleStateMachineActionRequestAsync);
 
             this.loginViewModel.Initialize(base.RuntimeData.ClientType, base.userChangeRequired);
             return this.loginViewModel;
@@ -851,6 +849,7 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
             {
                 this.cerecConnectOrderDataInvisalignViewModel = (ICerecConnectOrderDataViewModel)this.getViewModel<ICerecConnectOrderDataViewModel>();
             }
+            this.cerecConnectOrderDataViewModel = this.cerecConnectOrderDataInvisalignViewModel;
 
             var currentOrder = args.Parameter as Order;
             if (this.cerecConnectOrderDataInvisalignViewModel.CurrentOrder != currentOrder)

@@ -11,7 +11,6 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
     using Domain.Model;
     using Domain.Model.Enum;
     using Domain.Model.Enum.MessageBoxEnums;
-    using Domain.Model.Nova;
     using Domain.Model.Results;
     using static Domain.PortalClientResourceManager;
     using Domain.RuntimeData;

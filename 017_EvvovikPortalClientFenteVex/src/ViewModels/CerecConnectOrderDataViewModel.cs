@@ -188,7 +188,7 @@ namespace Evvovik.PortalClient.FenteVex.ViewModels
             }
             else if (orderUploaded)
             {
-                currentOrder.OrderUploadInfo.UploadProgressStateString = PortalClientResourceManager.GetResourceString(PortalClientResourceManager.SiEStringResource.ViewModel_OrderDetailPage_Gender);
+                currentOrder.OrderUploadInfo.UploadProgressStateString = PortalClientResourceManager.GetResourceString(PortalClientResourceManager.SiEStringResource.ViewModel_OrderUpload_UploadState_Uploaded);
             }
 
             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Func<Task>(ValidateOrderDataAsync));
@@ -347,7 +347,7 @@ namespace Evvovik.PortalClient.FenteVex.ViewModels
                 messageHandler.HandleException(ex, true, PortalMessageBoxType.Error, PortalClientResourceManager.SiEStringResource.MessageBox_Exportstatus_ExportStatusHeader, PortalClientResourceManager.SiEStringResource.MessageBox_ClientException_ExceptionLabs, PortalClientResourceManager.SiEStringResource.MessageBox_ClientException_Header);
             }
 
-            if (result.Status == GetFavoriteLabsResultCode.Success)
+            if (result.Status == GetFavoriteLabsResultCode.Successful)
             {
                 FavouriteLabList.Clear();
 
@@ -371,6 +371,7 @@ namespace Evvovik.PortalClient.FenteVex.ViewModels
             // Lab muss in den Bestellungen vorhanden sein
             if (currentOrder.Lab != null)
             {
+                labIdToSelected = currentOrder.Lab.Uid;
                 Lab foundLab = result.LabList.Find((Lab l) => l.Uid.Equals(currentOrder.Lab.Uid));
                 if (foundLab != null)
                 {

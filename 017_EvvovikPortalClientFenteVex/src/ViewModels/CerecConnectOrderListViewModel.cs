@@ -11,23 +11,14 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 
 using Evvovik.PortalClient.Domain;
-using Evvovik.PortalClient.Domain.DiSMAN;
-using Evvovik.PortalClient.Domain.DiSMAN.Isolation;
-using Evvovik.PortalClient.Domain.Exception;
 using Evvovik.PortalClient.Domain.Model;
-using Evvovik.PortalClient.Domain.Model.Converter;
 using Evvovik.PortalClient.Domain.Model.Enum;
-using Evvovik.PortalClient.Domain.Model.Nova;
-using Evvovik.PortalClient.Domain.Model.Ortho;
-using Evvovik.PortalClient.Domain.Model.Si;
 using Evvovik.PortalClient.Domain.RuntimeData.Interface;
 using Evvovik.PortalClient.Domain.StateMachine;
 using Evvovik.PortalClient.NavigationService.Commands;
-using Evvovik.PortalClient.NavigationService.Threading;
 using Evvovik.PortalClient.NavigationService.ViewModels;
 using Evvovik.PortalClient.NavigationService.ViewModels.Helper.Interfaces;
 using Evvovik.PortalClient.NavigationService.ViewModels.Interfaces;
-using Evvovik.PortalClient.NavigationService.ViewModels.Shared;
 
 using static Evvovik.PortalClient.Domain.PortalClientResourceManager;
 

@@ -13,7 +13,7 @@ using Evvovik.PortalClient.Domain.Model;
 using Evvovik.PortalClient.Domain.Model.Enum;
 using Evvovik.PortalClient.Domain.Model.Enum.MessageBoxEnums;
 using Evvovik.PortalClient.Domain.Model.Results;
-using Evvovik.PortalClient.Domain.PortalClientResourceManager;
+using static Evvovik.PortalClient.Domain.PortalClientResourceManager;
 using Evvovik.PortalClient.Domain.RuntimeData.Interface;
 using Evvovik.PortalClient.Domain.StateMachine;
 using Evvovik.PortalClient.NavigationService.Commands;
@@ -680,7 +680,7 @@ namespace Evvovik.PortalClient.FenteVex.ViewModels
 		{
 			return new AuthenticationData(
 				authenticationRepository: new AuthenticationRepository(
-					client: ClientFactory.GetAuthenticationClient(
+					authenticationWcfClient: ClientFactory.GetAuthenticationClient(
 						runtimeData: runtimeData,
 						messageHandler: messageHandler),
 					messageHandler: messageHandler,

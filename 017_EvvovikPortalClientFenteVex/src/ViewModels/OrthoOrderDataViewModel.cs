@@ -1,18 +1,16 @@
 using Evvovik.PortalClient.DataService.RuntimeData;
 using Evvovik.PortalClient.Domain;
-using Evvovik.PortalClient.Domain.Enum;
 using Evvovik.PortalClient.Domain.Exceptions;
 using Evvovik.PortalClient.Domain.Model;
 using Evvovik.PortalClient.Domain.Model.Enum;
 using Evvovik.PortalClient.Domain.Model.Results;
-using Evvovik.PortalClient.Domain.PortalClientResourceManager;
+using static Evvovik.PortalClient.Domain.PortalClientResourceManager;
 using Evvovik.PortalClient.Domain.RuntimeData.Interface;
 using Evvovik.PortalClient.Domain.StateMachine;
 using Evvovik.PortalClient.NavigationService.ViewModels;
 using Evvovik.PortalClient.NavigationService.ViewModels.Interfaces;
 using Evvovik.PortalClient.FenteVex.Repository;
 using Evvovik.PortalClient.FenteVex.Repository.Interfaces;
-using Evvovik.PortalClient.FenteVex.ViewModels.Base;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -73,7 +71,7 @@ namespace Evvovik.PortalClient.FenteVex.ViewModels
                 messageHandler.HandleException(ex, true, Domain.Model.Enum.MessageBoxEnums.PortalMessageBoxType.YesOrNo, SiEStringResource.ErrorHeader, SiEStringResource.ErrorFavoriteRecieverListRetrieval, SiEStringResource.ErrorFavoriteReceiverListRetrievalMessage);
             }
 
-            if (result.Status == GetFavoriteLabsResultCode.Success)
+            if (result.Status == GetFavoriteLabsResultCode.Successful)
             {
                 FavouriteReceiverList.Clear();
 

@@ -4,7 +4,6 @@ using System;
 using System.Threading.Tasks;
 using Evvovik.PortalClient.DataService;
 using Evvovik.PortalClient.DataService.Repository.Interface;
-using Evvovik.PortalClient.Domain.Model.Query;
 using Evvovik.PortalClient.Domain.Model.Results;
 
 #endregion
