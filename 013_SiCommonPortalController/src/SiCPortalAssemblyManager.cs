@@ -12,6 +12,8 @@ namespace SiCommonPortalController
 
         internal static string PortalManagerHubName = "Evvovik.PortalClient.PortalManagerHub";
 
+        internal static string PortalClientFileName = "Evvovik.PortalClient.dll";
+
         /// <summary>
         /// Get, or set the connect-portal-client assembly.
         /// </summary>
@@ -38,10 +40,9 @@ namespace SiCommonPortalController
         {
             if (instance == null)
             {
-                // The singleton is built with empty folder and file names; Directory.Exists
-                // returns false for an empty string and CreateDirectory throws on it, so this path
-                // only succeeds if the exception is avoided elsewhere.
-                instance = new SiCPortalAssemblyManager(string.Empty, string.Empty);
+                // The local portal folder of the user; it is filled from the "Connect" folder
+                // next to this assembly, plug-ins included.
+                instance = new SiCPortalAssemblyManager(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evvovik", "Connect"), PortalClientFileName, true);
             }
         }
 

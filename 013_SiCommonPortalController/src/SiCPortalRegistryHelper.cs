@@ -127,7 +127,7 @@ namespace SiCommonPortalController
 			}
 			catch (Exception )
 			{
-				MessageBox.Show("Registry: GetValue " + name + " failed.");
+				showMessage("Registry: GetValue " + name + " failed.");
 			}
 			return value;
 		}
@@ -141,8 +141,16 @@ namespace SiCommonPortalController
 			}
 			catch (Exception )
 			{
-				MessageBox.Show("Registry: SetValue " + name + " failed.");
+				showMessage("Registry: SetValue " + name + " failed.");
 			}
+		}
+
+		/// <summary>
+		/// The message box stays in a method of its own, so the registry access loads without WPF where WPF is missing.
+		/// </summary>
+		private static void showMessage(string text)
+		{
+			MessageBox.Show(text);
 		}
 
 		private static RegistryKey GetKey(RegistryKey baseKey, string path, bool writeAccess, bool createIfNotExists)

@@ -27,9 +27,10 @@ namespace Evvovik.PortalClient
     /// The entry of the portal client (created by the host by name). At start it composes the portal client and its
     /// plug-ins ("Evvovik.PortalClient@*.dll" beside it) with MEF, hands in the runtime data, the message handler, this
     /// hub, the message centre and a Unity container, and runs the states manager of the requested client type.
-    /// Its IPortalManagerHub calls go to the host through the SiIPortalInterface events; the others are logged.
+    /// Its IPortalManagerHub calls (HostCalls) go to the host through the SiIPortalInterface events; the others are logged.
+    /// The hub's own type uses no WPF type, so the host's assembly check can create it anywhere.
     /// </summary>
-    public class PortalManagerHub : IPortalManagerHub, SiIPortalInterface
+    public class PortalManagerHub : SiIPortalInterface
     {
         private readonly PortalRuntimeData runtimeData = new PortalRuntimeData();
         private MessageHandler messageHandler;
@@ -47,7 +48,8 @@ namespace Evvovik.PortalClient
             runtimeData.ControlData = controlData;
             runtimeData.EnvironmentData.Culture = environmentData.m_sCulture;
             runtimeData.ClientType = (PortalClientType)System.Enum.Parse(typeof(PortalClientType), clientType.ToString());
-            messageHandler = new MessageHandler(this);
+            var hostCalls = new HostCalls(this);
+            messageHandler = new MessageHandler(hostCalls);
 
             var folder = Path.GetDirectoryName(typeof(PortalManagerHub).Assembly.Location);
             var catalog = new AggregateCatalog(new AssemblyCatalog(typeof(PortalManagerHub).Assembly), new DirectoryCatalog(folder, "Evvovik.PortalClient@*.dll"));
@@ -57,7 +59,7 @@ namespace Evvovik.PortalClient
             var batch = new CompositionBatch();
             batch.AddExportedValue<IRuntimeData>(runtimeData);
             batch.AddExportedValue<IMessageHandler>(messageHandler);
-            batch.AddExportedValue<IPortalManagerHub>(this);
+            batch.AddExportedValue<IPortalManagerHub>(hostCalls);
             batch.AddExportedValue<IMessageCenter>(new MessageCenter());
             batch.AddExportedValue<IUnityContainer>(unity);
             mef.Compose(batch);
@@ -83,47 +85,57 @@ namespace Evvovik.PortalClient
             runtimeData.EnvironmentData.Culture = environmentData.m_sCulture;
         }
 
-        public void DeleteStepMenu()
+        private class HostCalls : IPortalManagerHub
         {
-            StepMenuDeleted?.Invoke();
-        }
+            private readonly PortalManagerHub hub;
 
-        public void AddStepmenuItem(SiEPortalStepMenuItemFunction function, string text, ImageBrush image, string position, bool enabled, bool selectable,
-                                    bool selected, bool highlighted, bool visible, string tutorialText = null)
-        {
-            StepMenuItemAdded?.Invoke(function, text);
-        }
+            public HostCalls(PortalManagerHub hub)
+            {
+                this.hub = hub;
+            }
 
-        public void UpdateStepMenuItem(SiEPortalStepMenuItemFunction function, bool loginEnabled, bool? loginVisible, bool? registrationEnabled, bool? registrationVisible,
-                                       bool? changeUserEnabled, bool? changeUserVisible, bool settingsEnabled, string tutorialText = null, string tutorialPageId = null)
-        {
-            CallLogDebug(string.Format("UpdateStepMenuItem {0} enabled={1}", function, loginEnabled));
-        }
+            public void DeleteStepMenu()
+            {
+                hub.StepMenuDeleted?.Invoke();
+            }
 
-        public Task CallClosePortalAsync(bool disconnectFromServer)
-        {
-            ClosePortalRequested?.Invoke(disconnectFromServer);
-            return Task.FromResult<object>(null);
-        }
+            public void AddStepmenuItem(SiEPortalStepMenuItemFunction function, string text, ImageBrush image, string position, bool enabled, bool selectable,
+                                        bool selected, bool highlighted, bool visible, string tutorialText = null)
+            {
+                hub.StepMenuItemAdded?.Invoke(function, text);
+            }
 
-        public void CallUpdateDockIcon(bool showProgress, double? progress, string statusMessage) => CallLogDebug(string.Format("Dock icon {0}% {1}", progress, statusMessage));
-        public Task CallEnableShowOrderAsync(bool enable) => log("EnableShowOrder " + enable);
-        public void CallChangeOrderStatus(OrderStatus status) => CallLogDebug("Order status " + status);
-        public void CallCloseCase() => CallLogDebug("Close case");
-        public Task CallShowOrderAsync(Order order, PortalClientType clientType) => log("Show order " + order);
-        public Task CallRequestPortalVisibilityAsync(VisibilityMode mode) => log("Portal visibility " + mode);
-        public void ShowWaitingIndicator(string text) => CallLogDebug("Waiting: " + text);
-        public void HideWaitingIndicator() => CallLogDebug("Waiting done");
+            public void UpdateStepMenuItem(SiEPortalStepMenuItemFunction function, bool loginEnabled, bool? loginVisible, bool? registrationEnabled, bool? registrationVisible,
+                                           bool? changeUserEnabled, bool? changeUserVisible, bool settingsEnabled, string tutorialText = null, string tutorialPageId = null)
+            {
+                CallLogDebug(string.Format("UpdateStepMenuItem {0} enabled={1}", function, loginEnabled));
+            }
 
-        public void CallLogDebug(string message)
-        {
-            System.Diagnostics.Trace.WriteLine(message, "PortalClient");
-        }
+            public Task CallClosePortalAsync(bool disconnectFromServer)
+            {
+                hub.ClosePortalRequested?.Invoke(disconnectFromServer);
+                return Task.FromResult<object>(null);
+            }
 
-        private Task log(string message)
-        {
-            CallLogDebug(message);
-            return Task.FromResult<object>(null);
+            public void CallUpdateDockIcon(bool showProgress, double? progress, string statusMessage) => CallLogDebug(string.Format("Dock icon {0}% {1}", progress, statusMessage));
+            public Task CallEnableShowOrderAsync(bool enable) => log("EnableShowOrder " + enable);
+            public void CallChangeOrderStatus(OrderStatus status) => CallLogDebug("Order status " + status);
+            public void CallCloseCase() => CallLogDebug("Close case");
+            public Task CallShowOrderAsync(Order order, PortalClientType clientType) => log("Show order " + order);
+            public Task CallRequestPortalVisibilityAsync(VisibilityMode mode) => log("Portal visibility " + mode);
+            public void ShowWaitingIndicator(string text) => CallLogDebug("Waiting: " + text);
+            public void HideWaitingIndicator() => CallLogDebug("Waiting done");
+
+            public void CallLogDebug(string message)
+            {
+                System.Diagnostics.Trace.WriteLine(message, "PortalClient");
+            }
+
+            private Task log(string message)
+            {
+                CallLogDebug(message);
+                return Task.FromResult<object>(null);
+            }
         }
 
         /// <summary>

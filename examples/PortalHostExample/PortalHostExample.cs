@@ -1,0 +1,60 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using SiCommonPortalController;
+using SiCommonPortalInterface;
+using SiCommonPortalInterface.PortalOrder;
+
+namespace PortalHostExample
+{
+    /// <summary>
+    /// Does what the CAD/CAM host does: points the portal at the DentalPortal server (machine-scope portal setting),
+    /// checks and loads the bundled portal client through 013, creates its PortalManagerHub and starts the ortho
+    /// portal in a panel for an order with a case file. The portal's step menu becomes buttons (SiCPortalStepMenuCommand).
+    /// Then: log in (dentist / secret on the stand-in), the order is created and its case file uploaded, pick a lab
+    /// of the ortho lab list, enter the gender, and "Submit" writes the order.
+    /// Start: PortalHostExample.exe [case file] [server base address, default http://127.0.0.1:8733/DentalPortal/]
+    /// </summary>
+    public static class Program
+    {
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            var caseFile = args.Length > 0 ? args[0] : typeof(Program).Assembly.Location;
+            SiCPortalRegistryHelper.SetConfigString(SiCPortalRegistryHelper.SiERegistryScope.System, "Portal", "WebServiceUrl",
+                                                    args.Length > 1 ? args[1] : "http://127.0.0.1:8733/DentalPortal/");
+
+            var manager = SiCPortalAssemblyManager.Instance;
+            if (manager.LoadAssembly() != SiCPortalAssemblyManager.LoadAssemblyStates.Successful)
+            {
+                MessageBox.Show("The portal client could not be loaded.");
+                return;
+            }
+            var portal = (SiIPortalInterface)Activator.CreateInstance(manager.UsedAssembly.GetType(SiCPortalAssemblyManager.PortalManagerHubName));
+
+            var stepMenu = new StackPanel { Orientation = Orientation.Horizontal };
+            var portalPanel = new Grid();
+            var root = new DockPanel();
+            DockPanel.SetDock(stepMenu, Dock.Bottom);
+            root.Children.Add(stepMenu);
+            root.Children.Add(portalPanel);
+            var window = new Window { Title = "Portal host example", Width = 800, Height = 600, Content = root };
+
+            portal.StepMenuDeleted += () => stepMenu.Children.Clear();
+            portal.StepMenuItemAdded += (function, text) => stepMenu.Children.Add(new Button
+            {
+                Content = text,
+                Command = new SiCPortalStepMenuCommand { Type = function, ExecuteAsyncCommand = portal.DoStepMenuItemFunctionAsync }
+            });
+            portal.ClosePortalRequested += disconnect => window.Close();
+
+            window.Loaded += async (sender, e) => await portal.StartAsync(
+                SiEPortalClientType.ORTHO,
+                new SiCPortalControlData { ComProductInfo = { Product = "CEREC Ortho@FenteVex" } },
+                new SiCPortalEnvironmentData { m_sCulture = "en-US" },
+                new SiCPortalOrder { m_sPatientName = "Example Patient", m_sDentalCaseFile = caseFile },
+                portalPanel);
+            new Application().Run(window);
+        }
+    }
+}
