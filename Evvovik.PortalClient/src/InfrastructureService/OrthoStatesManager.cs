@@ -59,6 +59,10 @@ namespace Evvovik.PortalClient.InfrastructureService
 
         public override async Task<bool> StartAsync(LoginData loginData, Order order, object additionalInformation)
         {
+            if (order != null && order.Uid == Guid.Empty)
+            {
+                order.State = OrderState.new_Order;
+            }
             RuntimeData.CurrentOrder = order ?? RuntimeData.CurrentOrder;
             if (started)
             {
@@ -95,7 +99,43 @@ namespace Evvovik.PortalClient.InfrastructureService
                 RuntimeData.Dentist = dentist.Dentist;
                 RuntimeData.CurrentOrder.Dentist = dentist.Dentist;
             }
-            await GoToStateCreateOrderDataAsync(RuntimeData.CurrentOrder);
+            var order = RuntimeData.CurrentOrder;
+            if (order.Uid == Guid.Empty)
+            {
+                var created = await Container.Resolve<ICerecConnectOrderData>().CreateOrderAsync();
+                if (created.Status == CreateOrderResultCode.Ok)
+                {
+                    order.Uid = created.OrderId;
+                    order.OrderNumber = created.OrderNumber;
+                    var upload = uploadDentalCaseFileAsync(order);
+                }
+            }
+            await GoToStateCreateOrderDataAsync(order);
+        }
+
+        /// <summary>
+        /// Registers and uploads the order's dental case file in the background; the order reports the progress.
+        /// </summary>
+        protected async Task uploadDentalCaseFileAsync(Order order)
+        {
+            if (string.IsNullOrWhiteSpace(order.DentalCaseFile.LocalFileName))
+            {
+                return;
+            }
+            try
+            {
+                if ((await Container.Resolve<IFileTransferData>().AddDentalCaseFileAsync(order)).Status == AddFileResultCode.Ok)
+                {
+                    RuntimeData.OrderUploadInfoDictionary[order.Uid] = order.OrderUploadInfo;
+                    streamingFileTransferData = Container.Resolve<IStreamingFileTransferData>();
+                    await streamingFileTransferData.UploadFileAsync(order.DentalCaseFile, order);
+                }
+            }
+            catch (Exception exception)
+            {
+                MessageHandler.HandleException(exception, true, Domain.Model.Enum.MessageBoxEnums.PortalMessageBoxType.Error,
+                                               PortalClientResourceManager.SiEStringResource.Error, PortalClientResourceManager.SiEStringResource.UploadFileAsyncError);
+            }
         }
 
         protected virtual async Task onExitAsync(object sender, StateEventArgs args)
