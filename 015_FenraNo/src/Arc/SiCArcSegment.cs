@@ -5,7 +5,6 @@
  * child and requests a new arrange, in which the child is placed through SiCArcPanel.ArrangChild.
  */
 using System.Windows;
-using FenraNo.DependencyPropertyUtils;
 using System.ComponentModel;
 using System.Windows.Controls;
 

@@ -1,4 +1,3 @@
-using FenraNo.Initialize;
 using System;
 using System.Globalization;
 using System.Windows;

@@ -1,5 +1,4 @@
 using FenraNo;
-using FenraNo.Binding;
 using System;
 using System.Windows;
 using System.Windows.Data;
