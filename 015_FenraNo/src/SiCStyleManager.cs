@@ -58,7 +58,7 @@ namespace FenraNo
 				object result = ((IDictionary)source)[resourceKey];
 				if (result == null)
 				{
-					throw new KeyNotFoundException(String.Format("Cannot find Resource'{0}' in {1}", resourceKey, source.GetName(true)));
+					throw new KeyNotFoundException(String.Format("Cannot find Resource'{0}' in {1}", resourceKey, SiCWpfTools.GetName(source, true)));
 				}
 				return result;
 			}

@@ -176,7 +176,7 @@ namespace FenraNo.Arc
 
         public void UpdateActualArcSegment()
         {
-            EnsureGeometry(onlyIfSizeDependend: true);
+            EnsureGeometry(force: true);
         }
 
         #endregion

@@ -568,7 +568,7 @@ namespace FenraNo.Markup
             {
                 get
                 {
-                    if (_returnPart == SiEPointReturnPart.Undefined)
+                    if (_returnPart == SiEPointReturnPart.Auto)
                     {
                         if (_targetProperty.PropertyType == typeof(Point))
                             _returnPart = SiEPointReturnPart.Point;

@@ -100,7 +100,7 @@ namespace FenraNo.SelectionList
         {
             DynamicObject.Update(info);
 
-            IsSelected = (bool)GetProperty(IsSelectedPropertyName);
+            IsSelected = (bool)GetProperty(Data.SiCSelectableItemNotifyObject.IsSelectedPropertyName);
         }
 
         /// <summary>

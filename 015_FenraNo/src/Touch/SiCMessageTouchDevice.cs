@@ -20,6 +20,8 @@ namespace FenraNo.Touch
         private static readonly Dictionary<int, SiCMessageTouchDevice> Devices = new Dictionary<int, SiCMessageTouchDevice>();
 
         private Point _screenPosition;
+        private Point _downPosition;
+        private bool _isTap;
 
         [StructLayout(LayoutKind.Sequential)]
         private struct TOUCHINPUT
@@ -102,12 +104,17 @@ namespace FenraNo.Touch
                 device._screenPosition = new Point(input.x / 100.0, input.y / 100.0);
                 if ((input.dwFlags & TOUCHEVENTF_DOWN) != 0)
                 {
+                    device._downPosition = device._screenPosition;
+                    device._isTap = true;
                     device.SetActiveSource(source);
                     device.Activate();
                     device.ReportDown();
                 }
                 else if ((input.dwFlags & TOUCHEVENTF_MOVE) != 0)
                 {
+                    Vector moved = device._screenPosition - device._downPosition;
+                    if (Math.Abs(moved.X) > SystemParameters.MinimumHorizontalDragDistance || Math.Abs(moved.Y) > SystemParameters.MinimumVerticalDragDistance)
+                        device._isTap = false;
                     device.ReportMove();
                 }
                 else if ((input.dwFlags & TOUCHEVENTF_UP) != 0)
@@ -119,6 +126,14 @@ namespace FenraNo.Touch
             }
             CloseTouchInputHandle(lParam);
             return suppressMousePromotion;
+        }
+
+        /// <summary>
+        /// Whether the contact stayed where it came down (a tap, not a swipe).
+        /// </summary>
+        public bool IsCurrentTouchTap()
+        {
+            return _isTap;
         }
 
         public override TouchPoint GetTouchPoint(IInputElement relativeTo)
