@@ -38,7 +38,8 @@ namespace FenraNo
         {
             None,
             Default,
-            Dark
+            Dark,
+            CALRONOR
         }
 
         public SiCControlsColorSchemeSelector()
