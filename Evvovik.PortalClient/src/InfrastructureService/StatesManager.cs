@@ -29,7 +29,7 @@ namespace Evvovik.PortalClient.InfrastructureService.StateMachine
         protected readonly IPortalManagerHub portalManagerHub;
         protected ILoginViewModel loginViewModel;
         protected Panel guiContainerClient;
-        protected Window modalWindow = new Window();
+        protected Window modalWindow;
         protected bool started;
         protected bool userChangeRequired;
         protected bool openedRemotely;
