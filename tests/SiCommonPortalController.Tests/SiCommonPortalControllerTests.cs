@@ -61,12 +61,13 @@ namespace SiCommonPortalController.Tests
         }
 
         [Test]
-        public void LoadAssembly_BundledClient_IsCopiedCheckedAndLoaded()
+        public void LoadAssembly_BundledClient_IsCopiedWithItsPlugInCheckedAndLoaded()
         {
-            var manager = new SiCPortalAssemblyManager(folder, SiCPortalAssemblyManager.PortalClientFileName);
+            var manager = new SiCPortalAssemblyManager(folder, SiCPortalAssemblyManager.PortalClientFileName, true);
 
             Assert.That(manager.LoadAssembly(), Is.EqualTo(SiCPortalAssemblyManager.LoadAssemblyStates.Successful));
             Assert.That(manager.UsedAssembly.GetType(SiCPortalAssemblyManager.PortalManagerHubName), Is.Not.Null);
+            Assert.That(File.Exists(Path.Combine(folder, "Evvovik.PortalClient@FenteVex.dll")), Is.True);
         }
 
         [Test]
