@@ -14,10 +14,11 @@ using System.IO;
 using System.Xml;
 using System.Globalization;
 using System.Reflection;
+using FenraNo;
 
 namespace SiConfiguration
 {
-    public class SiCConfigurationManagerBase
+    public class SiCConfigurationManagerBase : SiIConfigurationHelper
     {
         /// <summary>
         /// Fixed folder under the user's temp directory; GetMiniDumpsDirectory only returns it and
@@ -226,6 +227,8 @@ namespace SiConfiguration
                     throw new ArgumentException("Error on initialization: Product unknown!");
             }
             SiCRegistryHelper.CompanyKey = "Evvovik Dental Systems";
+            // The Company setter points the JSON store at the product's configuration folder.
+            Instance.Company = SiCRegistryHelper.CompanyKey;
             Instance.Version = version;
             Instance.UseVersionSpecificSettings = useVersionSpecificSettings;
             Instance.IsDevVersion = isDevVersion;

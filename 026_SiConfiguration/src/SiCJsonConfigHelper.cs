@@ -10,6 +10,7 @@
  * from it.
  */
 using SiConfiguration.Consts;
+using FenraNo;
 using FenraNo.Diagnostics;
 using System;
 using System.Collections.Generic;
