@@ -16,7 +16,23 @@ namespace Evvovik.PortalClient.Domain
 
         public enum SiEStringResource
         {
-            AddDentalCaseFileAsyncError, AddOrderToCartError, Cancel, CerecConnectAdd, CreateOrderAsyncError, CreateRestorationsAsyncError, ERRLogonMissingAllCredentialsInvalidSession, ERRSpecifyCredentialForExternalPartner, EXCPT_CANT_PROCEED, EXCPT_PMC_GETPORTALINFO_FAILED, EXCPT_PMC_LOAD_DENTIST_FAILED, ErrLogonMissingAllCredentials, Error, ErrorFavoriteReceiverListRetrievalMessage, ErrorFavoriteRecieverListRetrieval, ErrorHeader, ErrorRetrievingDataFromServer, Error_CouldNotSetSessionCulture, Error_LoginError, FileTransferFileNameFilter, FileTransferSelectDentalCaseFile, GetDentistError, Header_Default, InfoCredentialsIncorrect, InfoMissingDentalPortalNr, InfoPasswordMissing, InfoSessionIsInvalid, InfoUserNotActive, InfoUserNotExisting, InfoUsernameMissing, InfoValidUser, InformationHeader, L_Information, L_JiT_BtnBack, L_JiT_BtnEdit, L_SysTray_Tip_Box_Message_Connect_Serv, LogonView, LogoutDescription, MacOSxDockShowOrder, MacOSxDockUploadFinished, MacOSxDockUploadProgressWithRemainingTime, MenuEnterPatientData, MenuOrders, MessageBoxCloseDataMessage, MessageBoxCloseMessageText, MessageBox_ClientException_Company, MessageBox_ClientException_ExceptionLabs, MessageBox_ClientException_GetLabsProducts, MessageBox_ClientException_Header, MessageBox_ClientException_UpdateLastSelectedFavoriteLab, MessageBox_Exportstatus_ExportStatusHeader, MessageBox_Update_UpdateOrderException, MsgNotAddedExternalUser, OrderBack, OrderChat, OrderDataCancel, OrderDataOverrideWarning, RepGetFavoriteLabsServerSideErrorMessageCaption, RepGetFavoriteLabsServerSideErrorMessageText, RetreiveServerTranslationFailed, RetrievingReceivers, SetSessionCultureAsyncError, SystemSettingServiceError, TitleLogin, TitleUserOverview, UploadFileAsyncError, ViewModel_OrderCommonData_Gender, ViewModel_OrderCommonData_GenderMand, ViewModel_OrderCommonData_Lab, ViewModel_OrderDataAdditionalInformation, ViewModel_OrderDataAdditionalInformation_MajorityEdited, ViewModel_OrderDataDetails, ViewModel_OrderUpload_UploadState_Uploaded, Warning, XCarriersSubmit, YESNO_OrderChange
+            AddDentalCaseFileAsyncError, AddOrderToCartError, Cancel, CerecConnectAdd, CreateOrderAsyncError, CreateRestorationsAsyncError,
+            ERRLogonMissingAllCredentialsInvalidSession, ERRSpecifyCredentialForExternalPartner, EXCPT_CANT_PROCEED, EXCPT_PMC_GETPORTALINFO_FAILED,
+            EXCPT_PMC_LOAD_DENTIST_FAILED, ErrLogonMissingAllCredentials, Error, ErrorFavoriteReceiverListRetrievalMessage,
+            ErrorFavoriteRecieverListRetrieval, ErrorHeader, ErrorRetrievingDataFromServer, Error_CouldNotSetSessionCulture, Error_LoginError,
+            FileTransferFileNameFilter, FileTransferSelectDentalCaseFile, GetDentistError, Header_Default, InfoCredentialsIncorrect,
+            InfoMissingDentalPortalNr, InfoPasswordMissing, InfoSessionIsInvalid, InfoUserNotActive, InfoUserNotExisting, InfoUsernameMissing,
+            InfoValidUser, InformationHeader, L_Information, L_JiT_BtnBack, L_JiT_BtnEdit, L_SysTray_Tip_Box_Message_Connect_Serv, LogonView,
+            LogoutDescription, MacOSxDockShowOrder, MacOSxDockUploadFinished, MacOSxDockUploadProgressWithRemainingTime, MenuEnterPatientData,
+            MenuOrders, MessageBoxCloseDataMessage, MessageBoxCloseMessageText, MessageBox_ClientException_Company,
+            MessageBox_ClientException_ExceptionLabs, MessageBox_ClientException_GetLabsProducts, MessageBox_ClientException_Header,
+            MessageBox_ClientException_UpdateLastSelectedFavoriteLab, MessageBox_Exportstatus_ExportStatusHeader,
+            MessageBox_Update_UpdateOrderException, MsgNotAddedExternalUser, OrderBack, OrderChat, OrderDataCancel, OrderDataOverrideWarning,
+            RepGetFavoriteLabsServerSideErrorMessageCaption, RepGetFavoriteLabsServerSideErrorMessageText, RetreiveServerTranslationFailed,
+            RetrievingReceivers, SetSessionCultureAsyncError, SystemSettingServiceError, TitleLogin, TitleUserOverview, UploadFileAsyncError,
+            ViewModel_OrderCommonData_Gender, ViewModel_OrderCommonData_GenderMand, ViewModel_OrderCommonData_Lab,
+            ViewModel_OrderDataAdditionalInformation, ViewModel_OrderDataAdditionalInformation_MajorityEdited, ViewModel_OrderDataDetails,
+            ViewModel_OrderUpload_UploadState_Uploaded, Warning, XCarriersSubmit, YESNO_OrderChange
         }
 
         public enum ImageResource

@@ -118,11 +118,9 @@ namespace Evvovik.PortalClient.Domain.StateMachine.Interface
     /// </summary>
     public interface IStateManager
     {
-        SiEPortalClientType ClientType { get; }
         bool Handles(SiEPortalClientType clientType);
         Task<bool> StartAsync(LoginData loginData, Order order, object additionalInformation);
         Task DoStepMenuItemFunctionAsync(SiEPortalStepMenuItemFunction itemFunction);
         Task RefreshEnvironmentDataAsync(SiCPortalEnvironmentData environmentData, RuntimeData.Interface.IRuntimeData runtimeData);
-        Task<RequestToDestroyResponse> RequestToDestroyAsync(bool closeForced, bool disconnectFromServer);
     }
 }
