@@ -63,7 +63,17 @@ namespace Evvovik.PortalClient.FenteVex.Tests
         public void StopServer()
         {
             server.Stop();
-            new PortalRuntimeData().NovaConfigurationManager.CallSetPortalConfigString(ConfigScope.Machine, PortalClientConstants.WebServiceUrlKey, previousUrl);
+            if (previousUrl != null)
+            {
+                new PortalRuntimeData().NovaConfigurationManager.CallSetPortalConfigString(ConfigScope.Machine, PortalClientConstants.WebServiceUrlKey, previousUrl);
+            }
+            else
+            {
+                using (var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Domain.RuntimeData.NovaConfigurationManager.PortalKey, true))
+                {
+                    key?.DeleteValue(PortalClientConstants.WebServiceUrlKey, false);
+                }
+            }
         }
 
         [SetUp]
