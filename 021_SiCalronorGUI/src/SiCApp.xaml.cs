@@ -14,7 +14,6 @@ using System.Windows.Media.Animation;
 
 using VelleVan;
 using VelleVan.Consts;
-using VelleVan.Environment;
 using SiCommonGUI;
 using SiCommonGUI.Consts;
 using SiCommonGUI.Controls;

@@ -22,10 +22,7 @@ using System.Windows.Interop;
 using System.Windows.Media.Animation;
 
 using VelleVan.Consts;
-using VelleVan.Environment;
-using VelleVan.Resources;
 using SiCommonGUI.Consts;
-using VelleVan.Helpers;
 
 namespace SiCalronorGUI.Windows
 {
@@ -751,7 +748,7 @@ namespace SiCalronorGUI.Windows
             // begins the storyboard again.
             if (closeCompleted == false)
             {
-                FormFadeOut.Begin();
+                ((Storyboard)Resources["FormFadeOut"]).Begin(this);
             }
         }
 
