@@ -37,6 +37,11 @@ namespace Brarario.AppSetup
             set;
         }
 
+        /// <summary>
+        /// Set once the UI shows; the setup launchers wait for it by this name.
+        /// </summary>
+        private System.Threading.EventWaitHandle visibilityEvent;
+
         #endregion
         #region Methods
 
@@ -66,6 +71,7 @@ namespace Brarario.AppSetup
                     appBAModel.WindowHandle = new System.Windows.Interop.WindowInteropHelper(appBAView).EnsureHandle();
                     appBAView.DataContext = appBAViewModel;
                     appBAView.Show();
+                    visibilityEvent = new System.Threading.EventWaitHandle(true, System.Threading.EventResetMode.ManualReset, "SiBootstrapperVisibility");
                 }
 
                 Dispatcher.Run();
