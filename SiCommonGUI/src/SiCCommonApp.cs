@@ -1,7 +1,10 @@
+using System;
 using System.Globalization;
 using System.Threading;
 using System.Windows;
 
+using FenraNo;
+using SiCommonGUI.Managers;
 using VelleVan.Consts;
 
 namespace SiCommonGUI
@@ -55,10 +58,13 @@ namespace SiCommonGUI
         }
 
         /// <summary>
-        /// Loads the resources; the common GUI has none of its own, the product merges its sets.
+        /// Merges the base resources of the colour scheme chosen on the command line; the product
+        /// merges its sets after them.
         /// </summary>
         protected virtual void OnInitResources(bool onlyStrings)
         {
+            Uri baseResources = (Uri)new SiCControlsColorSchemeSelector().ProvideValue(null);
+            SiCAPIResourceManager.Instance.Merge(new ResourceDictionary { Source = baseResources }, false, onlyStrings);
         }
 
         /// <summary>
