@@ -47,4 +47,15 @@ namespace FenraNo.Manager
       void Dummy();
       IInputHostManagerBroker GetInputHostManagerBroker();
    }
+
+   /// <summary>
+   /// The Windows shell's broker (COM class) that hands out the touch keyboard's input host manager.
+   /// </summary>
+   [
+       ComImport,
+       Guid("228826af-02e1-4226-a9e0-99a855e455a6")
+   ]
+   class ImmersiveShellBroker
+   {
+   }
 }
