@@ -69,6 +69,7 @@ namespace Evvovik.PortalClient
             var portalOrder = order == null ? null : new Order
             {
                 PatientName = order.m_sPatientName,
+                State = OrderState.new_Order,
                 DentalCaseFile = new Domain.Model.File { LocalFileName = order.m_sDentalCaseFile, FileName = Path.GetFileName(order.m_sDentalCaseFile) }
             };
             return await stateManager.StartAsync(new LoginData(), portalOrder, null);

@@ -9,11 +9,14 @@ namespace PortalHostExample
 {
     /// <summary>
     /// Does what the CAD/CAM host does: points the portal at the DentalPortal server (machine-scope portal setting),
-    /// checks and loads the bundled portal client through 013, creates its PortalManagerHub and starts the ortho
-    /// portal in a panel for an order with a case file. The portal's step menu becomes buttons (SiCPortalStepMenuCommand).
-    /// Then: log in (dentist / secret on the stand-in), the order is created and its case file uploaded, pick a lab
-    /// of the ortho lab list, enter the gender, and "Submit" writes the order.
+    /// checks and loads the bundled portal client through 013, creates its PortalManagerHub and starts the portal of
+    /// the given client type in a panel for an order with a case file. The portal's step menu becomes buttons (SiCPortalStepMenuCommand).
+    /// ORTHO: log in (dentist / secret on the stand-in), the order is created and its case file uploaded, pick a lab
+    /// of the ortho lab list, enter the gender, and "Submit" adds the order to the cart, submits it and lists it.
+    /// CerecOverview: log in as overview / secret (a Dentist_V2 account), the order list shows.
+    /// VIPBoxOM, FenteVex: log in as dentist / secret, pick a lab and enter the gender: the complete order is written.
     /// Start: PortalHostExample.exe [case file] [server base address, default http://127.0.0.1:8733/DentalPortal/]
+    ///        [client type: ORTHO (default), CerecOverview, VIPBoxOM or FenteVex]
     /// </summary>
     public static class Program
     {
@@ -21,6 +24,7 @@ namespace PortalHostExample
         public static void Main(string[] args)
         {
             var caseFile = args.Length > 0 ? args[0] : typeof(Program).Assembly.Location;
+            var clientType = args.Length > 2 ? (SiEPortalClientType)Enum.Parse(typeof(SiEPortalClientType), args[2], true) : SiEPortalClientType.ORTHO;
             SiCPortalRegistryHelper.SetConfigString(SiCPortalRegistryHelper.SiERegistryScope.System, "Portal", "WebServiceUrl",
                                                     args.Length > 1 ? args[1] : "http://127.0.0.1:8733/DentalPortal/");
 
@@ -49,7 +53,7 @@ namespace PortalHostExample
             portal.ClosePortalRequested += disconnect => window.Close();
 
             window.Loaded += async (sender, e) => await portal.StartAsync(
-                SiEPortalClientType.ORTHO,
+                clientType,
                 new SiCPortalControlData { ComProductInfo = { Product = "CEREC Ortho@FenteVex" } },
                 new SiCPortalEnvironmentData { m_sCulture = "en-US" },
                 new SiCPortalOrder { m_sPatientName = "Example Patient", m_sDentalCaseFile = caseFile },

@@ -77,7 +77,7 @@ namespace Evvovik.DentalPortal.Server.StandIn
         /// </summary>
         public void Start(Uri baseAddress)
         {
-            var binding = new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue };
+            var binding = new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue, ReaderQuotas = System.Xml.XmlDictionaryReaderQuotas.Max };
             foreach (var contract in new[] { typeof(SiIAuthentication), typeof(SiICerecConnectOrder), typeof(SiIPortalClient) })
             {
                 var host = new ServiceHost(this, new Uri(baseAddress, contract.Name.Substring(3)));
@@ -170,7 +170,7 @@ namespace Evvovik.DentalPortal.Server.StandIn
         public wsCreateOrderResult CreateOrder(Guid sessionId)
         {
             if (account(sessionId) == null) return new wsCreateOrderResult { Status = invalidSession };
-            var order = new wsOrder { Uid = Guid.NewGuid(), OrderNumber = string.Format("ORD-{0:D6}", System.Threading.Interlocked.Increment(ref orderCount)), State = OrderState.InCreation };
+            var order = new wsOrder { Uid = Guid.NewGuid(), OrderNumber = string.Format("ORD-{0:D6}", System.Threading.Interlocked.Increment(ref orderCount)), State = OrderState.new_Order };
             Orders[order.Uid] = order;
             return new wsCreateOrderResult { Status = ok, OrderId = order.Uid, OrderNumber = order.OrderNumber };
         }
@@ -181,7 +181,7 @@ namespace Evvovik.DentalPortal.Server.StandIn
         }
 
         /// <summary>
-        /// Takes the editable fields of an order that this session created; the order is then at the server.
+        /// Takes the editable fields of an order that this session created; its state stays.
         /// </summary>
         public wsResult UpdateOrder(Guid sessionId, wsOrder order)
         {
@@ -194,16 +194,18 @@ namespace Evvovik.DentalPortal.Server.StandIn
             stored.LabCompanyName = order.LabCompanyName;
             stored.Instruction = order.Instruction;
             stored.ReturnDate = order.ReturnDate;
-            stored.State = OrderState.AtServer;
             return new wsResult { Status = ok };
         }
 
+        /// <summary>
+        /// An order in the cart is InCreation, as the client marks it; submitting moves it to the server (AtServer).
+        /// </summary>
         public wsResult AddOrderToCart(Guid sessionId, Guid orderId)
         {
             wsOrder stored;
             if (account(sessionId) == null) return new wsResult { Status = invalidSession };
             if (!Orders.TryGetValue(orderId, out stored)) return new wsResult { Status = failed };
-            stored.State = OrderState.AtCart;
+            stored.State = OrderState.InCreation;
             return new wsResult { Status = ok };
         }
 
@@ -211,7 +213,7 @@ namespace Evvovik.DentalPortal.Server.StandIn
         {
             var found = account(sessionId);
             if (found == null) return new wsResult { Status = invalidSession };
-            if (!string.Equals(found.PasswordHash, passwordHash, StringComparison.OrdinalIgnoreCase) || orderIds.Any(id => !Orders.ContainsKey(id) || Orders[id].State != OrderState.AtCart))
+            if (!string.Equals(found.PasswordHash, passwordHash, StringComparison.OrdinalIgnoreCase) || orderIds.Any(id => !Orders.ContainsKey(id) || Orders[id].State != OrderState.InCreation))
                 return new wsResult { Status = failed };
             foreach (var id in orderIds) Orders[id].State = OrderState.AtServer;
             return new wsResult { Status = ok };
@@ -265,13 +267,17 @@ namespace Evvovik.DentalPortal.Server.StandIn
     public static class Program
     {
         /// <summary>
-        /// Runs the stand-in with one dentist account (dentist / secret, FenteVex credentials) and two FenteVex labs
+        /// Runs the stand-in with one dentist account (dentist / secret, FenteVex credentials), one account of the
+        /// newer user type Dentist_V2 (overview / secret, FenteVex credentials, for the overview client) and two FenteVex labs
         /// at the given base address (default http://127.0.0.1:8733/DentalPortal/) until Enter is pressed.
         /// </summary>
         public static void Main(string[] args)
         {
             var server = new DentalPortalServer();
             server.AddAccount("dentist", "secret", "Dr. Example").ExternalCredentials.Add("FenteVex");
+            var overview = server.AddAccount("overview", "secret", "Dr. Overview");
+            overview.User.UserType = UserType.Dentist_V2;
+            overview.ExternalCredentials.Add("FenteVex");
             server.AddLab("FenteVex", "Aligner Lab North");
             server.AddLab("FenteVex", "Aligner Lab South");
             server.Settings["FenteVex.CheckCredentials"] = "true";

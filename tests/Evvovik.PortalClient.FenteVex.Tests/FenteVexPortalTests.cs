@@ -29,7 +29,7 @@ namespace Evvovik.PortalClient.FenteVex.Tests
     /// which the machine-scope portal setting points to.
     /// </summary>
     [TestFixture]
-    public class FenteVexPortalTests
+    public partial class FenteVexPortalTests
     {
         private DentalPortalServer server;
         private string previousUrl;
@@ -48,6 +48,7 @@ namespace Evvovik.PortalClient.FenteVex.Tests
             server.AddAccount("dentist", "secret", "Dr. Good").ExternalCredentials.Add("FenteVex");
             server.AddAccount("unlicensed", "secret", "Dr. Unlicensed").LicenceState = UserLoginResultCode.InvalidLicense;
             server.AddAccount("nopartner", "secret", "Dr. Nopartner");
+            server.AddAccount("overview", "secret", "Dr. Overview").User.UserType = UserType.Dentist_V2;
             server.AddLab("FenteVex", "Lab B");
             server.AddLab("FenteVex", "Lab A");
             server.AddLab("Other", "Lab C");
@@ -194,7 +195,22 @@ namespace Evvovik.PortalClient.FenteVex.Tests
             Assert.That(stored.LabUid, Is.EqualTo(lab.Uid));
             Assert.That(stored.PatientGender, Is.EqualTo('f'));
             Assert.That(stored.Instruction, Is.EqualTo("Upper jaw only"));
-            Assert.That(stored.State, Is.EqualTo(OrderState.AtServer));
+        }
+
+        [Test]
+        public async Task AddToCartAndSubmit_ListsTheOrderInTheCartThenAtTheServer()
+        {
+            await loginAsync("dentist", "secret");
+            var data = orderData();
+            var orders = new OrderData(new FenteVexOrderRepository(ClientFactory.GetCerecConnectOrderClient(runtimeData, messageHandler), messageHandler), runtimeData);
+            var order = new Order { Uid = (await data.CreateOrderAsync()).OrderId };
+
+            Assert.That((await data.AddOrderToCartAsync(order)).Status, Is.EqualTo(AddOrderToCartResultCode.Ok));
+            Assert.That((await orders.GetOrdersAsync(new List<OrderState> { OrderState.InCreation }, null)).Select(item => item.Uid), Does.Contain(order.Uid));
+            var submitted = await data.SubmitSelectedOrdersFromCartAsync("dentist", DentalPortalServer.HashPassword("secret"), new[] { order.Uid });
+
+            Assert.That(submitted.Status, Is.EqualTo(SubmitCartResultCode.Ok));
+            Assert.That((await orders.GetOrdersAsync(new List<OrderState> { OrderState.AtServer }, null)).Select(item => item.Uid), Does.Contain(order.Uid));
         }
 
         [Test]

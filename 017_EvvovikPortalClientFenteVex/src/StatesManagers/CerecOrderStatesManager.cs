@@ -1066,6 +1066,7 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
                 case StateMachineActionRequest.Login:
                     await GoToStateLoginAsync();
                     break;
+                case StateMachineActionRequest.CancelLogin:
                 case StateMachineActionRequest.Exit:
                     await GoToStateExitAsync();
                     break;

@@ -924,6 +924,7 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
 
             switch (actionRequest)
             {
+                case StateMachineActionRequest.Login:
                 case StateMachineActionRequest.LogoutSelected:
                     {
                         await this.GoToStateLoginAsync();
@@ -942,6 +943,7 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
                         break;
                     }
 
+                case StateMachineActionRequest.CancelLogin:
                 case StateMachineActionRequest.CloseSelected:
                     {
                         await this.GoToStateExitAsync();

@@ -39,7 +39,8 @@ namespace Evvovik.PortalClient.DataService.RuntimeData
             var address = new Uri(new Uri(baseUrl.TrimEnd('/') + "/"), service);
             var binding = new BasicHttpBinding(address.Scheme == Uri.UriSchemeHttps ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None)
             {
-                MaxReceivedMessageSize = int.MaxValue
+                MaxReceivedMessageSize = int.MaxValue,
+                ReaderQuotas = System.Xml.XmlDictionaryReaderQuotas.Max
             };
             if (runtimeData.OpenTimeout > 0) binding.OpenTimeout = TimeSpan.FromSeconds(runtimeData.OpenTimeout);
             if (runtimeData.CloseTimeout > 0) binding.CloseTimeout = TimeSpan.FromSeconds(runtimeData.CloseTimeout);

@@ -269,28 +269,27 @@ namespace Evvovik.PortalClient.InfrastructureService.StateMachine
             }
         }
 
-        public Task GoToStateStartAsync(LoginData loginData = null) => fireAsync(loginData, StateEvent.InitializedEvent, StateMachineActionRequest.Init);
-        public Task GoToStateLoginAsync() => fireAsync(null, StateEvent.UserLoginAccepted, StateMachineActionRequest.LoginState);
-        public Task GoToStateExitAsync() => fireAsync(null, StateEvent.ExitState, StateMachineActionRequest.ExitState);
-        public Task GoToStateCreateOrderDataAsync(Order order) => fireAsync(order, StateEvent.AddNewOrder, null);
-        public Task GoToStateSubmitCartAsync(List<Order> orders) => fireAsync(orders, StateEvent.AddToCartAndSubmit, StateMachineActionRequest.SubmitCartRequest);
-        public Task GoToStateCheckOrderAsync(Order order) => fireAsync(order, StateEvent.ViewOrderSelected, StateMachineActionRequest.CheckOrderState);
-        public Task GoToStateViewWorkticketAsync(Order order) => fireAsync(order, StateEvent.ShowWorkTicket, StateMachineActionRequest.ShowWorkticketState);
-        public Task GoToStateOrderlistAsync(List<Order> orders = null) => fireAsync(orders, StateEvent.OrderListTransition, StateMachineActionRequest.OrderListState);
-        public Task GoToStateEditOrderDataAsync(Order order) => fireAsync(order, null, null);
+        public Task GoToStateStartAsync(LoginData loginData = null) => goToStateAsync(StartState, loginData);
+        public Task GoToStateLoginAsync() => goToStateAsync(LoginState, null);
+        public Task GoToStateExitAsync() => goToStateAsync(ExitState, null);
+        public Task GoToStateCreateOrderDataAsync(Order order) => goToStateAsync(CreateOrderDataState, order);
+        public Task GoToStateSubmitCartAsync(List<Order> orders) => goToStateAsync(SubmitCartState, orders);
+        public Task GoToStateCheckOrderAsync(Order order) => goToStateAsync(CheckOrderState, order);
+        public Task GoToStateViewWorkticketAsync(Order order) => goToStateAsync(ViewWorkTicketState, order);
+        public Task GoToStateOrderlistAsync(List<Order> orders = null) => goToStateAsync(OrderListState, orders);
+        public Task GoToStateEditOrderDataAsync(Order order) => goToStateAsync(EditOrderDataState, order);
 
         /// <summary>
-        /// Takes the transition of the active state for the event (either form); KeyNotFoundException if the table has none.
+        /// Takes the transition of the table from the active state to the given state, whatever its event; KeyNotFoundException if the table has none.
         /// </summary>
-        private async Task fireAsync(object parameter, StateEvent? stateEvent, StateMachineActionRequest? actionRequest)
+        private async Task goToStateAsync(State state, object parameter)
         {
-            var transition = Transitions.FirstOrDefault(item => item.From == ActiveState &&
-                                                                (item.EventArgs.Name == stateEvent?.ToString() || item.EventArgs.Name == actionRequest?.ToString()));
+            var transition = Transitions.FirstOrDefault(item => item.From == ActiveState && item.To == state);
             if (transition == null)
             {
-                throw new KeyNotFoundException(string.Format("No transition from {0} for {1}/{2}", ActiveState, stateEvent, actionRequest));
+                throw new KeyNotFoundException(string.Format("No transition from {0} to {1}", ActiveState, state));
             }
-            MessageHandler.LogDebug(string.Format("Transition {0} -> {1}", transition.From, transition.To));
+            MessageHandler.LogDebug(string.Format("Transition {0} -> {1} ({2})", transition.From, transition.To, transition.EventArgs.Name));
             ActiveState = transition.To;
             await transition.ExecuteAsync(this, new StateEventArgs(transition.EventArgs.Name) { Parameter = parameter });
         }
