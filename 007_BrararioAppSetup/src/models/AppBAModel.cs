@@ -5,12 +5,15 @@ using Brarario.AppSetup.enums;
 namespace Brarario.AppSetup.models
 {
     /// <summary>
-    /// The setup state shared by the view models. It starts the engine's Detect itself, since
-    /// AppBA.Run waits for DetectFinished; the bundle's name, folder, install folder and app come
+    /// The setup state shared by the view models. It starts the engine's Detect itself and waits
+    /// until Detect completes, so the view models it is handed to read the detected state (AppBA.Run
+    /// waits for DetectFinished too); the bundle's name, folder, install folder and app come
     /// from the bundle variables WixBundleName, AppFolderName, INSTALLFOLDER and AppType.
     /// </summary>
     public class AppBAModel
     {
+        private readonly System.Threading.ManualResetEvent detected = new System.Threading.ManualResetEvent(false);
+
         public BootstrapperApplication AppBA { get; private set; }
 
         public bool DetectFinished { get; private set; }
@@ -54,6 +57,7 @@ namespace Brarario.AppSetup.models
             AppBA.DetectPackageComplete += detectPackageComplete;
             AppBA.DetectComplete += detectComplete;
             AppBA.Engine.Detect();
+            detected.WaitOne();
         }
 
         private string variable(string name)
@@ -73,6 +77,7 @@ namespace Brarario.AppSetup.models
         {
             ResultCode = e.Status;
             DetectFinished = true;
+            detected.Set();
         }
     }
 }
