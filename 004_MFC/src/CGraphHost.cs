@@ -134,6 +134,7 @@ class CGraphHost : UserControl
 
             if (null != crtl)
             {
+                ((CServiceTestGraph)(crtl)).ShowControls(false);
                 ((CServiceTestGraph)(crtl)).UpdateDialog();
             }
         }

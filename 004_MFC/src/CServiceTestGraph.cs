@@ -549,8 +549,7 @@ class CServiceTestGraph : UserControl
     }
 
     /// <summary>
-    /// Reuses an existing PictureBox by name. Only its position and size are updated, so a reused
-    /// box keeps its original tooltip text and value.
+    /// Reuses an existing PictureBox by name; its position, size and tooltip text are updated.
     /// </summary>
     protected void GenerateButton(int iMessPoint, double val, int x, int y, int width, int height)
     {
@@ -585,12 +584,12 @@ class CServiceTestGraph : UserControl
             pb.Parent = this;
             Color col = Color.Transparent;
             pb.BackColor = col;
-
-            int x1;
-            x1 = iMessPoint;
-            text = "  TestNr: " + x1 + ", Messwert: " + String.Format("{0:0.000}", val);
-            this.m_ToolTip.SetToolTip(pb, text);
         }
+
+        int x1;
+        x1 = iMessPoint;
+        text = "  TestNr: " + x1 + ", Messwert: " + String.Format("{0:0.000}", val);
+        this.m_ToolTip.SetToolTip(pb, text);
 
         Point p = new Point(x, y);
         pb.Location = p;

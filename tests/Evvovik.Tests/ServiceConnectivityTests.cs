@@ -66,6 +66,42 @@ namespace Evvovik.Tests
             }
         }
 
+        private static bool Answers(string url)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(url);
+            request.Timeout = 2000;
+            request.KeepAlive = false;
+            try
+            {
+                using (var response = (HttpWebResponse)request.GetResponse())
+                    return response.StatusCode == HttpStatusCode.OK;
+            }
+            catch (WebException)
+            {
+                return false;
+            }
+        }
+
+        private static bool Within5s(Func<bool> condition)
+        {
+            for (var i = 0; i < 50; i++, Thread.Sleep(100))
+                if (condition())
+                    return true;
+            return false;
+        }
+
+        [Test]
+        public void DisposingTheStartedListenerStopsTheHost()
+        {
+            var url = "http://127.0.0.1:" + FreePort() + "/";
+            var handle = new EvvovikHttpListener(url, app => app.Run(context => context.Response.WriteAsync("ok"))).Start();
+            Assert.That(Within5s(() => Answers(url)), Is.True);
+
+            handle.Dispose();
+
+            Assert.That(Within5s(() => !Answers(url)), Is.True);
+        }
+
         [Test]
         public void ClosedPortIsNotReachableAndNullArgumentsThrow()
         {

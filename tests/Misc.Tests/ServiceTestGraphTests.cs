@@ -60,5 +60,24 @@ namespace Misc.Tests
             Assert.That(clicked, Is.SameAs(Point(2)));
             Assert.That(Point(2).Tag, Is.EqualTo(2));
         }
+
+        [Test]
+        public void RedrawGivesAReusedPointTheNewValueInItsTooltip()
+        {
+            host.AddSeriesPointY("Anode current", new[] { 4.2, 8.0, 12.0 });
+            host.UpdateAllGraphics();
+
+            var toolTip = (ToolTip)typeof(CServiceTestGraph).GetField("m_ToolTip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(graph);
+            Assert.That(toolTip.GetToolTip(Point(1)), Is.EqualTo("  TestNr: 1, Messwert: " + 4.2.ToString("0.000")));
+        }
+
+        [Test]
+        public void RedrawWithFewerValuesHidesTheLeftOverPoints()
+        {
+            host.AddSeriesPointY("Anode current", new[] { 5.0, 8.0 });
+            host.UpdateAllGraphics();
+
+            Assert.That(new[] { Point(1).Visible, Point(2).Visible, Point(3).Visible }, Is.EqualTo(new[] { true, true, false }));
+        }
     }
 }

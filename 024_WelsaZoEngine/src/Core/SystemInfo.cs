@@ -63,7 +63,7 @@ namespace WelsaZo.Engine.Core
             return dict;
         }
 
-        private static JObject GetInfo(string info, ref string userName, ref string fullName, ref string domainName,
+        internal static JObject GetInfo(string info, ref string userName, ref string fullName, ref string domainName,
             ref string anonymName, ref string anonymFullName, ref string anonymDomainName)
         {
             Process p = new Process();
@@ -86,8 +86,6 @@ namespace WelsaZo.Engine.Core
             // Replacement runs only if some search string is longer than one character, so the
             // single-space placeholders alone never trigger it.
             bool doReplacement = (userName.Length>1 || fullName.Length>1 || domainName.Length>1);
-            
-            bool changed = false;
             
             // ReadLine returns null once WMIC closes its output, which ends the loop.
             while ((line = p.StandardOutput.ReadLine()) != null)
@@ -140,42 +138,28 @@ namespace WelsaZo.Engine.Core
                                 // first property name reappears, and the new record is stored as
                                 // "2#cpu".
                                 subObject.Add(prop);
-                                // Because this is reset after every successful add, it stays true
-                                // only if the last property processed opened a new record.
-                                changed = false;
                             }
                             catch
                             {
-                                // The current record is stored under the next counter value. A
-                                // fresh record holding the colliding property is then stored at
-                                // once, and later properties go into that same object, which is
-                                // already in the tree.
+                                // The current record is stored under the next counter value, and a
+                                // fresh record starts with the colliding property.
                                 jsonSubObject = new JObject();
                                 jsonSubObject.Add("data", subObject);
                                 cimProperty = new JProperty((++i) + "#" + info, jsonSubObject);
                                 jsonRootObject.Add(cimProperty);
                                 subObject = new JObject();
                                 subObject.Add(prop);
-                                jsonSubObject = new JObject();
-                                jsonSubObject.Add("data", subObject);
-                                cimProperty = new JProperty((++i) + "#" + info, jsonSubObject);
-                                jsonRootObject.Add(cimProperty);
-                                changed = true;
                             }
                         }
                     }
                 }
             }
-            // When the last property did not open a record, the record still being filled is
-            // stored under the next counter value. With no parsed lines this gives one entry with
-            // empty data, such as "1#bios": {"data": {}}.
-            if (!changed)
-            {
-                jsonSubObject = new JObject();
-                jsonSubObject.Add("data", subObject);
-                cimProperty = new JProperty((++i) + "#" + info, jsonSubObject);
-                jsonRootObject.Add(cimProperty);
-            }
+            // The last record is stored under the next counter value. With no parsed lines this
+            // gives one entry with empty data, such as "1#bios": {"data": {}}.
+            jsonSubObject = new JObject();
+            jsonSubObject.Add("data", subObject);
+            cimProperty = new JProperty((++i) + "#" + info, jsonSubObject);
+            jsonRootObject.Add(cimProperty);
             return jsonRootObject;
         }
         /// <summary>
@@ -193,7 +177,6 @@ namespace WelsaZo.Engine.Core
             JObject subObject = new JObject();
             JProperty cimProperty;
             Int64 i = 0;
-            bool changed = false;
             bool doReplacement = (userName.Length > 1 || fullName.Length > 1 || domainName.Length > 1);
             // The properties of all returned objects are flattened into one stream, and the next
             // object's repeated property names split it into records.
@@ -220,7 +203,6 @@ namespace WelsaZo.Engine.Core
                         try
                         {
                             subObject.Add(subProp);
-                            changed = false;
                         }
                         catch
                         {
@@ -230,22 +212,14 @@ namespace WelsaZo.Engine.Core
                             jsonRootObject.Add(cimProperty);
                             subObject = new JObject();
                             subObject.Add(subProp);
-                            jsonSubObject = new JObject();
-                            jsonSubObject.Add("data", subObject);
-                            cimProperty = new JProperty((++i) + wmiID, jsonSubObject);
-                            jsonRootObject.Add(cimProperty);
-                            changed = true;
                         }
                     }
                 }
             }
-            if (!changed)
-            {
-                jsonSubObject = new JObject();
-                jsonSubObject.Add("data", subObject);
-                cimProperty = new JProperty((++i) + wmiID, jsonSubObject);
-                jsonRootObject.Add(cimProperty);
-            }
+            jsonSubObject = new JObject();
+            jsonSubObject.Add("data", subObject);
+            cimProperty = new JProperty((++i) + wmiID, jsonSubObject);
+            jsonRootObject.Add(cimProperty);
             return jsonRootObject;
         }
 

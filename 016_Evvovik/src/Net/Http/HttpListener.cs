@@ -37,7 +37,22 @@ namespace Evvovik.Net.Http
                 () => { host.Run(cts.Token); },
                 cts.Token);
 
-            return cts;
+            return new Handle(cts);
+        }
+
+        private class Handle : IDisposable
+        {
+            private readonly CancellationTokenSource _cts;
+
+            public Handle(CancellationTokenSource cts)
+            {
+                _cts = cts;
+            }
+
+            public void Dispose()
+            {
+                _cts.Cancel();
+            }
         }
     }
 }
