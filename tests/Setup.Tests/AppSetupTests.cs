@@ -71,6 +71,14 @@ namespace Setup.Tests
             Assert.That(appBAModel.IsReinstall, Is.True);
         }
 
+        [Test]
+        public void PresentPrerequisiteAloneIsNoReinstall()
+        {
+            appBAModel = new AppBAModel(InstallOverPresentPackage(PackageState.Absent));
+            Assert.That(appBAModel.DetectFinished, Is.True);
+            Assert.That(appBAModel.IsReinstall, Is.False);
+        }
+
         [Test, Platform(Exclude = "Mono", Reason = "AppBAViewModel holds WPF types (PresentationCore), which Mono lacks")]
         public void ReinstallLeavesOutTheFolderPage()
         {
@@ -99,16 +107,17 @@ namespace Setup.Tests
         }
 
         /// <summary>
-        /// What Burn's managed host hands the BA for an install run: the command and the engine.
+        /// What Burn's managed host hands the BA for an install run: the command and the engine, on a machine with
+        /// .NET Framework 4.8 and the product's MSI in the given state.
         /// </summary>
-        private static BootstrapperApplication InstallOverPresentPackage()
+        private static BootstrapperApplication InstallOverPresentPackage(PackageState msiState = PackageState.Present)
         {
             var appBA = new BurnHostedBA();
             object command = new Command();
             typeof(Command).GetField("action", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(command, LaunchAction.Install);
             typeof(BootstrapperApplication).GetProperty("Command").SetValue(appBA, command);
             typeof(BootstrapperApplication).GetProperty("Engine").SetValue(appBA, Activator.CreateInstance(typeof(Engine),
-                BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { new PresentPackageEngine { AppBA = appBA } }, null));
+                BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { new PresentPackageEngine { AppBA = appBA, MsiState = msiState } }, null));
             return appBA;
         }
 
@@ -121,20 +130,22 @@ namespace Setup.Tests
         }
 
         /// <summary>
-        /// Burn's engine as the BA sees it, with the bundle's package present: Detect answers later, on its own thread.
+        /// Burn's engine as the BA sees it, with the prerequisite present: Detect answers later, on its own thread.
         /// </summary>
         private class PresentPackageEngine : IBootstrapperEngine
         {
             private const int E_NOTFOUND = unchecked((int)0x80070490);
 
             public IBootstrapperApplication AppBA;
+            public PackageState MsiState;
 
             public void Detect(IntPtr hwndParent)
             {
                 new Thread(() =>
                 {
                     Thread.Sleep(100);
-                    AppBA.OnDetectPackageComplete("inLabModel_Msi_x64", 0, PackageState.Present);
+                    AppBA.OnDetectPackageComplete("NetFx48Web", 0, PackageState.Present);
+                    AppBA.OnDetectPackageComplete("inLabModel_Msi_x64", 0, MsiState);
                     AppBA.OnDetectComplete(0);
                 }).Start();
             }
@@ -142,7 +153,7 @@ namespace Setup.Tests
             public int GetVariableString(string wzVariable, IntPtr wzValue, ref int pcchValue) { return E_NOTFOUND; }
             public int GetVariableNumeric(string wzVariable, out long pllValue) { pllValue = 0; return E_NOTFOUND; }
             public int GetVariableVersion(string wzVariable, out long pqwValue) { pqwValue = 0; return E_NOTFOUND; }
-            public void GetPackageCount(out int pcPackages) { pcPackages = 1; }
+            public void GetPackageCount(out int pcPackages) { pcPackages = 2; }
             public int FormatString(string wzIn, StringBuilder wzOut, ref int pcchOut) { throw new NotSupportedException(); }
             public int EscapeString(string wzIn, StringBuilder wzOut, ref int pcchOut) { throw new NotSupportedException(); }
             public void EvaluateCondition(string wzCondition, out bool pf) { throw new NotSupportedException(); }

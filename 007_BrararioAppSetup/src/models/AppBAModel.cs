@@ -30,7 +30,7 @@ namespace Brarario.AppSetup.models
         public string AppFolderName { get; private set; }
 
         /// <summary>
-        /// An install run over a bundle whose packages are already present.
+        /// An install run over a bundle whose own package (the MSI, Msi_x64) is already present; a present prerequisite is no reinstall.
         /// </summary>
         public bool IsReinstall { get; private set; }
 
@@ -67,7 +67,7 @@ namespace Brarario.AppSetup.models
 
         private void detectPackageComplete(object sender, DetectPackageCompleteEventArgs e)
         {
-            if (AppBA.Command.Action == LaunchAction.Install && e.State == PackageState.Present)
+            if (AppBA.Command.Action == LaunchAction.Install && e.PackageId.Contains("Msi_x64") && e.State == PackageState.Present)
             {
                 IsReinstall = true;
             }
