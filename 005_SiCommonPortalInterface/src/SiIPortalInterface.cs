@@ -10,9 +10,14 @@ namespace SiCommonPortalInterface
     public interface SiIPortalInterface
     {
         /// <summary>
-        /// The portal adds a step-menu item (function, text); the host shows it and calls DoStepMenuItemFunctionAsync when it is clicked.
+        /// The portal adds a step-menu item (function, text, enabled); the host shows it and calls DoStepMenuItemFunctionAsync when it is clicked.
         /// </summary>
-        event Action<SiEPortalStepMenuItemFunction, string> StepMenuItemAdded;
+        event Action<SiEPortalStepMenuItemFunction, string, bool> StepMenuItemAdded;
+
+        /// <summary>
+        /// The portal enables (true) or disables (false) a step-menu item it added.
+        /// </summary>
+        event Action<SiEPortalStepMenuItemFunction, bool> StepMenuItemUpdated;
 
         event Action StepMenuDeleted;
 

@@ -36,7 +36,8 @@ namespace Evvovik.PortalClient
         private MessageHandler messageHandler;
         private IStateManager stateManager;
 
-        public event Action<SiEPortalStepMenuItemFunction, string> StepMenuItemAdded;
+        public event Action<SiEPortalStepMenuItemFunction, string, bool> StepMenuItemAdded;
+        public event Action<SiEPortalStepMenuItemFunction, bool> StepMenuItemUpdated;
         public event Action StepMenuDeleted;
         public event Action<bool> ClosePortalRequested;
 
@@ -69,7 +70,6 @@ namespace Evvovik.PortalClient
             var portalOrder = order == null ? null : new Order
             {
                 PatientName = order.m_sPatientName,
-                State = OrderState.new_Order,
                 DentalCaseFile = new Domain.Model.File { LocalFileName = order.m_sDentalCaseFile, FileName = Path.GetFileName(order.m_sDentalCaseFile) }
             };
             return await stateManager.StartAsync(new LoginData(), portalOrder, null);
@@ -103,13 +103,14 @@ namespace Evvovik.PortalClient
             public void AddStepmenuItem(SiEPortalStepMenuItemFunction function, string text, ImageBrush image, string position, bool enabled, bool selectable,
                                         bool selected, bool highlighted, bool visible, string tutorialText = null)
             {
-                hub.StepMenuItemAdded?.Invoke(function, text);
+                hub.StepMenuItemAdded?.Invoke(function, text, enabled);
             }
 
             public void UpdateStepMenuItem(SiEPortalStepMenuItemFunction function, bool loginEnabled, bool? loginVisible, bool? registrationEnabled, bool? registrationVisible,
                                            bool? changeUserEnabled, bool? changeUserVisible, bool settingsEnabled, string tutorialText = null, string tutorialPageId = null)
             {
                 CallLogDebug(string.Format("UpdateStepMenuItem {0} enabled={1}", function, loginEnabled));
+                hub.StepMenuItemUpdated?.Invoke(function, loginEnabled);
             }
 
             public Task CallClosePortalAsync(bool disconnectFromServer)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using SiCommonPortalController;
@@ -10,10 +11,12 @@ namespace PortalHostExample
     /// <summary>
     /// Does what the CAD/CAM host does: points the portal at the DentalPortal server (machine-scope portal setting),
     /// checks and loads the bundled portal client through 013, creates its PortalManagerHub and starts the portal of
-    /// the given client type in a panel for an order with a case file. The portal's step menu becomes buttons (SiCPortalStepMenuCommand).
+    /// the given client type in a panel for an order with a case file. The portal's step menu becomes buttons (SiCPortalStepMenuCommand),
+    /// enabled as the portal says.
     /// ORTHO: log in (dentist / secret on the stand-in), the order is created and its case file uploaded, pick a lab
-    /// of the ortho lab list, enter the gender, and "Submit" adds the order to the cart, submits it and lists it.
-    /// CerecOverview: log in as overview / secret (a Dentist_V2 account), the order list shows.
+    /// of the ortho lab list, enter the gender: "Submit" is enabled and adds the order to the cart, submits it and lists it.
+    /// CerecOverview: log in as overview / secret (a Dentist_V2 account), the order list shows the Submitted orders (set an
+    /// order's state at the stand-in's console); open one, go back, edit it and save it with the step menu.
     /// VIPBoxOM, FenteVex: log in as dentist / secret, pick a lab and enter the gender: the complete order is written.
     /// Start: PortalHostExample.exe [case file] [server base address, default http://127.0.0.1:8733/DentalPortal/]
     ///        [client type: ORTHO (default), CerecOverview, VIPBoxOM or FenteVex]
@@ -45,11 +48,19 @@ namespace PortalHostExample
             var window = new Window { Title = "Portal host example", Width = 800, Height = 600, Content = root };
 
             portal.StepMenuDeleted += () => stepMenu.Children.Clear();
-            portal.StepMenuItemAdded += (function, text) => stepMenu.Children.Add(new Button
+            portal.StepMenuItemAdded += (function, text, enabled) => stepMenu.Children.Add(new Button
             {
                 Content = text,
+                IsEnabled = enabled,
                 Command = new SiCPortalStepMenuCommand { Type = function, ExecuteAsyncCommand = portal.DoStepMenuItemFunctionAsync }
             });
+            portal.StepMenuItemUpdated += (function, enabled) =>
+            {
+                foreach (var button in stepMenu.Children.OfType<Button>().Where(button => ((SiCPortalStepMenuCommand)button.Command).Type == function))
+                {
+                    button.IsEnabled = enabled;
+                }
+            };
             portal.ClosePortalRequested += disconnect => window.Close();
 
             window.Loaded += async (sender, e) => await portal.StartAsync(

@@ -262,19 +262,37 @@ namespace Evvovik.DentalPortal.Server.StandIn
         {
             return new byte[0];
         }
+
+        /// <summary>
+        /// The lab's side of the server, from the console: "&lt;order number&gt; &lt;state&gt;" (an OrderState name) sets that
+        /// order's state. Answers the order as it is now, or what is wrong with the line.
+        /// </summary>
+        public string SetOrderState(string line)
+        {
+            OrderState state;
+            var parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length != 2) return "Type: <order number> <state>";
+            var order = Orders.Values.FirstOrDefault(item => string.Equals(item.OrderNumber, parts[0], StringComparison.OrdinalIgnoreCase));
+            if (order == null) return "No order " + parts[0];
+            if (!Enum.TryParse(parts[1], true, out state) || !Enum.IsDefined(typeof(OrderState), state)) return "No order state " + parts[1];
+            order.State = state;
+            return string.Format("{0} {1}", order.OrderNumber, order.State);
+        }
     }
 
     public static class Program
     {
         /// <summary>
-        /// Runs the stand-in with one dentist account (dentist / secret, FenteVex credentials), one account of the
-        /// newer user type Dentist_V2 (overview / secret, FenteVex credentials, for the overview client) and two FenteVex labs
-        /// at the given base address (default http://127.0.0.1:8733/DentalPortal/) until Enter is pressed.
+        /// Runs the stand-in with one dentist account (dentist / secret, FenteVex credentials and the Align credential that
+        /// the VIPBoxOM login checks), one account of the newer user type Dentist_V2 (overview / secret, FenteVex credentials,
+        /// for the overview client) and two FenteVex labs
+        /// at the given base address (default http://127.0.0.1:8733/DentalPortal/); a line "&lt;order number&gt; &lt;state&gt;" sets
+        /// an order's state (SetOrderState), an empty line stops it.
         /// </summary>
         public static void Main(string[] args)
         {
             var server = new DentalPortalServer();
-            server.AddAccount("dentist", "secret", "Dr. Example").ExternalCredentials.Add("FenteVex");
+            server.AddAccount("dentist", "secret", "Dr. Example").ExternalCredentials.UnionWith(new[] { "FenteVex", "Align" });
             var overview = server.AddAccount("overview", "secret", "Dr. Overview");
             overview.User.UserType = UserType.Dentist_V2;
             overview.ExternalCredentials.Add("FenteVex");
@@ -283,8 +301,12 @@ namespace Evvovik.DentalPortal.Server.StandIn
             server.Settings["FenteVex.CheckCredentials"] = "true";
             server.Settings["FenteVex.Name"] = "FenteVex";
             server.Start(new Uri(args.Length > 0 ? args[0] : "http://127.0.0.1:8733/DentalPortal/"));
-            Console.WriteLine("DentalPortal stand-in running; press Enter to stop.");
-            Console.ReadLine();
+            Console.WriteLine("DentalPortal stand-in running; type <order number> <state> to set an order's state, Enter to stop.");
+            string line;
+            while (!string.IsNullOrWhiteSpace(line = Console.ReadLine()))
+            {
+                Console.WriteLine(server.SetOrderState(line));
+            }
             server.Stop();
         }
     }

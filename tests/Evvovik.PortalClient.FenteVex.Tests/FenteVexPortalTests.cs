@@ -45,7 +45,7 @@ namespace Evvovik.PortalClient.FenteVex.Tests
             listener.Stop();
 
             server = new DentalPortalServer();
-            server.AddAccount("dentist", "secret", "Dr. Good").ExternalCredentials.Add("FenteVex");
+            server.AddAccount("dentist", "secret", "Dr. Good").ExternalCredentials.UnionWith(new[] { "FenteVex", "Align" });
             server.AddAccount("unlicensed", "secret", "Dr. Unlicensed").LicenceState = UserLoginResultCode.InvalidLicense;
             server.AddAccount("nopartner", "secret", "Dr. Nopartner");
             server.AddAccount("overview", "secret", "Dr. Overview").User.UserType = UserType.Dentist_V2;
@@ -149,6 +149,23 @@ namespace Evvovik.PortalClient.FenteVex.Tests
             Assert.That(result.Status, Is.EqualTo(UserLoginResultCode.Ok));
         }
 
+        /// <summary>
+        /// The VIPBoxOM login reads the server's answer as CheckValid / CredentialDoesNotExistForUser, the FenteVex one as Existing / NotExisting.
+        /// </summary>
+        [Test]
+        public async Task PartnerCheck_ReadsTheSameAnswerUnderBothReadersNames()
+        {
+            await loginAsync("dentist", "secret");
+            var client = ClientFactory.GetAuthenticationClient(runtimeData, messageHandler);
+
+            var held = await client.CheckExistingExternalCredentialsAsync(runtimeData.SessionId, runtimeData.User.Uid, "Align");
+            var missing = await client.CheckExistingExternalCredentialsAsync(runtimeData.SessionId, runtimeData.User.Uid, "Other");
+
+            Assert.That(held.Status, Is.EqualTo(CheckExistingExternalCredentialsResultCode.CheckValid).And.EqualTo(CheckExistingExternalCredentialsResultCode.Existing));
+            Assert.That(missing.Status, Is.EqualTo(CheckExistingExternalCredentialsResultCode.CredentialDoesNotExistForUser)
+                                          .And.EqualTo(CheckExistingExternalCredentialsResultCode.NotExisting));
+        }
+
         [Test]
         public async Task OrthoLabList_ReturnsThePartnersLabs()
         {
@@ -211,6 +228,25 @@ namespace Evvovik.PortalClient.FenteVex.Tests
 
             Assert.That(submitted.Status, Is.EqualTo(SubmitCartResultCode.Ok));
             Assert.That((await orders.GetOrdersAsync(new List<OrderState> { OrderState.AtServer }, null)).Select(item => item.Uid), Does.Contain(order.Uid));
+        }
+
+        /// <summary>
+        /// The overview's list after Back: an update given no states (no filter flag stands for Submitted) shows the states loaded last.
+        /// </summary>
+        [Test]
+        public async Task SubmittedOrderList_UpdatedWithoutStates_ShowsTheStatesLoadedLast()
+        {
+            await loginAsync("dentist", "secret");
+            var created = await orderData().CreateOrderAsync();
+            Assert.That(server.SetOrderState(created.OrderNumber + " submitted"), Is.EqualTo(created.OrderNumber + " Submitted"));
+            var list = new NavigationService.ViewModels.SubmittedOrderListViewModel(runtimeData, messageHandler,
+                new OrderData(new FenteVexOrderRepository(ClientFactory.GetCerecConnectOrderClient(runtimeData, messageHandler), messageHandler), runtimeData));
+
+            await list.LoadOrderListAsync(new List<OrderState> { OrderState.Submitted }, null);
+            Assert.That(list.Orders.Select(item => item.Uid), Does.Contain(created.OrderId));
+            await list.UpdateOrderListAsync(new List<OrderState>());
+
+            Assert.That(list.Orders.Select(item => item.Uid), Does.Contain(created.OrderId));
         }
 
         [Test]

@@ -71,6 +71,21 @@ namespace Evvovik.PortalClient.FenteVex.Tests
             return login.StateMachineActionRequested(StateMachineActionRequest.Login, null);
         }
 
+        /// <summary>
+        /// The host's step menu: each item the portal added, enabled or not.
+        /// </summary>
+        private static System.Collections.Generic.Dictionary<SiEPortalStepMenuItemFunction, bool> stepMenu(PortalManagerHub hub)
+        {
+            var items = new System.Collections.Generic.Dictionary<SiEPortalStepMenuItemFunction, bool>();
+            hub.StepMenuDeleted += items.Clear;
+            hub.StepMenuItemAdded += (function, text, enabled) => items[function] = enabled;
+            hub.StepMenuItemUpdated += (function, enabled) =>
+            {
+                if (items.ContainsKey(function)) items[function] = enabled;
+            };
+            return items;
+        }
+
         private static async Task until(Func<bool> condition)
         {
             for (var wait = 0; wait < 200 && !condition(); wait++)
@@ -81,23 +96,38 @@ namespace Evvovik.PortalClient.FenteVex.Tests
         }
 
         [Test, Platform(Exclude = "Mono", Reason = wpfOnly), Apartment(ApartmentState.STA)]
-        public void Ortho_LoginThenSubmit_ListsTheSubmittedOrder()
+        public void Ortho_SubmitEnabledOnceTheOrderIsComplete_ListsTheOrder_LogoutEndsThePortal()
         {
             runPortal(SiEPortalClientType.ORTHO, async (hub, view) =>
             {
+                var items = stepMenu(hub);
+                var closed = false;
+                hub.ClosePortalRequested += disconnect => closed = true;
+                const SiEPortalStepMenuItemFunction submit = SiEPortalStepMenuItemFunction.InvisalignCreateOrderSubmit;
                 await logInAsync(view, "dentist", "wrong");
                 Assert.That(view(), Is.InstanceOf<LoginView>());
 
                 await logInAsync(view, "dentist", "secret");
                 var orderData = shown<CerecConnectOrderDataViewModel>(view);
                 Assert.That(orderData.FavouriteLabList.Select(lab => lab.CompanyName), Is.EquivalentTo(new[] { "Lab A", "Lab B" }));
+                Assert.That(items, Does.ContainKey(submit).WithValue(false));
                 var order = orderData.CurrentOrder;
                 await until(() => order.OrderUploadInfo.UploadState == FileState.Uploaded);
-                await hub.DoStepMenuItemFunctionAsync(SiEPortalStepMenuItemFunction.InvisalignCreateOrderSubmit, null);
+                Assert.That(items[submit], Is.False);
+                orderData.SelectedGender = 'f';
+                await until(() => items[submit]);
+                orderData.SelectedGender = '\0';
+                await until(() => !items[submit]);
+                orderData.SelectedGender = 'f';
+                await until(() => items[submit]);
+                await hub.DoStepMenuItemFunctionAsync(submit, null);
 
                 Assert.That(server.Orders[order.Uid].State, Is.EqualTo(OrderState.AtServer));
-                var list = (SubmittedOrderListViewModel)shown<CerecConnectOrderListViewModel>(view).SubmittedOrderListViewModel;
-                Assert.That(list.Orders.Select(item => item.Uid), Does.Contain(order.Uid));
+                var list = shown<CerecConnectOrderListViewModel>(view);
+                Assert.That(((SubmittedOrderListViewModel)list.SubmittedOrderListViewModel).Orders.Select(item => item.Uid), Does.Contain(order.Uid));
+                list.LogoutCommand.Execute(null);
+                await until(() => closed);
+                Assert.That(view(), Is.Null);
             });
         }
 
@@ -116,9 +146,18 @@ namespace Evvovik.PortalClient.FenteVex.Tests
             });
         }
 
+        /// <summary>
+        /// An order that the lab's side has moved to Submitted (the stand-in's console) is listed, opened, listed again
+        /// after Back, edited and saved; Close on the list ends the portal.
+        /// </summary>
         [Test, Platform(Exclude = "Mono", Reason = wpfOnly), Apartment(ApartmentState.STA)]
-        public void Overview_DentistV2Login_ShowsTheOrderList()
+        public void Overview_DentistV2Login_OpensEditsAndSavesASubmittedOrder()
         {
+            var lab = server.PartnerLabs["FenteVex"][1];
+            var submitted = new Evvovik.DentalPortal.Server.WebService.SoapService.wsOrder
+                { Uid = Guid.NewGuid(), OrderNumber = "ORD-OVERVIEW", PatientName = "Patient", PatientGender = 'm', LabUid = lab.Uid, LabCompanyName = lab.CompanyName };
+            server.Orders[submitted.Uid] = submitted;
+            Assert.That(server.SetOrderState("ORD-OVERVIEW Submitted"), Is.EqualTo("ORD-OVERVIEW Submitted"));
             runPortal(SiEPortalClientType.CerecOverview, async (hub, view) =>
             {
                 var closed = false;
@@ -129,13 +168,27 @@ namespace Evvovik.PortalClient.FenteVex.Tests
 
                 await logInAsync(view, "overview", "secret");
                 var list = shown<CerecConnectOrderListViewModel>(view);
-                await list.StateMachineActionRequested(StateMachineActionRequest.ViewOrderSelected, new Order { PatientName = "Patient" });
-                Assert.That(view(), Is.InstanceOf<CheckOrderView>());
+                var orders = ((SubmittedOrderListViewModel)list.SubmittedOrderListViewModel).Orders;
+                var order = orders.Single(item => item.Uid == submitted.Uid);
+                ((SubmittedOrderListViewModel)list.SubmittedOrderListViewModel).ViewOrderCommand.Execute(order);
+                await until(() => view() is CheckOrderView);
                 await hub.DoStepMenuItemFunctionAsync(SiEPortalStepMenuItemFunction.Back, null);
                 Assert.That(view(), Is.InstanceOf<CerecConnectOrderListView>());
-                await list.StateMachineActionRequested(StateMachineActionRequest.CloseSelected, null);
+                Assert.That(orders.Select(item => item.Uid), Does.Contain(submitted.Uid));
 
-                Assert.That(closed, Is.True);
+                ((SubmittedOrderListViewModel)list.SubmittedOrderListViewModel).ViewOrderCommand.Execute(orders.Single(item => item.Uid == submitted.Uid));
+                await until(() => view() is CheckOrderView);
+                await hub.DoStepMenuItemFunctionAsync(SiEPortalStepMenuItemFunction.EditOrderData, null);
+                var orderData = shown<CerecConnectOrderDataViewModel>(view);
+                Assert.That(orderData.CurrentOrder.Uid, Is.EqualTo(submitted.Uid));
+                Assert.That(orderData.SelectedLab.Uid, Is.EqualTo(lab.Uid));
+                orderData.SelectedGender = 'f';
+                await hub.DoStepMenuItemFunctionAsync(SiEPortalStepMenuItemFunction.UpdateOrder, null);
+                Assert.That(server.Orders[submitted.Uid].PatientGender, Is.EqualTo('f'));
+                Assert.That(view(), Is.InstanceOf<CerecConnectOrderListView>());
+
+                list.ExitCommand.Execute(null);
+                await until(() => closed);
             });
         }
 
@@ -161,6 +214,30 @@ namespace Evvovik.PortalClient.FenteVex.Tests
 
                 Assert.That(closed, Is.True);
             });
+        }
+
+        /// <summary>
+        /// With the server's partner check on, VIPBoxOM lets in only an account that holds the credential its states manager names.
+        /// </summary>
+        [Test, Platform(Exclude = "Mono", Reason = wpfOnly), Apartment(ApartmentState.STA)]
+        public void VIPBoxOM_AccountWithoutThePartnerCredential_IsRefused()
+        {
+            server.Settings["FenteVex.CheckCredentials"] = "true";
+            try
+            {
+                runPortal(SiEPortalClientType.VIPBoxOM, async (hub, view) =>
+                {
+                    await logInAsync(view, "nopartner", "secret");
+                    Assert.That(view(), Is.InstanceOf<LoginView>());
+
+                    await logInAsync(view, "dentist", "secret");
+                    Assert.That(view(), Is.InstanceOf<OrthoOrderDataView>());
+                });
+            }
+            finally
+            {
+                server.Settings.Remove("FenteVex.CheckCredentials");
+            }
         }
     }
 }

@@ -1068,9 +1068,11 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
                     break;
                 case StateMachineActionRequest.CancelLogin:
                 case StateMachineActionRequest.Exit:
+                case StateMachineActionRequest.TransitionToMain:
                     await GoToStateExitAsync();
                     break;
                 case StateMachineActionRequest.Logout:
+                case StateMachineActionRequest.TransitionToLogin:
                     await logoutPortalAndClose();
                     break;
                 case StateMachineActionRequest.CancelAction:
@@ -1153,10 +1155,12 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
                     this.portalManagerHub.UpdateStepMenuItem(SiEPortalStepMenuItemFunction.CerecConnectOrderListNext, true, true, true, false, false, false, false);
                     break;
                 case StateMachineActionRequest.EnableOrderListControlsRequested:
+                case StateMachineActionRequest.ForceMoveToWaitingForConfirm:
                     this.portalManagerHub.UpdateStepMenuItem(SiEPortalStepMenuItemFunction.CerecConnectOrderListNext, true, null, null, null, null, null, true);
                     this.portalManagerHub.UpdateStepMenuItem(SiEPortalStepMenuItemFunction.InvisalignCreateOrderSubmit, true, null, null, null, null, null, true);
                     break;
                 case StateMachineActionRequest.DisableOrderListControlsRequested:
+                case StateMachineActionRequest.ForceMoveToIdle:
                     this.portalManagerHub.UpdateStepMenuItem(SiEPortalStepMenuItemFunction.CerecConnectOrderListNext, true, null, null, null, null, null, false);
                     this.portalManagerHub.UpdateStepMenuItem(SiEPortalStepMenuItemFunction.InvisalignCreateOrderSubmit, false, null, null, null, null, null, false);
                     break;

@@ -711,6 +711,28 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
         }
 
         /// <summary>
+        ///     Shows the order data of the order to edit, with the Back and UpdateOrder steps.
+        /// </summary>
+        /// <param name="sender">The sender.</param>
+        /// <param name="eventArgs">The event args; the parameter is the order.</param>
+        protected virtual async Task onEditOrderDataAsync(object sender, StateEventArgs eventArgs)
+        {
+            if (this.cerecConnectOrderDataViewModel == null)
+            {
+                this.cerecConnectOrderDataViewModel = (ICerecConnectOrderDataViewModel)this.getViewModel<ICerecConnectOrderDataViewModel>();
+            }
+            await this.cerecConnectOrderDataViewModel.SetOrderAsync(eventArgs.Parameter as Order);
+            var view = new CerecConnectOrderDataView { DataContext = this.cerecConnectOrderDataViewModel };
+            this.guiContainerClient.Children.Clear();
+            this.guiContainerClient.Children.Add(view);
+            this.portalManagerHub.DeleteStepMenu();
+            this.portalManagerHub.AddStepmenuItem(SiEPortalStepMenuItemFunction.Back, PortalClientResourceManager.GetResourceString(SiEStringResource.L_JiT_BtnBack),
+                PortalClientResourceManager.GetResourceImageBrush(SiEImageBrushResource.ImgJitBackButtonEnabled02), "0", true, false, false, false, true, string.Empty);
+            this.portalManagerHub.AddStepmenuItem(SiEPortalStepMenuItemFunction.UpdateOrder, PortalClientResourceManager.GetResourceString(SiEStringResource.L_JiT_BtnSave),
+                PortalClientResourceManager.GetResourceImageBrush(SiEImageBrushResource.StepMenuItemNext), "2", true, true, false, false, true, string.Empty);
+        }
+
+        /// <summary>
         ///     Called when on exit.
         /// </summary>
         /// <param name="sender">The sender.</param>
@@ -932,6 +954,7 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
                     }
 
                 case StateMachineActionRequest.LogoutPortalSelected:
+                case StateMachineActionRequest.TransitionToLogin:
                     {
                         await this.logoutPortalAndClose();
                         break;
@@ -945,6 +968,7 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
 
                 case StateMachineActionRequest.CancelLogin:
                 case StateMachineActionRequest.CloseSelected:
+                case StateMachineActionRequest.TransitionToMain:
                     {
                         await this.GoToStateExitAsync();
                         break;
@@ -1056,6 +1080,7 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
             this.Transitions.Add(new AsyncTransition(this.OrderListState, new StateEventArgs(StateMachineActionRequest.ShowWorkticketState), this.ViewWorkTicketState, this.onViewWorkTicketAsync));
             this.Transitions.Add(new AsyncTransition(this.CheckOrderState, new StateEventArgs(StateMachineActionRequest.OrderListState), this.OrderListState, this.onOrderListAsync));
             this.Transitions.Add(new AsyncTransition(this.CheckOrderState, new StateEventArgs(StateMachineActionRequest.ExitState), this.ExitState, this.onExitAsync));
+            this.Transitions.Add(new AsyncTransition(this.CheckOrderState, new StateEventArgs(StateMachineActionRequest.EditOrderDataState), this.EditOrderDataState, this.onEditOrderDataAsync));
             this.Transitions.Add(new AsyncTransition(this.EditOrderDataState, new StateEventArgs(StateMachineActionRequest.OrderListState), this.OrderListState, this.onOrderListAsync));
             this.Transitions.Add(new Transition(this.ViewWorkTicketState, new StateEventArgs(StateMachineActionRequest.OrderListState), this.OrderListState, this.onOrderListFromWorkticket));
 

@@ -357,7 +357,7 @@ namespace Evvovik.PortalClient.FenteVex.ViewModels
                 }
 
                 // Fallback, falls letztes Labor nicht mehr in Favouritenliste
-                if (result.LabList.Count > 0)
+                if (SelectedLab == null && result.LabList.Count > 0)
                 {
                     await SelectLabAsync(result.LabList.First());
                 }

@@ -22,7 +22,7 @@ namespace Evvovik.PortalClient.Domain
             ErrorFavoriteRecieverListRetrieval, ErrorHeader, ErrorRetrievingDataFromServer, Error_CouldNotSetSessionCulture, Error_LoginError,
             FileTransferFileNameFilter, FileTransferSelectDentalCaseFile, GetDentistError, Header_Default, InfoCredentialsIncorrect,
             InfoMissingDentalPortalNr, InfoPasswordMissing, InfoSessionIsInvalid, InfoUserNotActive, InfoUserNotExisting, InfoUsernameMissing,
-            InfoValidUser, InformationHeader, L_Information, L_JiT_BtnBack, L_JiT_BtnEdit, L_SysTray_Tip_Box_Message_Connect_Serv, LogonView,
+            InfoValidUser, InformationHeader, L_Information, L_JiT_BtnBack, L_JiT_BtnEdit, L_JiT_BtnSave, L_SysTray_Tip_Box_Message_Connect_Serv, LogonView,
             LogoutDescription, MacOSxDockShowOrder, MacOSxDockUploadFinished, MacOSxDockUploadProgressWithRemainingTime, MenuEnterPatientData,
             MenuOrders, MessageBoxCloseDataMessage, MessageBoxCloseMessageText, MessageBox_ClientException_Company,
             MessageBox_ClientException_ExceptionLabs, MessageBox_ClientException_GetLabsProducts, MessageBox_ClientException_Header,

@@ -239,13 +239,15 @@ namespace Evvovik.PortalClient.NavigationService.ViewModels
     }
 
     /// <summary>
-    /// The orders of the user in the given states.
+    /// The orders of the user in the given states; ViewOrderCommand opens one (ViewOrderSelected).
     /// </summary>
     [Export(typeof(ISubmittedOrderListViewModel))]
     public class SubmittedOrderListViewModel : ViewModelBase, ISubmittedOrderListViewModel
     {
         private readonly IOrderData orderData;
         private string lastSearch;
+        private List<OrderState> lastStates = new List<OrderState>();
+        private ICommand viewOrderCommand;
 
         [ImportingConstructor]
         public SubmittedOrderListViewModel(IRuntimeData runtimeData, IMessageHandler messageHandler, IOrderData orderData) : base(runtimeData, messageHandler)
@@ -258,10 +260,14 @@ namespace Evvovik.PortalClient.NavigationService.ViewModels
         public Action OrdersLoadingAction { get; set; }
         public Action OrdersLoadingCompletedAction { get; set; }
 
+        public ICommand ViewOrderCommand => viewOrderCommand ?? (viewOrderCommand = new AsyncRelayCommand(
+                                                order => requestStateMachineActionAsync(StateMachineActionRequest.ViewOrderSelected, order), order => order is Order));
+
         public async Task<int> LoadOrderListAsync(List<OrderState> orderStates, string searchString)
         {
             OrdersLoadingAction?.Invoke();
             lastSearch = searchString;
+            lastStates = orderStates;
             Orders.Clear();
             try
             {
@@ -277,9 +283,12 @@ namespace Evvovik.PortalClient.NavigationService.ViewModels
             return Orders.Count;
         }
 
+        /// <summary>
+        /// Loads the list again; given no states, in the states it loaded last.
+        /// </summary>
         public Task UpdateOrderListAsync(List<OrderState> orderStates)
         {
-            return LoadOrderListAsync(orderStates, lastSearch);
+            return LoadOrderListAsync(orderStates.Count > 0 ? orderStates : lastStates, lastSearch);
         }
 
         public void HighlightSubmittedOrders(List<Order> submittedOrders)

@@ -10,10 +10,12 @@ namespace Evvovik.PortalClient.Domain.Model.Enum
         NotExistingExternalPartnerCredentials, SecurityDongleChallengeResponseOrEntryOfNewPasswordRequired, LoginNok, SessionInvalid, Unspecified
     }
 
+    // One answer, two names: the FenteVex repository reads Existing / NotExisting, the partner check at login CheckValid / CredentialDoesNotExistForUser.
     public enum CheckExistingExternalCredentialsResultCode
     {
         Unknown, UnknownError, Existing, NotExisting, InvalidSessionId,
-        CheckValid, CredentialDoesNotExistForUser, WrongCredentialsForUser, UserDoesNotExistInDatabase, DatabaseAccessError
+        WrongCredentialsForUser, UserDoesNotExistInDatabase, DatabaseAccessError,
+        CheckValid = Existing, CredentialDoesNotExistForUser = NotExisting
     }
 
     public enum GetFavoriteLabsResultCode { Unknown, Successful, Failed, InvalidSession, InsufficientPermission, UnknownError }

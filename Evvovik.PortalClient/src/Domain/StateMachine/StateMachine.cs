@@ -12,7 +12,7 @@ namespace Evvovik.PortalClient.Domain.StateMachine
     public enum StateMachineActionRequest
     {
         Init, Login, LoginOk, CancelLogin, ShowLoginOnly, Logout, LogoutSelected, LogoutPortalSelected, Exit, CancelAction,
-        LoginState, OrderListState, CheckOrderState, ShowWorkticketState, ExitState,
+        LoginState, OrderListState, CheckOrderState, EditOrderDataState, ShowWorkticketState, ExitState,
         TransitionToLogin, TransitionToMain, BringPortalToFront, MinimizePortalRequested, ClosePortalRequested, CloseSelected,
         ForceMoveToIdle, ForceMoveToWaitingForConfirm, PortalOrderEditSubmitted, PortalOrderEditCancel,
         SubmitCartRequest, OpenOrderInChat, ViewOrderSelected, ShowWorkticketRequested, ShowOrderlistRequested, PickUpOrder, ReadOnlyPreviewSetSelected,
