@@ -168,15 +168,15 @@ namespace Evvovik.PortalClient.FenteVex.Tests
 
                 await logInAsync(view, "overview", "secret");
                 var list = shown<CerecConnectOrderListViewModel>(view);
-                var orders = ((SubmittedOrderListViewModel)list.SubmittedOrderListViewModel).Orders;
-                var order = orders.Single(item => item.Uid == submitted.Uid);
-                ((SubmittedOrderListViewModel)list.SubmittedOrderListViewModel).ViewOrderCommand.Execute(order);
+                var submittedList = (SubmittedOrderListViewModel)list.SubmittedOrderListViewModel;
+                var orders = submittedList.Orders;
+                submittedList.ViewOrderCommand.Execute(orders.Single(item => item.Uid == submitted.Uid));
                 await until(() => view() is CheckOrderView);
                 await hub.DoStepMenuItemFunctionAsync(SiEPortalStepMenuItemFunction.Back, null);
                 Assert.That(view(), Is.InstanceOf<CerecConnectOrderListView>());
                 Assert.That(orders.Select(item => item.Uid), Does.Contain(submitted.Uid));
 
-                ((SubmittedOrderListViewModel)list.SubmittedOrderListViewModel).ViewOrderCommand.Execute(orders.Single(item => item.Uid == submitted.Uid));
+                submittedList.ViewOrderCommand.Execute(orders.Single(item => item.Uid == submitted.Uid));
                 await until(() => view() is CheckOrderView);
                 await hub.DoStepMenuItemFunctionAsync(SiEPortalStepMenuItemFunction.EditOrderData, null);
                 var orderData = shown<CerecConnectOrderDataViewModel>(view);
