@@ -21,7 +21,18 @@ namespace Evvovik.ConnectCenter.AutoUpdate.NotificationController
 
             var jsonPayload = CreateJsonPayload(startedAsNovaPlugin);
 
-            notificationController.NovaApplicationStarted(applicationName, applicationVersion, applicationBaseDirectory, culture, jsonPayload);
+            try
+            {
+                notificationController.NovaApplicationStarted(applicationName, applicationVersion, applicationBaseDirectory, culture, jsonPayload);
+                ((ICommunicationObject)notificationController).Close();
+                channelFactory.Close();
+            }
+            catch
+            {
+                ((ICommunicationObject)notificationController).Abort();
+                channelFactory.Abort();
+                throw;
+            }
         }
 
         internal string CreateJsonPayload(bool startedAsNovaPlugin)
