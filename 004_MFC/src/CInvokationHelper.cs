@@ -84,7 +84,8 @@ class CInvokationHelper {
         argTypes = null;
 
         // With arguments, the overload is chosen by their runtime types, so passing an int finds a
-        // method taking Int32 but not one taking long.
+        // method taking Int32 but not one taking long. A null argument has no runtime type; it fits
+        // any parameter that takes null.
         if ((args != null) && (args.Length > 0))
 		{
 			// determine the parameter types
@@ -93,7 +94,7 @@ class CInvokationHelper {
             argArr = args;
             foreach(var arg in args)
             {
-                argTypes[idx] = arg.GetType();
+                argTypes[idx] = (arg != null) ? arg.GetType() : null;
                 idx++;
             }
 		}
@@ -102,6 +103,13 @@ class CInvokationHelper {
         if (argTypes == null)
         {
             methode = ctrl.GetType().GetMethod(method);
+        }
+        else if (Array.IndexOf(argTypes, null) >= 0)
+        {
+            methode = Array.Find(ctrl.GetType().GetMethods(), m => (m.Name == method) && (m.GetParameters().Length == argTypes.Length)
+                && Array.TrueForAll(m.GetParameters(), p => (argTypes[p.Position] == null)
+                    ? (!p.ParameterType.IsValueType || (Nullable.GetUnderlyingType(p.ParameterType) != null))
+                    : p.ParameterType.IsAssignableFrom(argTypes[p.Position])));
         }
         else
         {
