@@ -364,7 +364,7 @@ namespace Brarario.AppSetup.viewmodels
 			string bundleName = this.appBAModel.BundleDisplayName;
 
 			this.LabelText            = global::Brarario.AppSetup.resources.AppBA.RESULT_LABELTEXT;
-			this.StepText             = global::Brarario.AppSetup.resources.AppBA.RESULT_STEPTEXT;
+			this.StepText             = (this.appBAModel.ResultCode == 0 && this.appBAModel.IsRestartNeeded) ? global::Brarario.AppSetup.resources.AppBA.RESULT_RESTART_STEPTEXT : global::Brarario.AppSetup.resources.AppBA.RESULT_STEPTEXT;
 			this.InstallSuccessText   = string.Format(global::Brarario.AppSetup.resources.AppBA.RESULT_INSTALLSUCCESSTEXT, bundleName);
 			this.StartAppCheckBoxText = global::Brarario.AppSetup.resources.AppBA.RESULT_STARTAPP_CHECKBOXTEXT;
 			this.InstallFailedText    = string.Format(global::Brarario.AppSetup.resources.AppBA.RESULT_INSTALLFAILEDTEXT, this.appBAModel.ResultCode);
