@@ -36,6 +36,7 @@ namespace TelraRo.Plugin.ConnectCenterAutoUpdate
             {
                 dispatcher.Invoke(() => _guiApp.Shutdown());
             }
+            IsStarted = false;
         }
 
         public bool IsStarted { get; private set; }
