@@ -66,6 +66,7 @@ internal class IniFile
     /// <returns>if the file has been succesfully read</returns>
     public bool Read()
     {
+        StreamReader inputFile = null;
         try
         {
             FileInfo fileInfo = new FileInfo(FileName);
@@ -73,7 +74,7 @@ internal class IniFile
             if (fileInfo.Exists == false)
                 return false;
 
-            StreamReader inputFile = fileInfo.OpenText();
+            inputFile = fileInfo.OpenText();
 
             string CurrentCategory = "";
             List<Pair<string, string>> CurrentPairs = new List<Pair<string, string>>();
@@ -127,6 +128,8 @@ internal class IniFile
         }
         catch (Exception ex)
         {
+            if (inputFile != null)
+                inputFile.Close();
             MessageBox.Show(ex.Message.ToString());
             return false;
         }
