@@ -452,7 +452,7 @@ namespace TorsaZo
             {
                 SiCMessageBoxButton button = (SiCMessageBoxButton)sender;
                 Data.eResult = button.Result;
-                CanCloseESC = true; // Don't let the user make another ESC result after closing
+                CanCloseESC = false; // Don't let the user make another ESC result after closing
                 RaiseEvent(new RoutedEventArgs(ResultEvent, this));
             }
         }
