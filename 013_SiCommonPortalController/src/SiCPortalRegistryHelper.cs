@@ -177,8 +177,13 @@ namespace SiCommonPortalController
 					result = CreateKey(bk, pathName, writeAccess);
 				}
 
-				// Intermediate keys opened in this loop are not closed; only the final key is
-				// returned to the caller, who closes it.
+				// Intermediate keys opened in this loop are closed once the next segment is tried;
+				// only the final key is returned to the caller, who closes it.
+				if (bk != baseKey)
+				{
+					bk.Close();
+				}
+
 				if (result == null)
 				{
 					// Key may not exists
