@@ -73,6 +73,8 @@ namespace FenraNo.Animation
             {
                 newAnimatable.IsOpenChanged += OnAnyIsOpenChanged;
                 _animatableDic[args.Property] = newAnimatable;
+                newAnimatable.ShouldOpen = _shouldOpen;
+                OnAnyIsOpenChanged(newAnimatable, System.EventArgs.Empty);
             }
         }
 
