@@ -116,13 +116,13 @@ namespace FenraNo.Arc
 
                         double scale = (inlineRadiusX != 0) ? inlineRadiusY / inlineRadiusX : 1.0;
 
-                        inlineStart.Y = inlineStart.Y * scale;
-                        inlineEnd.Y = inlineEnd.Y * scale;
+                        inlineStart.Y = centerPoint.Y + (inlineStart.Y - centerPoint.Y) * scale;
+                        inlineEnd.Y = centerPoint.Y + (inlineEnd.Y - centerPoint.Y) * scale;
 
                         scale = (outlineRadiusX != 0) ? outlineRadiusY / outlineRadiusX : 1.0;
 
-                        outlineStart.Y = outlineStart.Y * scale;
-                        outlineEnd.Y = outlineEnd.Y * scale;
+                        outlineStart.Y = centerPoint.Y + (outlineStart.Y - centerPoint.Y) * scale;
+                        outlineEnd.Y = centerPoint.Y + (outlineEnd.Y - centerPoint.Y) * scale;
 
                         if (!useInline)
                             inlineStart = centerPoint;
