@@ -289,7 +289,7 @@ namespace FenraNo.Arc
                 UIElement uie = uieCol[i];
                 if (uie != null && uie.Visibility != Visibility.Collapsed)
                 {
-                    if (GetArcPosition(uie) != SiEArcPosition.Ignore)
+                    if (SiCArcPanel.GetArcPositionInternal(this, uie) != SiEArcPosition.Ignore)
                     {
                         double childSweepAngle = GetDesiredSweepAngleInternal(uie, _sweepAuto);
                         if (!SiCArcGeometry.IsNaN(childSweepAngle))
@@ -437,7 +437,8 @@ namespace FenraNo.Arc
                 {
 
                     UIElement uie = uieCol[i];
-                    if (uie != null)
+                    if (uie != null && uie.Visibility != Visibility.Collapsed
+                        && SiCArcPanel.GetArcPositionInternal(this, uie) != SiEArcPosition.Ignore)
                     {
                         sweepAngle += GetDesiredSweepAngleInternal(uie, true);
                         if (double.IsNaN(sweepAngle))
