@@ -93,9 +93,9 @@ namespace FenraNo.Arc
             {
                 SiSArcSegment rhs = (SiSArcSegment)obj;
 
-                if (this._startAngle != rhs._startAngle)
+                if (!this._startAngle.Equals(rhs._startAngle))
                     return false;
-                if (this._sweepAngle != rhs._sweepAngle)
+                if (!this._sweepAngle.Equals(rhs._sweepAngle))
                     return false;
                 if (this._inlineSize != rhs._inlineSize)
                     return false;
