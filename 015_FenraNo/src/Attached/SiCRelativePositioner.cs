@@ -49,6 +49,25 @@ namespace FenraNo.Attached
       var element = sender as FrameworkElement;
       if (element != null)
       {
+        if (args.OldValue != null)
+        {
+          var oldGroup = GetGroup(args.OldValue, false);
+          if (oldGroup != null)
+          {
+            if (oldGroup.RootElement == element)
+            {
+              oldGroup.RootElement = null;
+            }
+            if (oldGroup.TargetElement == element)
+            {
+              oldGroup.TargetElement = null;
+              if (oldGroup.RootElement != null)
+              {
+                SetIsPositionAvailable(oldGroup.RootElement, false);
+              }
+            }
+          }
+        }
         if (args.NewValue != null)
         {
           // Add SiCRelativePositioner to group
@@ -410,6 +429,8 @@ namespace FenraNo.Attached
       {
         var group = GetGroup(groupId, true);
         group.RootElement = element;
+        element.LayoutUpdated -= OnElementLayoutUpdated;
+        element.LayoutUpdated += OnElementLayoutUpdated;
       }
       else
       {
@@ -442,6 +463,8 @@ namespace FenraNo.Attached
       if (isTarget)
       {
         group.TargetElement = element;
+        element.LayoutUpdated -= OnElementLayoutUpdated;
+        element.LayoutUpdated += OnElementLayoutUpdated;
         UpdatePosition(group);
       }
       else
@@ -473,7 +496,16 @@ namespace FenraNo.Attached
       var targetElement = group.TargetElement;
       if (rootElement != null && targetElement != null)
       {
-        var relativeTargetPoint = targetElement.TranslatePoint(new Point(0, 0), rootElement);
+        Point relativeTargetPoint;
+        try
+        {
+          relativeTargetPoint = targetElement.TranslatePoint(new Point(0, 0), rootElement);
+        }
+        catch (InvalidOperationException)
+        {
+          SetIsPositionAvailable(rootElement, false);
+          return;
+        }
 
         var horizontalOffset = GetHorizontalOffset(rootElement);
         var verticalOffset = GetVerticalOffset(rootElement);
@@ -502,6 +534,17 @@ namespace FenraNo.Attached
 
         SetPosition(rootElement, new Point(absolutePointX, absolutePointY));
         SetIsPositionAvailable(rootElement, true);
+      }
+    }
+
+    private static void OnElementLayoutUpdated(object sender, EventArgs e)
+    {
+      foreach (var group in _groups.Values.ToList())
+      {
+        if (group != null)
+        {
+          UpdatePosition(group);
+        }
       }
     }
     #endregion Generic methods
