@@ -205,7 +205,14 @@ namespace FenraNo.Attached
     {
       if (!observer.IsAncestorOf(element))
       {
-        SetViewPositionObserver(element, null);
+        if (element.IsLoaded)
+        {
+          SetViewPositionObserver(element, null);
+        }
+        else
+        {
+          SetIsWithinViewBounds(element, false);
+        }
         return;
       }
 
@@ -214,7 +221,7 @@ namespace FenraNo.Attached
         .TransformBounds(new Rect(0, 0, element.ActualWidth, element.ActualHeight));
       Rect controlRect = new Rect(0, 0, observer.ActualWidth, observer.ActualHeight);
 
-      SetIsWithinViewBounds(element, controlRect.Contains(elementRect.TopLeft) || controlRect.Contains(elementRect.BottomRight));
+      SetIsWithinViewBounds(element, controlRect.IntersectsWith(elementRect));
     }
 
     #endregion Generic Methods
