@@ -81,6 +81,19 @@ namespace FenraNo.Attached
 		private static void confirmKeyTextBox_Unloaded(object sender, RoutedEventArgs e)
 		{
 			UnregisterConfirmKeyEvents((sender as TextBox)!);
+			((TextBox)sender).Loaded -= confirmKeyTextBox_Loaded;
+			((TextBox)sender).Loaded += confirmKeyTextBox_Loaded;
+		}
+
+		private static void confirmKeyTextBox_Loaded(object sender, RoutedEventArgs e)
+		{
+			var confirmKeyTextBox = (TextBox)sender;
+			confirmKeyTextBox.Loaded -= confirmKeyTextBox_Loaded;
+			UnregisterConfirmKeyEvents(confirmKeyTextBox);
+			if (GetUpdatesBindingSourceOnKeys(confirmKeyTextBox) != SiEConfirmKeys.None)
+			{
+				RegisterConfirmKeyEvents(confirmKeyTextBox);
+			}
 		}
 
 		private static void confirmKeyTextBox_PreviewKeyUp(object sender, KeyEventArgs e)
@@ -185,6 +198,19 @@ namespace FenraNo.Attached
 		private static void UpdateValueOnLostFocus_Unloaded(object sender, RoutedEventArgs e)
 		{
 			UnregisterLostFocusEvents(sender as TextBox);
+			((TextBox)sender).Loaded -= UpdateValueOnLostFocus_Loaded;
+			((TextBox)sender).Loaded += UpdateValueOnLostFocus_Loaded;
+		}
+
+		private static void UpdateValueOnLostFocus_Loaded(object sender, RoutedEventArgs e)
+		{
+			var lostFocusTextBox = (TextBox)sender;
+			lostFocusTextBox.Loaded -= UpdateValueOnLostFocus_Loaded;
+			UnregisterLostFocusEvents(lostFocusTextBox);
+			if (GetUpdateOnLostFocus(lostFocusTextBox))
+			{
+				RegisterLostFocusEvents(lostFocusTextBox);
+			}
 		}
 
 		private static void UpdateValueOnLostFocus_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
@@ -267,6 +293,19 @@ namespace FenraNo.Attached
 		private static void selectAllTextBox_Unloaded(object sender, RoutedEventArgs e)
 		{
 			UnregisterSelectAllEvents(sender as TextBox);
+			((TextBox)sender).Loaded -= selectAllTextBox_Loaded;
+			((TextBox)sender).Loaded += selectAllTextBox_Loaded;
+		}
+
+		private static void selectAllTextBox_Loaded(object sender, RoutedEventArgs e)
+		{
+			var selectAllTextBox = (TextBox)sender;
+			selectAllTextBox.Loaded -= selectAllTextBox_Loaded;
+			UnregisterSelectAllEvents(selectAllTextBox);
+			if (GetSelectsAllOnFocus(selectAllTextBox))
+			{
+				RegisterSelectAllEvents(selectAllTextBox);
+			}
 		}
 
 		private static void selectAllTextBox_GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
@@ -406,6 +445,19 @@ namespace FenraNo.Attached
 		private static void ResetValueOnLostFocus_Unloaded(object sender, RoutedEventArgs e)
 		{
 			UnregisterLostFocusForResetEvents(sender as TextBox);
+			((TextBox)sender).Loaded -= ResetValueOnLostFocus_Loaded;
+			((TextBox)sender).Loaded += ResetValueOnLostFocus_Loaded;
+		}
+
+		private static void ResetValueOnLostFocus_Loaded(object sender, RoutedEventArgs e)
+		{
+			var lostFocusTextBox = (TextBox)sender;
+			lostFocusTextBox.Loaded -= ResetValueOnLostFocus_Loaded;
+			UnregisterLostFocusForResetEvents(lostFocusTextBox);
+			if (GetResetTextAfterLostFocus(lostFocusTextBox))
+			{
+				RegisterLostFocusForResetEvents(lostFocusTextBox);
+			}
 		}
 
 		private static void ResetValueOnLostFocus_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
