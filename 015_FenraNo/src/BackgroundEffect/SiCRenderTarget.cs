@@ -490,6 +490,11 @@ namespace FenraNo.BackgroundEffect
 		{
 			base.OnVisualParentChanged(oldParent);
 
+			// Losing the parent releases the source's layout handlers and brush reference, and
+			// gaining one attaches them again.
+			Visual currentVisual = Visual;
+			OnVisualChanged(currentVisual, VisualParent == null ? null : currentVisual);
+
 			// The static list holds every target that currently has a visual parent. Losing the
 			// parent removes the target, gaining one adds it once, and each real change raises
 			// RenderTargetsChanged. The list keeps the order of attachment, which "#first",
