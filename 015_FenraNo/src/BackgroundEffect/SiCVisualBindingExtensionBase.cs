@@ -207,6 +207,11 @@ namespace FenraNo.BackgroundEffect
 
             this.TargetProperty = prop;
             this.TargetObject = target;
+            if (target is FrameworkElement targetElement)
+            {
+                targetElement.Loaded += this.TargetElement_Loaded;
+                targetElement.Unloaded += this.TargetElement_Unloaded;
+            }
             if (this.UpdateVisualBinding())
             {
                 return true;
@@ -250,6 +255,21 @@ namespace FenraNo.BackgroundEffect
         private void SiCRenderTarget_RenderTargetsChanged(object sender, System.EventArgs e)
         {
             _ = this.UpdateVisualBinding();
+        }
+
+        private void TargetElement_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (this.bindingSource == EVisualBindingSource.RenderTarget)
+            {
+                SiCRenderTarget.RenderTargetsChanged -= this.SiCRenderTarget_RenderTargetsChanged;
+                SiCRenderTarget.RenderTargetsChanged += this.SiCRenderTarget_RenderTargetsChanged;
+                _ = this.UpdateVisualBinding();
+            }
+        }
+
+        private void TargetElement_Unloaded(object sender, RoutedEventArgs e)
+        {
+            SiCRenderTarget.RenderTargetsChanged -= this.SiCRenderTarget_RenderTargetsChanged;
         }
 
         protected abstract T ProccessVisual(Visual visual);
