@@ -36,7 +36,8 @@ namespace FenraNo.BackgroundEffect
                 result = new VisualBrush(visual);
                 if (visual is FrameworkElement fe)
                 {
-                    this.SetViewRect(fe);
+                    result.ViewportUnits = BrushMappingMode.Absolute;
+                    result.Viewport = new Rect(fe.RenderSize);
                     fe.SizeChanged += this.fe_SizeChanged;
                 }
             }
