@@ -85,7 +85,7 @@ namespace FenraNo.Base
                     if (typeof(SiIDataMerger).IsAssignableFrom(valueType))
                     {
                         var dataMerger = (SiIDataMerger)Activator.CreateInstance(valueType);
-                        dataMerger.Initialize(valueType);
+                        dataMerger.Initialize(fieldType);
                         return dataMerger.Data;
                     }
                 }
@@ -272,9 +272,10 @@ namespace FenraNo.Base
                     object dataMergerValue;
                     if (innerDictionary.TryGetValue(DataMergerKey, out dataMergerValue))
                     {
-                        ((SiIDataMerger)dataMergerValue).Update(value);
+                        if (value != null)
+                            ((SiIDataMerger)dataMergerValue).Update(value);
                     }
-                    else
+                    else if (value != null)
                     {
                         Update(value, innerDictionary);
                     }
@@ -283,7 +284,8 @@ namespace FenraNo.Base
                 {
                     if (oldValue is SiIDataMerger)
                     {
-                        ((SiIDataMerger)oldValue).Update(value);
+                        if (value != null)
+                            ((SiIDataMerger)oldValue).Update(value);
                     }
                     else
                     {
@@ -423,7 +425,7 @@ namespace FenraNo.Base
                 if (!String.IsNullOrEmpty(newName))
                 {
                     var flag = Convert.ToUInt64(Enum.Parse(tp, name));
-                    dic[newName] = ((val & flag) == val);
+                    dic[newName] = flag == 0 ? val == 0 : (val & flag) == flag;
                 }
             }
         }
