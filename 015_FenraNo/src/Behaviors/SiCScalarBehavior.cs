@@ -211,7 +211,7 @@ namespace FenraNo.Behaviors
             {
                 int factorIndex = (int)args.NewValue;
                 behavior.factorProperty = null;
-                behavior.SetFactorInternal((double)behavior.GetValue(behavior.FactorProperty));
+                behavior.SetFactorInternal((double)((DependencyObject)behavior.AssociatedObject ?? behavior).GetValue(behavior.FactorProperty));
             }
         }
 
