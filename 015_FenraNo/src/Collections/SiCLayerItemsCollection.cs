@@ -22,6 +22,15 @@ namespace FenraNo.Collections
             this.layerSource = layerSource;
         }
 
+        protected override void ClearItems()
+        {
+            foreach (var oldItem in this)
+            {
+                this.layerSource.RemoveLogicalChild(oldItem);
+            }
+            base.ClearItems();
+        }
+
         protected override void OnCollectionChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             NotifyCollectionChangedAction action = e.Action;
