@@ -136,7 +136,16 @@ namespace FenraNo.Collections
         private void items_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             // For Replace both lists are present, so the new items are hooked before the old ones
-            // are unhooked. For Reset both are null and nothing happens.
+            // are unhooked. For Reset both are null, so the flat cache is dropped and an anchor
+            // that left the tree is cleared.
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                _cachedFlatItems = null;
+                if (_activeItem != null && !GetFlatItems().Contains(_activeItem))
+                {
+                    _activeItem = null;
+                }
+            }
             HandleItemsAdded(e.NewItems);
             HandleItemsRemoved(e.OldItems);
         }
