@@ -155,7 +155,7 @@ namespace FenraNo.Collections
 						}
 						else
 						{
-							OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, oldItems, newItems, CountTo(e.NewStartingIndex)));
+							OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, newItems, oldItems, CountTo(e.NewStartingIndex)));
 						}
 					}
 					break;
@@ -171,15 +171,7 @@ namespace FenraNo.Collections
 					_notifyLists.Clear();
 					foreach (TChildList childList in _lists)
 					{
-						foreach (Object item in GetList(childList))
-						{
-							INotifyCollectionChanged notifyCollectionChanged = item as INotifyCollectionChanged;
-							if (notifyCollectionChanged != null && !_notifyLists.Contains(notifyCollectionChanged))
-							{
-								notifyCollectionChanged.CollectionChanged += new NotifyCollectionChangedEventHandler(OnItemsCollectionChanged);
-								_notifyLists.Add(notifyCollectionChanged);
-							}
-						}
+						ConnectItemsList(GetList(childList));
 					}
 					// Raised unconditionally, since old and new contents are not compared after a
 					// reset.
@@ -203,7 +195,7 @@ namespace FenraNo.Collections
 						oldIndex = CountTo(e.OldStartingIndex);
 						if (e.NewStartingIndex >= 0 && e.NewStartingIndex < e.OldStartingIndex)
 						{
-							oldIndex -= GetList(_lists[e.NewStartingIndex + 1]).Count;
+							oldIndex += GetList(_lists[e.OldStartingIndex]).Count - GetList(_lists[e.NewStartingIndex]).Count;
 						}
 					}
 					int nListCount = GetList(_lists[e.NewStartingIndex]).Count;
@@ -231,7 +223,8 @@ namespace FenraNo.Collections
 
 		/// <summary>
 		/// Copies the items of each given child, in order, into one array sized beforehand by
-		/// CountOf, and subscribes each child's item list on the way. A null argument gives a null
+		/// CountOf, subscribing each new child's item list and releasing each removed one that is no
+		/// longer a current child on the way. A null argument gives a null
 		/// array. For example, children holding 2 and 1 items yield a 3-element array.
 		/// </summary>
 		private void ChangeCollection(IList oldLists, IList newLists, out IList oldItems, out IList newItems)
@@ -244,7 +237,7 @@ namespace FenraNo.Collections
 				foreach (object childListObj in oldLists)
 				{
 					IList childList = GetList(childListObj);
-					ConnectItemsList(childList);
+					DisconnectItemsList(childList);
 					foreach (object item in childList)
 					{
 						lstOldItems[indexDest++] = item;
@@ -316,6 +309,19 @@ namespace FenraNo.Collections
 		}
 
 		/// <summary>
+		/// Unsubscribes an observable list that is no longer a current child.
+		/// </summary>
+		private void DisconnectItemsList(IList list)
+		{
+			INotifyCollectionChanged notifyCollectionChanged = list as INotifyCollectionChanged;
+			if (notifyCollectionChanged != null && _notifyLists.Contains(notifyCollectionChanged) && IndexOfChildList(list) < 0)
+			{
+				notifyCollectionChanged.CollectionChanged -= new NotifyCollectionChangedEventHandler(OnItemsCollectionChanged);
+				_notifyLists.Remove(notifyCollectionChanged);
+			}
+		}
+
+		/// <summary>
 		/// Subscribes an observable list only once. A null or non-observable list is ignored.
 		/// </summary>
 		private void ConnectItemsList(IList list)
@@ -381,7 +387,7 @@ namespace FenraNo.Collections
 		
 					OnCollectionChanged(new NotifyCollectionChangedEventArgs(
 						NotifyCollectionChangedAction.Replace,
-						e.OldItems, e.NewItems, ExpandIndex(sender, e.NewStartingIndex)));
+						e.NewItems, e.OldItems, ExpandIndex(sender, e.NewStartingIndex)));
 					break;
 				}
 				case NotifyCollectionChangedAction.Reset:
