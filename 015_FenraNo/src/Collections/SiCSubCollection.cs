@@ -92,6 +92,13 @@ namespace FenraNo.Collections
                     return;
                 if (this.wrappedCollection != null)
                 {
+                    if (this.mustUpdate && this.oldItems != null)
+                    {
+                        for (int i = this.oldItems.Length - 1; i >= 0; i--)
+                        {
+                            this.wrappedCollection.Remove(this.oldItems[i]);
+                        }
+                    }
                     for (int i = this.Count - 1; i >= 0; i--)
                     {
                         this.wrappedCollection.Remove(this[i]);
