@@ -6,7 +6,9 @@
  */
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
+using System.Windows;
 using System.Windows.Data;
 
 namespace FenraNo.Collections
@@ -64,9 +66,10 @@ namespace FenraNo.Collections
             this._oldCurrentPosition = -1;
 
 
-            // Only the view that exists when the constructor runs is subscribed here.
+            // The view that exists when the constructor runs is subscribed here; later views are subscribed in OnPropertyChanged.
             if (this.View != null)
             {
+                this.View.CurrentChanged -= View_CurrentChanged;
                 this.View.CurrentChanged += View_CurrentChanged;
             }
         }
@@ -103,7 +106,31 @@ namespace FenraNo.Collections
             if (newSource != null &&
                 !(newSource is IEnumerable<TCurrentType>))
             {
+                base.Source = oldSource;
                 throw new ArgumentException(TypeViolatingMessage, PropSource);
+            }
+
+            this._source = (IEnumerable<TCurrentType>)newSource;
+        }
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+
+            if (e.Property == ViewProperty)
+            {
+                var oldView = e.OldValue as ICollectionView;
+                if (oldView != null)
+                {
+                    oldView.CurrentChanged -= View_CurrentChanged;
+                }
+
+                var newView = e.NewValue as ICollectionView;
+                if (newView != null)
+                {
+                    newView.CurrentChanged -= View_CurrentChanged;
+                    newView.CurrentChanged += View_CurrentChanged;
+                }
             }
         }
 
@@ -138,7 +165,7 @@ namespace FenraNo.Collections
                 (this._oldCurrentItem as FenraNo.Base.SiISelectable).IsSelected = false;
             }
 
-            var currentItem = (TCurrentType)View.CurrentItem;
+            var currentItem = View.CurrentItem == null ? default(TCurrentType) : (TCurrentType)View.CurrentItem;
 
             if (currentItem is FenraNo.Base.SiISelectable)
             {
