@@ -120,6 +120,9 @@ namespace FenraNo.ContextFx
       if (removed)
       {
         node.ContextGroup = null;
+        node.SetIsSelected(false);
+        if (_wantedAsSelected == node)
+          _wantedAsSelected = null;
         if (node.Anchor != null)
         {
           node.Anchor.ContextNode = null;
