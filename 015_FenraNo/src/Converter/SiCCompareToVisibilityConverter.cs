@@ -35,12 +35,12 @@ namespace FenraNo.Converter
 
 			if(value != null)
 			{
-				Double.TryParse(value.ToString(), out valueDouble);
+				if(!Double.TryParse(value.ToString(), out valueDouble)) valueDouble = double.NaN;
 			}
 
 			if(parameter != null)
 			{
-				Double.TryParse(parameter.ToString(), out valueParameter);
+				if(!Double.TryParse(parameter.ToString(), out valueParameter)) valueParameter = double.NaN;
 			}
 
 			if(!double.IsNaN(valueDouble) && !double.IsNaN(valueParameter))
