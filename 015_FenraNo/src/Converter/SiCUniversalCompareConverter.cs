@@ -55,12 +55,12 @@ namespace FenraNo.Converter
 
 			if (value != null)
 			{
-				double.TryParse(value.ToString(), out doubleValue);
+				if (!double.TryParse(value.ToString(), out doubleValue)) doubleValue = double.NaN;
 			}
 
 			if (parameter != null)
 			{
-				double.TryParse(parameter.ToString(), out doubleParameter);
+				if (!double.TryParse(parameter.ToString(), out doubleParameter)) doubleParameter = double.NaN;
 			}
 
 			if (!double.IsNaN(doubleValue) && !double.IsNaN(doubleParameter))
@@ -78,6 +78,9 @@ namespace FenraNo.Converter
 						break;
 					case CompareMode.GreaterThanEqual:
 						result = (doubleValue >= doubleParameter);
+						break;
+					case CompareMode.NotEqual:
+						result = (doubleValue != doubleParameter);
 						break;
 					default:
 						break;
@@ -122,8 +125,8 @@ namespace FenraNo.Converter
 			double doubleValue = double.NaN;
 			double doubleParameter = double.NaN;
 
-			double.TryParse(values[0].ToString(), out doubleValue);
-			double.TryParse(values[1].ToString(), out doubleParameter);
+			if (values[0] == null || !double.TryParse(values[0].ToString(), out doubleValue)) doubleValue = double.NaN;
+			if (values[1] == null || !double.TryParse(values[1].ToString(), out doubleParameter)) doubleParameter = double.NaN;
 
 			if (!double.IsNaN(doubleValue) && !double.IsNaN(doubleParameter))
 			{
