@@ -76,6 +76,10 @@ namespace FenraNo.Converter
             {
                 result = (double)leftOperand + rightOperand;
             }
+            else if (IsNumber(leftOperand))
+            {
+                result = double.Parse(leftOperand.ToString()) + rightOperand;
+            }
 
             return result;
         }
@@ -111,6 +115,10 @@ namespace FenraNo.Converter
             else if (leftOperand is double)
             {
                 result = (double)leftOperand - rightOperand;
+            }
+            else if (IsNumber(leftOperand))
+            {
+                result = double.Parse(leftOperand.ToString()) - rightOperand;
             }
 
             return result;
@@ -148,6 +156,10 @@ namespace FenraNo.Converter
             {
                 result = (double)leftOperand * rightOperand;
             }
+            else if (IsNumber(leftOperand))
+            {
+                result = double.Parse(leftOperand.ToString()) * rightOperand;
+            }
 
             return result;
         }
@@ -183,6 +195,10 @@ namespace FenraNo.Converter
             else if (leftOperand is double)
             {
                 result = (double)leftOperand / rightOperand;
+            }
+            else if (IsNumber(leftOperand))
+            {
+                result = double.Parse(leftOperand.ToString()) / rightOperand;
             }
 
             return result;
@@ -321,7 +337,7 @@ namespace FenraNo.Converter
             }
             else if (IsNumber(value) && IsNumber(parameter))
             {
-                double rightOperand = Double.Parse(parameter.ToString());
+                double rightOperand = Double.Parse(System.Text.RegularExpressions.Regex.Replace(parameter.ToString(), @"[.,]", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator), NumberStyles.Number, CultureInfo.CurrentCulture as IFormatProvider);
 
                 switch (CurrentMathOperator)
                 {
