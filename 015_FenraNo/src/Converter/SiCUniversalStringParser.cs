@@ -14,6 +14,8 @@ namespace FenraNo.Converter
 
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
+			if (value == null)
+				return null;
 			string strVal = value.ToString();
 			if (targetType == typeof(string))
 				return strVal;
@@ -43,7 +45,7 @@ namespace FenraNo.Converter
 			{
 				return value;
 			}
-			return value.ToString();
+			return value?.ToString();
 		}
 		#endregion
 	}
