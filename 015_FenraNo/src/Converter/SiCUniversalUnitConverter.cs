@@ -86,7 +86,7 @@ namespace FenraNo.Converter
 								ending = " p.m.";
 							}
 
-							result = hours12Date.ToShortTimeString() + ending;
+							result = hours12Date.ToString("hh:mm") + ending;
 							break;
 						default:
 							break;
