@@ -108,6 +108,7 @@ namespace FenraNo.CustomControls.Shapes
             {
                 shape.ShapeGeometry = null;
                 shape.InvalidateMeasure();
+                shape.CoerceValue(Shape.MarginProperty);
             }
         }
 
@@ -152,6 +153,7 @@ namespace FenraNo.CustomControls.Shapes
             {
                 shape.ShapeGeometry = null;
                 shape.InvalidateMeasure();
+                shape.CoerceValue(Shape.MarginProperty);
             }
         }
 
@@ -173,6 +175,7 @@ namespace FenraNo.CustomControls.Shapes
             {
                 shape.ShapeGeometry = null;
                 shape.InvalidateMeasure();
+                shape.CoerceValue(Shape.MarginProperty);
             }
         }
 
@@ -319,6 +322,8 @@ namespace FenraNo.CustomControls.Shapes
 
             if (null != aShap)
             {
+                aShap.ShapeGeometry = null;
+                aShap.InvalidateMeasure();
                 aShap.CoerceValue(Shape.MarginProperty);
             }
         }
