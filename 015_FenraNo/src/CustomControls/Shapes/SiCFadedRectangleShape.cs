@@ -66,7 +66,11 @@ namespace FenraNo.CustomControls.Shapes
                 if (args.OldValue is GradientStopCollection oldCollection)
                     shape.UnRegisterFadedCollectionChanged(oldCollection);
                 if (args.NewValue is GradientStopCollection newCollection)
+                {
                     shape.RegisterFadedCollectionChanged(newCollection);
+                    shape.RefreshBackgroundLinearGradient();
+                    shape.InvalidateVisual();
+                }
             }
         }
 
@@ -117,6 +121,7 @@ namespace FenraNo.CustomControls.Shapes
         private void RefreshGradientOnFadeStopCollectionChanged(object sender, System.EventArgs e)
         {
             RefreshBackgroundLinearGradient();
+            InvalidateVisual();
         }
 
         private void RefreshBackgroundLinearGradient()
