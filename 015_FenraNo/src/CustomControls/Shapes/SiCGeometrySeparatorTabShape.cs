@@ -28,7 +28,7 @@ namespace FenraNo.CustomControls.Shapes
 
         private static void SelectedAreaGeometryPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
-            if (sender is SiCGeometrySeparatorTabShape shape && args.NewValue != null)
+            if (sender is SiCGeometrySeparatorTabShape shape)
             {
                 var geometry = (Geometry) args.NewValue;
                 shape.InvalidateArrange();
@@ -77,6 +77,11 @@ namespace FenraNo.CustomControls.Shapes
                 _internalWidenedGeometry.Transform = new TranslateTransform(
                     Math.Round(_internalWidenedGeometry.Bounds.X) - _internalWidenedGeometry.Bounds.X,
                     Math.Round(_internalWidenedGeometry.Bounds.Y) - _internalWidenedGeometry.Bounds.Y);
+            }
+            else
+            {
+                _internalGeometry = null;
+                _internalWidenedGeometry = null;
             }
             return base.ArrangeOverride(finalSize);
         }
