@@ -636,7 +636,7 @@ namespace FenraNo.CustomControls.Shapes
                                 {
                                     _cCenter = new Point(_element.ConnectorPoint.X, _element.MaxGlowRadius + _element.ArrowHeight);
                                 }
-                                else { _value = new SolidColorBrush(Colors.Transparent); }
+                                else { return new SolidColorBrush(Colors.Transparent); }
 
                                 Double _elementWidth = _element.ClippingWidth;
 
@@ -666,7 +666,7 @@ namespace FenraNo.CustomControls.Shapes
                                 {
                                     _cCenter = new Point(_element.MaxGlowRadius + _element.ArrowWidth, _element.ConnectorPoint.Y);
                                 }
-                                else { _value = new SolidColorBrush(Colors.Transparent); }
+                                else { return new SolidColorBrush(Colors.Transparent); }
 
                                 Double _elementHeight = _element.ClippingHeight;
 
@@ -1082,17 +1082,26 @@ namespace FenraNo.CustomControls.Shapes
                         {
                             if (ConnectorDirection == SiEConnectorDirection.Up)
                             {
-                                _startPoint = new Point(currentStartPoint, ArrowHeight);
                                 _endPoint1 = new Point(ConnectorPoint.X - halfArrowWidth, ArrowHeight);
+                                _startPoint = IsShowOnlyArrowBorder
+                                    ? _endPoint1
+                                    : new Point(currentStartPoint, ArrowHeight);
                                 _endPoint2 = new Point(ConnectorPoint.X + halfArrowWidth, ArrowHeight);
                                 _headPoint = new Point(ConnectorPoint.X, halfThickness);
-                                _endPoint3 = new Point(actualWidth, ArrowHeight);
+                                _endPoint3 = IsShowOnlyArrowBorder
+                                    ? _endPoint2
+                                    : new Point(actualWidth, ArrowHeight);
                             }
                             else if (ConnectorDirection == SiEConnectorDirection.Down)
                             {
                                 _endPoint1 = new Point(ConnectorPoint.X - halfArrowWidth, halfThickness);
                                 _endPoint2 = new Point(ConnectorPoint.X + halfArrowWidth, halfThickness);
                                 _headPoint = new Point(ConnectorPoint.X, ArrowHeight);
+                                if (IsShowOnlyArrowBorder)
+                                {
+                                    _startPoint = _endPoint1;
+                                    _endPoint3 = _endPoint2;
+                                }
                             }
                         }
                     }
