@@ -37,6 +37,7 @@ namespace FenraNo.CustomControls.Shapes
             {
                 c.CoerceValue(ConnectorPointProperty);
                 c.CoerceValue(ConnectorDirectionProperty);
+                c.CoerceValue(MaxGlowRadiusProperty);
                 c.CoerceValue(MarginProperty);
                 c.CoerceValue(FillProperty);
             }
@@ -208,6 +209,7 @@ namespace FenraNo.CustomControls.Shapes
             if (c != null && args.NewValue != null)
             {
                 c.CoerceValue(StrokeThicknessProperty);
+                c.CoerceValue(MaxGlowRadiusProperty);
                 c.CoerceValue(MarginProperty);
                 c.CoerceValue(FillProperty);
             }
@@ -428,6 +430,7 @@ namespace FenraNo.CustomControls.Shapes
                                         else
                                         {
                                             value = new SolidColorBrush(Colors.Transparent);
+                                            break;
                                         }
 
                                         var actualWidth = c.ClippingWidth;
@@ -481,6 +484,7 @@ namespace FenraNo.CustomControls.Shapes
                                         else
                                         {
                                             value = new SolidColorBrush(Colors.Transparent);
+                                            break;
                                         }
 
                                         var actualHeight = c.ClippingHeight;
