@@ -446,6 +446,14 @@ namespace FenraNo.CustomControls
 
         private Visibility _storedVisibility;
 
+        private bool _isHiddenByMainWindow;
+
+        private CommandBinding _closedCommandBinding;
+
+        private CommandBinding _openedCommandBinding;
+
+        private bool _areEventsRegistered;
+
         static SiCAttachedBubblePopup()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(SiCAttachedBubblePopup), new FrameworkPropertyMetadata(typeof(SiCAttachedBubblePopup)));
@@ -574,7 +582,7 @@ namespace FenraNo.CustomControls
                     addFluentPopupHeight = 20;
                 }
 
-                if (VerticalOffset + PlacementTarget.Margin.Top < 0)
+                if (PlacementTarget != null && VerticalOffset + PlacementTarget.Margin.Top < 0)
                 {
                     addFluentPopupHeight -= VerticalOffset + PlacementTarget.Margin.Top;
                 }
@@ -746,12 +754,20 @@ namespace FenraNo.CustomControls
         /// </summary>
         public void RegisterEvents()
         {
+            if (_areEventsRegistered)
+            {
+                return;
+            }
+
+            _areEventsRegistered = true;
             Unloaded += OnUnloaded;
 
             LayoutUpdated += OnLayoutUpdated;
 
-            CommandBindings.Add(new CommandBinding(ClosedCommand, OnClosed, (o, e) => e.CanExecute = true));
-            CommandBindings.Add(new CommandBinding(OpenedCommand, OnOpened, (o, e) => e.CanExecute = true));
+            _closedCommandBinding = new CommandBinding(ClosedCommand, OnClosed, (o, e) => e.CanExecute = true);
+            _openedCommandBinding = new CommandBinding(OpenedCommand, OnOpened, (o, e) => e.CanExecute = true);
+            CommandBindings.Add(_closedCommandBinding);
+            CommandBindings.Add(_openedCommandBinding);
 
             SizeChanged += OnSizeChanged;
 
@@ -790,9 +806,11 @@ namespace FenraNo.CustomControls
         private void OnUnloaded(object sender, RoutedEventArgs args)
         {
             Unloaded -= OnUnloaded;
+            Loaded += OnReloaded;
+            _areEventsRegistered = false;
 
-            CommandBindings.Remove(new CommandBinding(ClosedCommand, OnClosed, (o, e) => e.CanExecute = true));
-            CommandBindings.Remove(new CommandBinding(OpenedCommand, OnOpened, (o, e) => e.CanExecute = true));
+            CommandBindings.Remove(_closedCommandBinding);
+            CommandBindings.Remove(_openedCommandBinding);
 
             SizeChanged -= OnSizeChanged;
 
@@ -803,6 +821,12 @@ namespace FenraNo.CustomControls
                 Application.Current.MainWindow.Deactivated -= MainWindow_OnDeactivated;
                 Application.Current.MainWindow.Activated -= MainWindow_OnActivated;
             }
+        }
+
+        private void OnReloaded(object sender, RoutedEventArgs args)
+        {
+            Loaded -= OnReloaded;
+            RegisterEvents();
         }
 
         public SiCPopupNonTopmost Popup { get; private set; }
@@ -987,7 +1011,14 @@ namespace FenraNo.CustomControls
         {
             if (IsActive)
             {
-                ResetPopupVisibility();
+                if (e.NewValue is bool isVisible && isVisible)
+                {
+                    ResetPopupVisibility();
+                }
+                else
+                {
+                    IsOpen = false;
+                }
             }
         }
 
@@ -1053,6 +1084,7 @@ namespace FenraNo.CustomControls
             if (Visibility == Visibility.Visible)
             {
                 _storedVisibility = Visibility;
+                _isHiddenByMainWindow = true;
                 SetCurrentValue(VisibilityProperty, Visibility.Hidden);
             }
         }
@@ -1062,7 +1094,11 @@ namespace FenraNo.CustomControls
         /// </summary>
         private void ReshowPopup()
         {
-            SetCurrentValue(VisibilityProperty, _storedVisibility);
+            if (_isHiddenByMainWindow)
+            {
+                _isHiddenByMainWindow = false;
+                SetCurrentValue(VisibilityProperty, _storedVisibility);
+            }
         }
     }
 }
