@@ -263,7 +263,7 @@ namespace FenraNo.CustomControls
             if (control != null)
             {
                 if (control._currentTextBox != null)
-                    control._currentTextBox.SelectionStart = control.SelectionStart;
+                    control._currentTextBox.SelectionStart = (int) args.NewValue;
             }
         }
 
@@ -294,7 +294,7 @@ namespace FenraNo.CustomControls
             if (control != null)
             {
                 if (control._currentTextBox != null)
-                    control._currentTextBox.SelectionLength = control.SelectionLength;
+                    control._currentTextBox.SelectionLength = (int) args.NewValue;
             }
         }
 
@@ -717,6 +717,7 @@ namespace FenraNo.CustomControls
             /// ==========================================================================
             if (_simulateLeftMouseClickOnDropDownClosed)
                 SiCWin32Helper.PerformMouseAction(MouseAction.LeftClick);
+            _simulateLeftMouseClickOnDropDownClosed = false;
 
         }
 
@@ -765,6 +766,7 @@ namespace FenraNo.CustomControls
                 _currentPopup.Opened -= CurrentPopup_Opened;
                 _currentPopup.Closed -= CurrentPopup_Closed;
                 _currentPopup.CustomPopupPlacementCallback = null;
+                LayoutUpdated -= OnLayoutUpdated;
             }
 
             if (_currentToggleButton != null)
@@ -947,7 +949,7 @@ namespace FenraNo.CustomControls
 
         private void CurrentPopup_MouseLeave(object sender, MouseEventArgs e)
         {
-            if (!AutoClosePopup || sender.GetType() != typeof (Popup))
+            if (!AutoClosePopup || !(sender is Popup))
                 return;
 
             if (_currentToggleButton != null)
@@ -1060,7 +1062,7 @@ namespace FenraNo.CustomControls
 
         private void UnregisterTouchOnPopupRoot()
         {
-            if (_currentPopupRoot != null && MessageTouchDevice != null)
+            if (_currentPopupRoot != null)
             {
                 SiCMessageTouchDevice.UnregisterTouchVisual(_currentPopupRoot, CurrentPopupRootVisual_WndProc);
                 _currentPopupRoot = null;
