@@ -413,6 +413,7 @@ namespace FenraNo.CustomControls
 
             if (this._contextBarItems.ContainsKey(key))
             {
+                this._contextBarItems[key].StartHighlight -= Item_StartHighlight;
                 this._contextBarItems.Remove(key);
                 this._contextBarItemsHidden.Remove(key);
             }
@@ -425,6 +426,7 @@ namespace FenraNo.CustomControls
                 ContentGeometry = item.ContentGeometry,
                 ItemType = item.ItemType,
                 IconText = item.IconText,
+                SortIndex = item.SortIndex,
             };
             this._contextBarItemsHidden.Add(key, tempItem);
             this.RefreshViews();
