@@ -111,7 +111,7 @@ namespace FenraNo.CustomControls
         {
             var InitialArrangeSize = base.ArrangeOverride(arrangeBounds);
             SetCurrentValue(PopupPlacementRectProperty, new Rect(PopupMargin.Left, PopupMargin.Top,
-                InitialArrangeSize.Width - PopupMargin.Right, InitialArrangeSize.Height - PopupMargin.Bottom));
+                Math.Max(0, InitialArrangeSize.Width - PopupMargin.Left - PopupMargin.Right), Math.Max(0, InitialArrangeSize.Height - PopupMargin.Top - PopupMargin.Bottom)));
 
             return InitialArrangeSize;
         }
@@ -148,7 +148,11 @@ namespace FenraNo.CustomControls
             {
                 if (Parent != null)
                 {
-                    if (Parent is MenuItem && IsChecked)
+                    if (Parent is SiCContextMenuItem)
+                    {
+                        (Parent as SiCContextMenuItem).RefreshSubItemSelection();
+                    }
+                    else if (Parent is MenuItem && IsChecked)
                     {
                         (Parent as MenuItem).SetCurrentValue(IsAnySubItemCheckedProperty, IsChecked);
                     }
@@ -156,9 +160,9 @@ namespace FenraNo.CustomControls
             }
             else if (ReferenceEquals(e.Property, IsAnySubItemCheckedProperty) && Parent != null)
             {
-                if (Parent is SiCContextMenuItem && IsAnySubItemChecked)
+                if (Parent is SiCContextMenuItem)
                 {
-                    (Parent as SiCContextMenuItem).SetCurrentValue(IsAnySubItemCheckedProperty, IsAnySubItemChecked);
+                    (Parent as SiCContextMenuItem).RefreshSubItemSelection();
                 }
             }
         }
@@ -176,6 +180,7 @@ namespace FenraNo.CustomControls
 
         private void RefreshSubItemSelection()
         {
+            var AnySubItemChecked = false;
             if (HasItems)
             {
                 foreach (var Item in Items)
@@ -183,9 +188,10 @@ namespace FenraNo.CustomControls
                     if (Item != null)
                     {
                         if ((Item is SiISelectable && (Item as SiISelectable).IsSelected) ||
-                            (Item is SiISelectableSubItems && (Item as SiISelectableSubItems).IsAnySubItemSelected))
+                            (Item is SiISelectableSubItems && (Item as SiISelectableSubItems).IsAnySubItemSelected) ||
+                            (Item is MenuItem && (Item as MenuItem).IsChecked))
                         {
-                            SetCurrentValue(IsAnySubItemCheckedProperty, true);
+                            AnySubItemChecked = true;
 
                             break;
                         }
@@ -193,13 +199,17 @@ namespace FenraNo.CustomControls
                         if (Item is SiCContextMenuItem && (Item as SiCContextMenuItem).IsAnySubItemChecked)
                         {
                             (Item as SiCContextMenuItem).RefreshSubItemSelection();
-                            SetCurrentValue(IsAnySubItemCheckedProperty, true);
+                            if ((Item as SiCContextMenuItem).IsAnySubItemChecked)
+                            {
+                                AnySubItemChecked = true;
 
-                            break;
+                                break;
+                            }
                         }
                     }
                 }
             }
+            SetCurrentValue(IsAnySubItemCheckedProperty, AnySubItemChecked);
         }
         #endregion
     }
