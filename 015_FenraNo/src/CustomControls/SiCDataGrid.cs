@@ -679,6 +679,7 @@ namespace FenraNo.CustomControls
         /// </summary>
         public SiCDataGrid()
         {
+            this.SetCurrentValue(GroupStyleWrapperProperty, new ObservableCollection<GroupStyle>());
             this.Loaded += SiCDataGrid_Loaded;
             this.Unloaded += SiCDataGrid_Unloaded;
             this.MouseLeave += SiCDataGrid_MouseLeave;
@@ -803,7 +804,7 @@ namespace FenraNo.CustomControls
                     break;
             }
 
-            System.Windows.Data.ListCollectionView lcv = (ListCollectionView)CollectionViewSource.GetDefaultView(this.ItemsSource);
+            System.Windows.Data.ListCollectionView lcv = CollectionViewSource.GetDefaultView(this.ItemsSource) as ListCollectionView;
             if (lcv != null)
             {
                 var propertyName = columnComparer.ComparePropertyName;
@@ -852,6 +853,10 @@ namespace FenraNo.CustomControls
                             actionColumn.HasAdditionalActionOnTheRight = false;
                         }
                     }
+                    else
+                    {
+                        actionColumn.HasAdditionalActionOnTheRight = false;
+                    }
                 }
             }
         }
@@ -872,7 +877,11 @@ namespace FenraNo.CustomControls
                 {
                     ListSortDirection? direction = (ListSortDirection)column.SortDirection;
                     var dataColumn = this.Columns.Where(x => column.Name.Equals((string)x.GetValue(SiCDataGrid.ColumnNameProperty))).FirstOrDefault();
-                    this.SortDataGrid(dataColumn, direction);
+                    if (dataColumn != null)
+                    {
+                        this.SortDataGrid(dataColumn, direction);
+                    }
+
                     return;
                 }
             }
@@ -883,6 +892,11 @@ namespace FenraNo.CustomControls
         /// </summary>
         private void ColumnInfoChanged()
         {
+            if (this.ColumnInfo == null)
+            {
+                return;
+            }
+
             int countColumnButtons = 0;
             List<DataGridColumn> columns = new List<DataGridColumn>();
 
@@ -996,7 +1010,7 @@ namespace FenraNo.CustomControls
         /// <returns>A string with the Xml representation of the BusinessObject.</returns>
         private string SerializeObjectToXML<T>(T item)
         {
-            XmlSerializer serializer = XmlSerializer.FromTypes(new[] { typeof(T) })[0];
+            XmlSerializer serializer = new XmlSerializer(typeof(T));
             using (StringWriter stringWriter = new StringWriter())
             {
                 serializer.Serialize(stringWriter, item);
@@ -1013,7 +1027,7 @@ namespace FenraNo.CustomControls
         private T DeserializeFromXml<T>(string xml)
         {
             T result;
-            XmlSerializer ser = XmlSerializer.FromTypes(new[] { typeof(T) })[0];
+            XmlSerializer ser = new XmlSerializer(typeof(T));
             using (TextReader tr = new StringReader(xml))
             {
                 result = (T)ser.Deserialize(tr);
@@ -1028,7 +1042,7 @@ namespace FenraNo.CustomControls
         /// <returns>the xml information as a string</returns>
         private string GetColumnInformation()
         {
-            if (this.ColumnInfo != null && this.ColumnInfo.Count == 0)
+            if (this.ColumnInfo == null || this.ColumnInfo.Count == 0)
             {
                 this.UpdateColumnInfo();
             }
@@ -1292,6 +1306,13 @@ namespace FenraNo.CustomControls
                 if (this.SortColumn(clickedColumn, sortedOrderColumn))
                 {
                     eventArgs.Handled = true;
+                    foreach (var otherColumn in this.Columns)
+                    {
+                        if (otherColumn != clickedColumn)
+                        {
+                            otherColumn.SortDirection = null;
+                        }
+                    }
                 }
                 else
                 {
@@ -1598,6 +1619,8 @@ namespace FenraNo.CustomControls
         /// <inheritdoc/>
         protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
         {
+            base.OnItemsSourceChanged(oldValue, newValue);
+
             if (oldValue != null && newValue != null && this.SaveGridSortSettings)
             {
                 this.ColumnInfoSortChanged();
@@ -1857,6 +1880,12 @@ namespace FenraNo.CustomControls
         {
             this._isLoaded = true;
 
+            if (Application.Current?.MainWindow != null)
+            {
+                SiCEventHelper.NotifyApplicationClosing -= OnMainWindowClosing;
+                SiCEventHelper.NotifyApplicationClosing += OnMainWindowClosing;
+            }
+
             if (this.ResetSelectedItemOnLoaded && this.SelectedItem != null)
             {
                 object previouslySelItem = this.SelectedItem;
@@ -1939,6 +1968,7 @@ namespace FenraNo.CustomControls
         {
             this._isLoaded = false;
             this.SaveConfig();
+            SiCEventHelper.NotifyApplicationClosing -= OnMainWindowClosing;
         }
 
         /// <summary>
