@@ -279,6 +279,13 @@ namespace FenraNo.CustomControls
             {
                 theDockPanel.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(newDockPanelPanel_PreviewMouseLeftButtonDown);
                 theDockPanel.MouseLeftButtonDown += new MouseButtonEventHandler(newDockPanelPanel_PreviewMouseLeftButtonDown);
+
+                SiCButton theSiCButton = (theDockPanel.Children[0] as SiCButton);
+                if (theSiCButton != null)
+                {
+                    theSiCButton.IsEnabledChanged -= new DependencyPropertyChangedEventHandler(Button_IsEnabledChanged);
+                    theSiCButton.IsEnabledChanged += new DependencyPropertyChangedEventHandler(Button_IsEnabledChanged);
+                }
             }
         }
 
