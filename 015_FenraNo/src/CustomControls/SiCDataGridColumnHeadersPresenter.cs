@@ -71,12 +71,8 @@ namespace FenraNo.CustomControls {
                                     }
                                 }
                             }
-                            if(previousColumn != null) {
-                                currentColumn.PreviousColumn = previousColumn.Column as SiIDataGridColumn;
-                            }
-                            if(nextColumn != null) {
-                                currentColumn.NextColumn = nextColumn.Column as SiIDataGridColumn;
-                            }
+                            currentColumn.PreviousColumn = previousColumn != null ? previousColumn.Column as SiIDataGridColumn : null;
+                            currentColumn.NextColumn = nextColumn != null ? nextColumn.Column as SiIDataGridColumn : null;
                         }
                     }
                 }
