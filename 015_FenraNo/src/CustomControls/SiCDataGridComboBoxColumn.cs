@@ -48,7 +48,7 @@ namespace FenraNo.CustomControls {
             SiCDataGridHelper.ApplyBinding(comboBox, ComboBox.TextProperty, this.TextBinding);
             if(this.ItemsSource == null) {
                 SiCDataGridHelper.ApplyBinding(comboBox, ItemsControl.ItemsSourceProperty, ItemsSourceBinding);
-                comboBox.IsSynchronizedWithCurrentItem = true;
+                comboBox.IsSynchronizedWithCurrentItem = false;
             } else {
                 SiCDataGridHelper.SyncColumnProperty(this, comboBox, ItemsControl.ItemsSourceProperty, DataGridComboBoxColumn.ItemsSourceProperty);
             }
@@ -86,7 +86,7 @@ namespace FenraNo.CustomControls {
         }
 
         protected override bool OnCoerceIsReadOnly(bool baseValue) {
-            if(SiCDataGridHelper.IsOneWay(this._itemsSourceBinding))
+            if(this.SelectedItemBinding == null && this.SelectedValueBinding == null && this.TextBinding == null && SiCDataGridHelper.IsOneWay(this._itemsSourceBinding))
                 return true;
             return base.OnCoerceIsReadOnly(baseValue);
         }
