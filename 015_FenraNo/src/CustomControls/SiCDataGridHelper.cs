@@ -96,7 +96,7 @@ namespace FenraNo.CustomControls
             else if (multiBinding != null && multiBinding.Bindings != null && multiBinding.Bindings.Count > 0)
             {
                 binding = multiBinding.Bindings[0] as Binding;
-                if (binding != null)
+                if (binding != null && binding.Path != null)
                 {
                     propertyName = binding.Path.Path;
                 }
