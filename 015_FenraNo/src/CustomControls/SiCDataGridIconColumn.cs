@@ -121,7 +121,7 @@ namespace FenraNo.CustomControls {
 
             SiCTextBlock tooltip = new SiCTextBlock();
             toolTipElement.Content = tooltip;
-            binding = new Binding(TextElement.ForegroundProperty.Name);
+            binding = new Binding(Shape.FillProperty.Name);
             binding.Mode = BindingMode.OneWay;
             binding.Source = pathShape;
             if(SiCThemeSettings.CurrentControlStyle != EControlStyle.Condensed) {
