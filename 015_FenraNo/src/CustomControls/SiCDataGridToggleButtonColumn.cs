@@ -151,7 +151,7 @@ namespace FenraNo.CustomControls
 		protected override bool OnCoerceIsReadOnly(bool baseValue)
 		{
 			if (SiCDataGridHelper.IsOneWay(_isCheckedBinding)) return true;
-			if (SiCDataGridHelper.IsOneWay(_checkedContentGeometryBinding)) return true;
+			if (_isCheckedBinding == null && SiCDataGridHelper.IsOneWay(_checkedContentGeometryBinding)) return true;
 			return base.OnCoerceIsReadOnly(baseValue);
 		}
 
