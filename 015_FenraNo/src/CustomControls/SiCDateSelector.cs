@@ -867,6 +867,10 @@ namespace FenraNo.CustomControls
         }
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
+            _dateBox1?.RemoveHandler(TextBoxBase.TextChangedEvent, new TextChangedEventHandler(DateBox_TextChanged));
+            _dateBox2?.RemoveHandler(TextBoxBase.TextChangedEvent, new TextChangedEventHandler(DateBox_TextChanged));
+            _dateBox3?.RemoveHandler(TextBoxBase.TextChangedEvent, new TextChangedEventHandler(DateBox_TextChanged));
+
             SiCLanguageManager.CultureChanged -= OnCultureChanged;
         }
         #endregion
