@@ -977,7 +977,6 @@ namespace FenraNo.CustomControls
             if ((changedDockable != null) && changedDockable.IsDocked && !_ignoreBoundsChanged && !_ignoreChangesForUserResize)
             {
                 this.ArrangeDockedDockables(false);
-                Background = null;
             }
         }
 
