@@ -31,6 +31,8 @@ namespace FenraNo.CustomControls
         public static readonly DependencyProperty AllowSaveProperty;
         public static readonly DependencyProperty AllowPrintProperty;
 
+        private XpsDocument loadedXpsDocument;
+
         #region DependencyProperties
 
         /// <summary>
@@ -91,10 +93,14 @@ namespace FenraNo.CustomControls
 
             if (documentViewer != null && newUri != null)
             {
-                XpsDocument xpsDocument = new XpsDocument(newUri.ToString(), FileAccess.Read);
+                XpsDocument xpsDocument = new XpsDocument(newUri.IsAbsoluteUri ? newUri.LocalPath : newUri.OriginalString, FileAccess.Read);
                 documentViewer.SetCurrentValue(DocumentProperty, xpsDocument.GetFixedDocumentSequence());
 
-                xpsDocument.Close();
+                if (documentViewer.loadedXpsDocument != null)
+                {
+                    documentViewer.loadedXpsDocument.Close();
+                }
+                documentViewer.loadedXpsDocument = xpsDocument;
             }
         }
 
@@ -254,14 +260,20 @@ namespace FenraNo.CustomControls
             if (dialog.ShowDialog() == true && !string.IsNullOrEmpty(dialog.FileName))
             {
                 FileStream fileStream = new FileStream(dialog.FileName, FileMode.Create);
-                Package package = Package.Open(fileStream, FileMode.Create);
-                XpsDocument xpsDocument = new XpsDocument(package, CompressionOption.Normal);
-                Document.DocumentPaginator.ComputePageCount();
-                XpsSerializationManager xpsSerializationManager = new XpsSerializationManager(new XpsPackagingPolicy(xpsDocument), batchMode: false);
-                xpsSerializationManager.SaveAsXaml(Document.DocumentPaginator);
-                xpsDocument.Close();
-                package.Close();
-                fileStream.Close();
+                try
+                {
+                    Package package = Package.Open(fileStream, FileMode.Create);
+                    XpsDocument xpsDocument = new XpsDocument(package, CompressionOption.Normal);
+                    Document.DocumentPaginator.ComputePageCount();
+                    XpsSerializationManager xpsSerializationManager = new XpsSerializationManager(new XpsPackagingPolicy(xpsDocument), batchMode: false);
+                    xpsSerializationManager.SaveAsXaml(Document.DocumentPaginator);
+                    xpsDocument.Close();
+                    package.Close();
+                }
+                finally
+                {
+                    fileStream.Close();
+                }
             }
         }
 
