@@ -149,11 +149,8 @@ namespace FenraNo.CustomControls
                     if (documentPaginatorSource.DocumentPaginator is DynamicDocumentPaginator)
                     {
                         DynamicDocumentPaginator documentPaginator = documentPaginatorSource.DocumentPaginator as DynamicDocumentPaginator;
-                        if (!documentPaginatorSource.DocumentPaginator.IsPageCountValid)
-                        {
-                            documentPaginator.PaginationCompleted += documentViewer.CurrentDocumentPaginator_PaginationCompleted;
-                        }
-                        else
+                        documentPaginator.PaginationCompleted += documentViewer.CurrentDocumentPaginator_PaginationCompleted;
+                        if (documentPaginatorSource.DocumentPaginator.IsPageCountValid)
                         {
                             documentViewer.InvalidateItems(documentPaginator.PageCount);
                         }
@@ -285,7 +282,7 @@ namespace FenraNo.CustomControls
 
         private void OnIncreaseZoomCommandCanExecuted(object sender, CanExecuteRoutedEventArgs args)
         {
-            if (Zoomfactor <= MaxZoomfactor)
+            if (Zoomfactor < MaxZoomfactor)
                 args.CanExecute = true;
         }
 
@@ -325,7 +322,7 @@ namespace FenraNo.CustomControls
 
         private void OnSaveCommandCanExecuted(object sender, CanExecuteRoutedEventArgs args)
         {
-            if (Items != null && Items.Count > 0)
+            if (Items != null && Items.Count > 0 && Document != null)
                 args.CanExecute = true;
         }
 
@@ -341,16 +338,22 @@ namespace FenraNo.CustomControls
             if (saveFileDialog.ShowDialog() == true)
             {
                 var stream = new FileStream(saveFileDialog.FileName, FileMode.Create);
-                var package = Package.Open(stream, FileMode.Create);
-                var xpsOut = new XpsDocument(package, CompressionOption.Normal);
+                try
+                {
+                    var package = Package.Open(stream, FileMode.Create);
+                    var xpsOut = new XpsDocument(package, CompressionOption.Normal);
 
-                ((IDocumentPaginatorSource)Document).DocumentPaginator.ComputePageCount();
-                XpsSerializationManager rsm = new XpsSerializationManager(new XpsPackagingPolicy(xpsOut), false);
-                rsm.SaveAsXaml(((IDocumentPaginatorSource)Document).DocumentPaginator);
+                    ((IDocumentPaginatorSource)Document).DocumentPaginator.ComputePageCount();
+                    XpsSerializationManager rsm = new XpsSerializationManager(new XpsPackagingPolicy(xpsOut), false);
+                    rsm.SaveAsXaml(((IDocumentPaginatorSource)Document).DocumentPaginator);
 
-                xpsOut.Close();
-                package.Close();
-                stream.Close();
+                    xpsOut.Close();
+                    package.Close();
+                }
+                finally
+                {
+                    stream.Close();
+                }
             }
         }
 
@@ -492,6 +495,12 @@ namespace FenraNo.CustomControls
             this.CommandBindings.Add(new CommandBinding(PrintCommand, OnPrintCommandExecute, OnPrintCommandCanExecuted));
             this.CommandBindings.Add(new CommandBinding(SaveCommand, OnSaveCommandExecute, OnSaveCommandCanExecuted));
             this.CommandBindings.Add(new CommandBinding(FitToWidthCommand, OnFitToWidthCommandExecute, OnFitToWidthCommandCanExecuted));
+
+            if (_flowDocumentViewerHelper == null && _scrollContent != null)
+            {
+                _flowDocumentViewerHelper = new SiCFlowDocumentViewerHelper();
+                _flowDocumentViewerHelper.Attach(this, _scrollContent, GetTemplateChild("PART_ViewportContent") as FrameworkElement);
+            }
         }
 
         private void SiCFlowDocumentViewer_Unloaded(object sender, RoutedEventArgs e)
