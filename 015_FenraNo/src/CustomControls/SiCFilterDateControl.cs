@@ -304,9 +304,35 @@ namespace FenraNo.CustomControls
                 ShowDateFilterPopup = false;
         }
 
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            this.Loaded -= OnLoaded;
+            this.Unloaded -= OnUnloaded;
+            this.Unloaded += OnUnloaded;
+            foreach (SiCCalendar cal in new[] { _currentMonthCalendar, _previousMonthCalendar })
+            {
+                if (cal == null)
+                    continue;
+                cal.DisplayDateChanged -= OnCalendarDisplayDateChanged;
+                cal.DisplayDateChanged += OnCalendarDisplayDateChanged;
+                cal.InSelectionModeChanged -= OnInSelectionModeChanged;
+                cal.InSelectionModeChanged += OnInSelectionModeChanged;
+                cal.DayButtonHasMouseOver -= OnDayButtonHasMouseOver;
+                cal.DayButtonHasMouseOver += OnDayButtonHasMouseOver;
+            }
+
+            if (System.Windows.Application.Current?.MainWindow != null)
+            {
+                System.Windows.Application.Current.MainWindow.PreviewMouseDown -= OnMainWindowPreviewMouseDown;
+                System.Windows.Application.Current.MainWindow.PreviewMouseDown += OnMainWindowPreviewMouseDown;
+            }
+        }
+
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
             this.Unloaded -= OnUnloaded;
+            this.Loaded -= OnLoaded;
+            this.Loaded += OnLoaded;
             if (_currentMonthCalendar != null)
             {
                 _currentMonthCalendar.DisplayDateChanged -= OnCalendarDisplayDateChanged;
