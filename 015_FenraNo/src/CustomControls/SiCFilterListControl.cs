@@ -123,6 +123,24 @@ namespace FenraNo.CustomControls
 		{
 			// REMARK: Das Event binden.
 			Unloaded += SiCFilterListControl_Unloaded;
+			Loaded += SiCFilterListControl_Loaded;
+		}
+
+		/// <summary>
+		///     Wird aufgerufen, sobald das Control geladen wird.
+		/// </summary>
+		/// <param name="sender">Der Eventverursacher.</param>
+		/// <param name="e">Die <see cref="RoutedEventArgs" />.</param>
+		private void SiCFilterListControl_Loaded(object sender, RoutedEventArgs e)
+		{
+			Unloaded -= SiCFilterListControl_Unloaded;
+			Unloaded += SiCFilterListControl_Unloaded;
+
+			if (Application.Current?.MainWindow != null)
+			{
+				Application.Current.MainWindow.PreviewMouseDown -= OnMainWindowPreviewMouseDown;
+				Application.Current.MainWindow.PreviewMouseDown += OnMainWindowPreviewMouseDown;
+			}
 		}
 
 		static SiCFilterListControl()
