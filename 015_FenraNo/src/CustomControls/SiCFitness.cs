@@ -42,6 +42,7 @@ namespace FenraNo.CustomControls
         {
             Loaded += OnLoaded;
             Unloaded += OnUnloaded;
+            SizeChanged += (s, e) => UpdateValueRectangle();
         }
 
         #endregion
