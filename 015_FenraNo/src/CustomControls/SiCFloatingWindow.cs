@@ -497,6 +497,7 @@ namespace FenraNo.CustomControls
 			Unloaded += OnUnloaded;
 			SizeChanged += OnSizeChanged;
 			Activated += OnActivated;
+			Closed += OnWindowClosed;
 
 			_fadedOutTimer = new System.Timers.Timer(FadedOutDuration);
 			_fadedOutTimer.Elapsed += OnFadedOutTimerElapsed;
@@ -623,6 +624,12 @@ namespace FenraNo.CustomControls
 			}
 		}
 
+		private void OnWindowClosed(object sender, EventArgs e)
+		{
+			_fadedOutTimer.Stop();
+			_fadedOutTimer.Elapsed -= OnFadedOutTimerElapsed;
+		}
+
 		private void OnFadedOutTimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
 		{
 			Dispatcher.BeginInvoke(new Action(EndFadeOut));
@@ -711,6 +718,7 @@ namespace FenraNo.CustomControls
 
 			UpdateIsOverOwnerWindow();
 
+			_fadedOutTimer.Elapsed -= OnFadedOutTimerElapsed;
 			_fadedOutTimer.Elapsed += OnFadedOutTimerElapsed;
 			SiCTouchKeyboardManager.IsTouchKeyboardVisibleChanged += OnIsTouchKeyboardVisibleChanged; 
 
@@ -1021,7 +1029,6 @@ namespace FenraNo.CustomControls
 				Rect screenBounds = ConvertToRect(screen.Bounds);
 				screenBounds.Scale(1 / DpiFactors.X, 1 / DpiFactors.Y);
 				Rect windowBounds = Bounds;
-				windowBounds.Scale(1 / DpiFactors.X, 1 / DpiFactors.Y);
 				if (screenBounds.IntersectsWith(windowBounds))
 				{
 					foundScreens.Add(screen);
@@ -1038,9 +1045,10 @@ namespace FenraNo.CustomControls
 			foreach (Screen screen in screens)
 			{
 				Rect screenBounds = ConvertToRect(screen.Bounds);
+				screenBounds.Scale(1 / DpiFactors.X, 1 / DpiFactors.Y);
 				screenBounds.Intersect(Bounds);
 				double intersection = screenBounds.Size.Width * screenBounds.Size.Height;
-				if (intersection > maxIntersection)
+				if (!screenBounds.IsEmpty && intersection > maxIntersection)
 				{
 					maxIntersection = intersection;
 					foundScreen = screen;
@@ -1057,7 +1065,9 @@ namespace FenraNo.CustomControls
 			Point windowCenter = GetCenter(Bounds);
 			foreach (Screen screen in screens)
 			{
-				Point screenCenter = GetCenter(ConvertToRect(screen.Bounds));
+				Rect screenBounds = ConvertToRect(screen.Bounds);
+				screenBounds.Scale(1 / DpiFactors.X, 1 / DpiFactors.Y);
+				Point screenCenter = GetCenter(screenBounds);
 				Vector distance = windowCenter - screenCenter;
 				double length = distance.Length;
 				if (length < minDistance)
