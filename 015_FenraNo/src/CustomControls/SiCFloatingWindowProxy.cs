@@ -161,9 +161,8 @@ namespace FenraNo.CustomControls
             SiCFloatingWindowProxy proxy = sender as SiCFloatingWindowProxy;
 
             // The null checks on _currentWindow make a repeated open or close do nothing. When the
-            // user or the owner closes the window, OnWindowClosed clears _currentWindow, but
-            // IsWindowOpen stays true. It must then go to false and back to true before this
-            // callback opens a new window.
+            // user or the owner closes the window, OnWindowClosed clears _currentWindow and sets
+            // IsWindowOpen to false, so setting it to true again opens a new window.
             if(proxy != null && args.NewValue != null)
             {
                 if((bool)args.NewValue)
@@ -332,8 +331,8 @@ namespace FenraNo.CustomControls
             {
                 bool newValue = (bool)args.NewValue;
 
-                // OpenWindow does not copy this flag into a new window, so the window receives it
-                // only through this callback, when the value changes while a window exists.
+                // OpenWindow copies this flag into a new window, and this callback forwards any
+                // later change while a window exists.
                 if(proxy._currentWindow != null)
                 {
                     proxy._currentWindow.IsAutoHidingEnabled = newValue;
@@ -370,8 +369,8 @@ namespace FenraNo.CustomControls
             {
                 bool newValue = (bool)args.NewValue;
 
-                // As with IsAutoHidingActive, OpenWindow does not copy this flag, which defaults
-                // to true, into a new window. Only changes made while a window exists reach it.
+                // As with IsAutoHidingActive, OpenWindow copies this flag, which defaults to
+                // true, into a new window, and this callback forwards later changes.
                 if(proxy._currentWindow != null)
                 {
                     proxy._currentWindow.IsShadowDisabled = newValue;
@@ -579,9 +578,11 @@ namespace FenraNo.CustomControls
             _currentWindow.ResizeMode = CanResize ? ResizeMode.CanResize : ResizeMode.NoResize;
             _currentWindow.SnapsToDevicePixels = true;
 
-            // Topmost and IsAutoSizing are copied now. IsAutoHidingActive and IsShadowDisabled are
-            // not, so they reach the window only through their change callbacks.
+            // Topmost, IsAutoSizing, IsAutoHidingActive and IsShadowDisabled are copied now; later
+            // changes reach the window through their change callbacks.
             _currentWindow.Topmost = this.IsTopmost;
+            _currentWindow.IsAutoHidingEnabled = this.IsAutoHidingActive;
+            _currentWindow.IsShadowDisabled = this.IsShadowDisabled;
 
             _currentWindow.IsAutoSizing = IsAutoSizing;
 
@@ -832,6 +833,7 @@ namespace FenraNo.CustomControls
 
             //Das Fenster ist nun geschlossen
             _currentWindow = null;
+            this.SetCurrentValue(IsWindowOpenProperty, false);
         }
 
         /// <summary>
