@@ -141,6 +141,8 @@ namespace FenraNo.CustomControls
 
             element.Unloaded -= RemoveAdornedElementOnUnloaded;
             element.Unloaded += RemoveAdornedElementOnUnloaded;
+            element.Loaded -= UpdateFlyoutOnLoaded;
+            element.Loaded += UpdateFlyoutOnLoaded;
         }
 
         private static AdornerLayer GetFirstAdornerLayer(FrameworkElement element)
@@ -218,6 +220,14 @@ namespace FenraNo.CustomControls
                 AdornerLayer adornerLayer = GetFirstAdornerLayer(element);
                 RemoveAdorner(element, adornerLayer);
                 element.Unloaded -= RemoveAdornedElementOnUnloaded;
+            }
+        }
+
+        private static void UpdateFlyoutOnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (sender is FrameworkElement element && GetShowFlyout(element))
+            {
+                UpdateFlyout(element);
             }
         }
 
