@@ -204,6 +204,8 @@ namespace FenraNo.CustomControls
                 // FileMode.Create creates the target file, or truncates an existing file of that
                 // name, before anything is encoded.
                 FileStream fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create);
+                try
+                {
 
                 BitmapDecoder decoder = null;
 
@@ -236,7 +238,11 @@ namespace FenraNo.CustomControls
                     encoder.Save(fileStream);
                 }
 
-                fileStream.Close();
+                }
+                finally
+                {
+                    fileStream.Close();
+                }
             }
         }
         #endregion
