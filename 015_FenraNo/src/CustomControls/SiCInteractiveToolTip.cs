@@ -45,6 +45,7 @@ namespace FenraNo.CustomControls
             base.OnPropertyChanged(e);
             if (e.Property == ContentProperty)
             {
+                if (e.OldValue is SiCTextBlock previousTextBlock) previousTextBlock.Hyperlink_PreviewMouseDown -= OnHyperlink_PreviewMouseDown;
                 if (e.NewValue is string)
                 {
                     SiCTextBlock newTextBlock = new SiCTextBlock();
