@@ -380,7 +380,7 @@ namespace FenraNo.CustomControls
         {
             base.OnPreviewMouseDown(e);
 
-            if (IsEnabled && DataContext.IsEnabled)
+            if (IsEnabled && (DataContext == null || DataContext.IsEnabled))
             {
                 SetCurrentValue(IsSelectedProperty, true);
             }
