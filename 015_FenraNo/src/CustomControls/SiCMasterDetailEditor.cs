@@ -372,7 +372,8 @@ namespace FenraNo.CustomControls
 
         private static void DetailStyleResourceKeyPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            if (sender as SiCMasterDetailEditor is SiCMasterDetailEditor masterDetailEditor && e.NewValue != null)
+            if (sender as SiCMasterDetailEditor is SiCMasterDetailEditor masterDetailEditor && e.NewValue != null &&
+                masterDetailEditor._detailViewboxContent != null)
             {
                 masterDetailEditor._detailViewboxContent.Style = masterDetailEditor.TryFindResource(e.NewValue) as Style;
             }
@@ -466,7 +467,7 @@ namespace FenraNo.CustomControls
         /// Initialisiert eine neue Instance der <see cref="SiCMasterDetailEditor"/>.
         /// </summary>
         public SiCMasterDetailEditor()
-            : base() { }
+            : this(null) { }
 
         /// <summary>
         /// Initialisiert eine neue Instance der <see cref="SiCMasterDetailEditor"/>.
@@ -507,6 +508,11 @@ namespace FenraNo.CustomControls
             _masterControl = GetTemplateChild("PART_Master") as SiCMasterDetailControl;
             _detailControl = GetTemplateChild("PART_Detail") as SiCMasterDetailControl;
             _detailViewboxContent = GetTemplateChild("PART_DetailContent") as Control;
+
+            if (_detailViewboxContent != null && DetailStyleResourceKey != null)
+            {
+                _detailViewboxContent.Style = TryFindResource(DetailStyleResourceKey) as Style;
+            }
         }
 
         /// <inheritdoc/>
