@@ -415,6 +415,8 @@ namespace FenraNo.CustomControls
             this._positionRefreshTimer = new DispatcherTimer(new TimeSpan(0, 0, 0, 0, RefreshTime),
                 DispatcherPriority.Send, new EventHandler(PositionRefreshTimerTick), Dispatcher);
             this._positionRefreshTimer.Stop();
+            this.MediaFailed -= SiCMediaElement_MediaFailed;
+            this.MediaFailed += SiCMediaElement_MediaFailed;
             SetFirstFrame();
         }
 
@@ -474,6 +476,7 @@ namespace FenraNo.CustomControls
             {
                 IsPlaying = true;
                 IsPausing = false;
+                _positionRefreshTimer?.Start();
             }
             else if (LoadedBehavior == MediaState.Close || LoadedBehavior == MediaState.Stop)
             {
