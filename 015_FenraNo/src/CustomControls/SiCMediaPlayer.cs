@@ -66,6 +66,7 @@ namespace FenraNo.CustomControls
         public SiCMediaPlayer()
         {
             Unloaded += SiCMediaPlayer_Unloaded;
+            Loaded += SiCMediaPlayer_Loaded;
         }
 
         static SiCMediaPlayer()
@@ -124,7 +125,9 @@ namespace FenraNo.CustomControls
         {
             string ext = System.IO.Path.GetExtension(Source.OriginalString);
             string filename = System.IO.Path.GetFileName(Source.OriginalString);
-            string currentPath = System.IO.Path.GetFullPath(Source.OriginalString);
+            string currentPath = Source.IsAbsoluteUri
+                ? (Source.IsFile ? Source.LocalPath : null)
+                : System.IO.Path.GetFullPath(Source.OriginalString);
             Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog
             {
                 DefaultExt = string.Format("{0}", ext),
@@ -176,6 +179,17 @@ namespace FenraNo.CustomControls
         #endregion overrides
 
         #region static methods for event handler
+        private void SiCMediaPlayer_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (_mediaSlider != null)
+            {
+                _mediaSlider.PreviewMouseDown -= new MouseButtonEventHandler(MediaSlider_PreviewMouseDown);
+                _mediaSlider.PreviewMouseUp -= new MouseButtonEventHandler(MediaSlider_PreviewMouseUp);
+                _mediaSlider.PreviewMouseDown += new MouseButtonEventHandler(MediaSlider_PreviewMouseDown);
+                _mediaSlider.PreviewMouseUp += new MouseButtonEventHandler(MediaSlider_PreviewMouseUp);
+            }
+        }
+
         private void SiCMediaPlayer_Unloaded(object sender, RoutedEventArgs e)
         {
             if (_mediaSlider != null)
