@@ -488,6 +488,8 @@ namespace FenraNo.CustomControls
         /// <param name="owner">The owner.</param>
         public SiCModalWindow(Window owner, bool isSidePanelsHidden = true)
         {
+            this.SetCurrentValue(AdditionalInformationListProperty, new List<string>());
+
             if (isSidePanelsHidden)
             {
                 this.IsVisibleChanged += (s, e) =>
