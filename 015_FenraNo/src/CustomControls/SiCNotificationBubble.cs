@@ -116,9 +116,15 @@ namespace FenraNo.CustomControls
             Owner = Application.Current?.MainWindow;
 
             if (Owner != null) {
-                Owner.SizeChanged += OnOwnerSizeChanged;
-                Owner.LocationChanged += OnOwnerLocationChanged;
-                Owner.StateChanged += OnOwnerWindowStateChanged;
+                var owner = Owner;
+                owner.SizeChanged += OnOwnerSizeChanged;
+                owner.LocationChanged += OnOwnerLocationChanged;
+                owner.StateChanged += OnOwnerWindowStateChanged;
+                Closed += (s, args) => {
+                    owner.SizeChanged -= OnOwnerSizeChanged;
+                    owner.LocationChanged -= OnOwnerLocationChanged;
+                    owner.StateChanged -= OnOwnerWindowStateChanged;
+                };
             }
         }
 
