@@ -167,7 +167,7 @@ namespace FenraNo.CustomControls
         {
             var element = sender as SiCPasswordBox;
             if (element != null && args.NewValue != null && (bool) args.NewValue) {
-                if (element.IsEnabled && element.Focusable) {
+                if (element.IsEnabled && element.Focusable && element._currentPasswordBox != null) {
                     element._currentPasswordBox.SelectAll();
                     element._currentPasswordBox.Focus();
                 }
@@ -336,7 +336,7 @@ namespace FenraNo.CustomControls
             // When the wrapper gets keyboard focus and a box exists, a Down traversal request
             // moves focus on, away from the wrapper itself.
             base.OnGotKeyboardFocus(e);
-            if (_currentPasswordBox != null) {
+            if (_currentPasswordBox != null && ReferenceEquals(e.NewFocus, this)) {
                 MoveFocus(new TraversalRequest(FocusNavigationDirection.Down));
             }
         }
