@@ -35,10 +35,12 @@ namespace FenraNo.CustomControls
                 if (pathIcon.Data is DrawingBrush)
                 {
                     pathIcon.Fill = (Brush)(pathIcon.Data as DrawingBrush);
+                    if (pathIcon.OverrideFill != null) OverrideFillPropertyChanged(sender, args);
                     return;
                 }
 
                 pathIcon._defaultFill = pathIcon.Fill;
+                if (pathIcon.OverrideFill != null) OverrideFillPropertyChanged(sender, args);
             }
         }
 
@@ -105,7 +107,7 @@ namespace FenraNo.CustomControls
 
             if (Data is DrawingBrush)
             {
-                var tileRect = new Rect(0.0, 0.0, Width, Height);
+                var tileRect = new Rect(0.0, 0.0, double.IsNaN(Width) ? ActualWidth : Width, double.IsNaN(Height) ? ActualHeight : Height);
 
                 if (tileRect.Width > tileRect.Height)
                 {
