@@ -605,8 +605,9 @@ namespace FenraNo.CustomControls
 
                 SetCursorIndex(textPointerOffset);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                FenraNo.Diagnostics.SiCLogger.Error(ex.ToString());
             }
         }
 
@@ -644,9 +645,14 @@ namespace FenraNo.CustomControls
                 labelText = GetHyperLinkLabel(out labelStart, out labelEnd);
                 int textIndex = new TextRange(this.Document.ContentStart, labelStart).Text.Length;
                 HyperLinkdData hyperLinkData = findHyperLinkDataItem(labelText, textIndex);
+                if (hyperLinkData == null)
+                {
+                    hyperLinkData = this._presentHyperlinks.Find(x => x.HyperLinkIndex == textIndex);
+                }
+
                 linkDialog.Title = SiCLanguageManager.TranslateString("IDS_Hyperlink_EditHyperlink", "Edit Hyperlink");
                 linkDialog.Label = labelText;
-                linkDialog.Address = hyperLinkData.Address;
+                linkDialog.Address = hyperLinkData?.Address;
             }
             else
             {
@@ -840,8 +846,8 @@ namespace FenraNo.CustomControls
 
             // must be a sapce char = 32
             byte spaceTreshold = 32;
-            byte byteCharLeftOfCursor = Convert.ToByte(charLeftOfCursor);
-            byte byteCharOnCursor = Convert.ToByte(charOnCursor);
+            byte byteCharLeftOfCursor = ToCharCode(charLeftOfCursor);
+            byte byteCharOnCursor = ToCharCode(charOnCursor);
             if ((byteCharLeftOfCursor > spaceTreshold) && (byteCharOnCursor > spaceTreshold))
             {
                 // only if both charater aren homogene
@@ -857,7 +863,7 @@ namespace FenraNo.CustomControls
                         break;
                     }
 
-                    charcodeLeft = Convert.ToByte(txtResult.Text.ElementAt(--cIndexLeft));
+                    charcodeLeft = ToCharCode(txtResult.Text.ElementAt(--cIndexLeft));
                 }
 
                 // search in forward direction to a space character
@@ -865,7 +871,7 @@ namespace FenraNo.CustomControls
                 charcodeLeft = byteCharOnCursor;
                 while (charcodeLeft > spaceTreshold)
                 {
-                    charcodeLeft = Convert.ToByte(txtResult.Text.ElementAt(++cIndexRight));
+                    charcodeLeft = ToCharCode(txtResult.Text.ElementAt(++cIndexRight));
                 }
 
                 if (!end)
@@ -887,7 +893,7 @@ namespace FenraNo.CustomControls
                 // search in forward direction to a space character
                 while (charcodeLeft > spaceTreshold)
                 {
-                    charcodeLeft = Convert.ToByte(txtResult.Text.ElementAt(++cIndexRight));
+                    charcodeLeft = ToCharCode(txtResult.Text.ElementAt(++cIndexRight));
                 }
 
                 returnString = txtResult.Text.Substring(cursorIndex, cIndexRight - cursorIndex);
@@ -905,7 +911,7 @@ namespace FenraNo.CustomControls
                         break;
                     }
 
-                    charcodeLeft = Convert.ToByte(txtResult.Text.ElementAt(--cIndexLeft));
+                    charcodeLeft = ToCharCode(txtResult.Text.ElementAt(--cIndexLeft));
                 }
 
                 if (cIndexLeft > 0)
@@ -925,6 +931,14 @@ namespace FenraNo.CustomControls
             }
 
             return returnString;
+        }
+
+        /// <summary>
+        /// Returns the character code, limited to 255.
+        /// </summary>
+        private static byte ToCharCode(char c)
+        {
+            return (byte)Math.Min((int)c, 255);
         }
 
         /// <summary>
@@ -1211,6 +1225,7 @@ namespace FenraNo.CustomControls
                 numberOfLines = lines.Length;
             }
 
+            font.Dispose();
             int allLinesHeight = numberOfLines * textHeight;
             UpdateLayout();
 
