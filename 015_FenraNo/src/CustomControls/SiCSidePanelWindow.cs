@@ -267,11 +267,14 @@ namespace FenraNo.CustomControls
         {
             FrameworkElement frameworkElement = sender as FrameworkElement;
 
-            if (frameworkElement != null && args.NewValue is string)
+            if (frameworkElement != null && (args.NewValue is string || args.NewValue == null))
             {
                 if (!String.IsNullOrWhiteSpace((string)args.NewValue))
                 {
-                    _dockAreaDropElements.Add(new WeakReference<FrameworkElement>(frameworkElement));
+                    if (!_dockAreaDropElements.Any(r => { FrameworkElement t; return r.TryGetTarget(out t) && t == frameworkElement; }))
+                    {
+                        _dockAreaDropElements.Add(new WeakReference<FrameworkElement>(frameworkElement));
+                    }
                 }
                 else
                 {
