@@ -496,7 +496,7 @@ namespace FenraNo.CustomControls
 			if (Minimum > 0 && Maximum > 0)
 				relativeValue = (Math.Abs(value - Minimum)) / totalValue;
 			else if (Minimum < 0 && Maximum < 0)
-				relativeValue = (Math.Abs(value + Maximum)) / totalValue;
+				relativeValue = (Math.Abs(value - Minimum)) / totalValue;
 			else if (Minimum < 0 && Maximum > 0)
 			{
 				if (value >= 0)
@@ -644,7 +644,7 @@ namespace FenraNo.CustomControls
 				double totalValue = Maximum - Minimum;
 
 				if (totalValue != 0)
-					offset = (ActualWidth / totalValue) * DefaultValue;
+					offset = (ActualWidth / totalValue) * (DefaultValue - Minimum);
 			}
 
 			return offset;
@@ -674,6 +674,7 @@ namespace FenraNo.CustomControls
 							switch (CurrentSliderState)
 							{
 								case SiESliderState.Unknown:
+								case SiESliderState.Started:
 									cancelChange = false;
 									break;
 							}
@@ -684,6 +685,7 @@ namespace FenraNo.CustomControls
 							switch (CurrentSliderState)
 							{
 								case SiESliderState.Unknown:
+								case SiESliderState.Started:
 								case SiESliderState.ValueChanged:
 									if (Mouse.LeftButton == MouseButtonState.Released &&
 										!Keyboard.IsKeyDown(Key.Up) &&
