@@ -28,10 +28,12 @@ namespace FenraNo.CustomControls
 			// ValueRest starts at 100 and keeps that value until the first recalculation sets it.
 			ValueRestProperty = DependencyProperty.Register(nameof(ValueRest), typeof(double), typeof(SiCStepProgressBar), new FrameworkPropertyMetadata((double)100));
 			VisibleValueProperty = DependencyProperty.Register(nameof(VisibleValue), typeof(double), typeof(SiCStepProgressBar), new FrameworkPropertyMetadata((double)0));
-			UniformGridMarginProperty = DependencyProperty.Register(nameof(UniformGridMargin), typeof(Thickness), typeof(SiCStepProgressBar), new FrameworkPropertyMetadata(null));
+			UniformGridMarginProperty = DependencyProperty.Register(nameof(UniformGridMargin), typeof(Thickness), typeof(SiCStepProgressBar), new FrameworkPropertyMetadata(new Thickness()));
 
 			DefaultStyleKeyProperty.OverrideMetadata(typeof(SiCStepProgressBar), new FrameworkPropertyMetadata(typeof(SiCStepProgressBar)));
 		}
+
+		private readonly List<SiCStepProgressBarItem> subscribedItems = new List<SiCStepProgressBarItem>();
 
 		public SiCStepProgressBar()
 		{
@@ -224,6 +226,7 @@ namespace FenraNo.CustomControls
 					if (item != null)
 					{
 						item.IsVisibleChanged += new DependencyPropertyChangedEventHandler(StepVisibilityChanged);
+						subscribedItems.Add(item);
 					}
 				}
 			}
@@ -234,7 +237,32 @@ namespace FenraNo.CustomControls
 				{
 					// A new delegate for the same instance method compares equal to the one that
 					// was added, so this removes the earlier subscription.
+					if (item != null)
+					{
+						item.IsVisibleChanged -= new DependencyPropertyChangedEventHandler(StepVisibilityChanged);
+						subscribedItems.Remove(item);
+					}
+				}
+			}
+
+			if (e.Action == NotifyCollectionChangedAction.Reset)
+			{
+				foreach (SiCStepProgressBarItem item in subscribedItems)
+				{
 					item.IsVisibleChanged -= new DependencyPropertyChangedEventHandler(StepVisibilityChanged);
+				}
+				subscribedItems.Clear();
+
+				if (sender is IEnumerable<SiCStepProgressBarItem> currentItems)
+				{
+					foreach (SiCStepProgressBarItem item in currentItems)
+					{
+						if (item != null)
+						{
+							item.IsVisibleChanged += new DependencyPropertyChangedEventHandler(StepVisibilityChanged);
+							subscribedItems.Add(item);
+						}
+					}
 				}
 			}
 		}
