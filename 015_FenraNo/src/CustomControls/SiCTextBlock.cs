@@ -325,7 +325,7 @@ namespace FenraNo.CustomControls
                     span.Inlines.Add(new Run(node.InnerText));
 
                 if (node is XmlElement)
-                    switch (node.Name.ToUpper())
+                    switch (node.Name.ToUpperInvariant())
                     {
                         case "B":
                         case "BOLD":
@@ -486,9 +486,6 @@ namespace FenraNo.CustomControls
         private void SiCTextBlock_Unloaded(object sender, RoutedEventArgs e)
         {
             SiCLanguageManager.CultureChanged -= SiCLanguageManager_CultureChanged;
-            this.Loaded -= SiCTextBlock_Loaded;
-            this.Unloaded -= SiCTextBlock_Unloaded;
-            this.SizeChanged -= SiCTextBlock_SizeChanged;
             DependencyPropertyDescriptor
                 .FromProperty(TextBlock.FontSizeProperty, typeof(SiCTextBlock))
                 .RemoveValueChanged(this, SiCTextBlock_FontsizeChanged);
