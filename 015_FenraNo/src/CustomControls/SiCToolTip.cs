@@ -15,6 +15,7 @@ namespace FenraNo.CustomControls
     {
         private static string BlurId;
         private List<Storyboard> _currentStoryboards;
+        private Dictionary<FrameworkElement, object> _dimmedOpacities = new Dictionary<FrameworkElement, object>();
         private Window _ownerCache;
 
         public static readonly DependencyProperty HasBlurredBackgroundProperty = DependencyProperty.Register("HasBlurredBackground", typeof(bool), typeof(SiCToolTip), new FrameworkPropertyMetadata(false));
@@ -244,6 +245,8 @@ namespace FenraNo.CustomControls
                     }
                     else
                     {
+                        if (!_dimmedOpacities.ContainsKey(element))
+                            _dimmedOpacities[element] = element.ReadLocalValue(OpacityProperty);
                         element.Opacity = (double)element.GetValue(SiCToolTipService.DimOpacityProperty);
                     }
                 }
@@ -263,12 +266,19 @@ namespace FenraNo.CustomControls
                 {
                     //Wenn das Element einen Style mit Trigger für zum Beispiel die IsEnabled-Property hat, dann wird die Opacity kaputt gemacht, weil die Animation die Trigger auslöst. Beispielsweise wird die Opacity aus dem Style genommen, da ja constant (für IsEnabled = false / true kann die Opacity theortisch auch anders gesetzt werden - aber nicht im Control). Also wird die animierte Opacity nicht mehr korrekt zurückgenommen!
                     //Lösung: Wenn Animiert wird, dann wird die Opacity nicht gelocalValued zurück auf NaN gesetzt; das dann geschieht, wenn der Control-Style neu gerendert wird.
-                    if (!(bool)element.GetValue(SiCToolTipService.IsDimAnimatedProperty))
+                    object original;
+                    if (!(bool)element.GetValue(SiCToolTipService.IsDimAnimatedProperty) && _dimmedOpacities.TryGetValue(element, out original))
                     {
-                        element.ClearValue(OpacityProperty);
+                        if (original == DependencyProperty.UnsetValue)
+                            element.ClearValue(OpacityProperty);
+                        else if (original is System.Windows.Data.BindingExpressionBase)
+                            System.Windows.Data.BindingOperations.SetBinding(element, OpacityProperty, ((System.Windows.Data.BindingExpressionBase)original).ParentBindingBase);
+                        else
+                            element.SetValue(OpacityProperty, original);
                     }
                 }
             }
+            _dimmedOpacities.Clear();
 
             foreach (var storyboard in _currentStoryboards)
             {
