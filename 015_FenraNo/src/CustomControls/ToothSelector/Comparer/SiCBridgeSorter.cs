@@ -42,7 +42,7 @@ namespace FenraNo.CustomControls.ToothSelector.Comparer
             y.ToothNumber = GetToothNumber(y);
 
             if (x.ToothNumber <= 0)
-                return -1;
+                return (y.ToothNumber <= 0) ? 0 : -1;
             if (y.ToothNumber <= 0)
                 return 1;
 
