@@ -1077,7 +1077,7 @@ namespace FenraNo.CustomControls.ToothSelector.Controls
             if (element != null)
             {
                 // Neue Items erstellen
-                this.ContextMenu = new SiCContextMenu();
+                this.ContextMenu = null;
                 element.ContextMenuItems = new System.Collections.ObjectModel.ObservableCollection<SiCContextMenuItem>();
 
                 if (element.IsContextMenuEnabled)
@@ -1106,6 +1106,7 @@ namespace FenraNo.CustomControls.ToothSelector.Controls
                     if (element.ContextMenuItems != null && element.ContextMenuItems.Count > 0)
                     {
                         // Kontextmenü erstellen
+                        this.ContextMenu = new SiCContextMenu();
                         this.ContextMenu.DataContext = element;
                         this.ContextMenu.ItemsSource = element.ContextMenuItems;
                         bHasContextMenu = true;
