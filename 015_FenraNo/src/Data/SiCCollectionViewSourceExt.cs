@@ -166,7 +166,7 @@ namespace FenraNo.Data
             }
             else
             {
-                source.Source = new ObservableCollection<object>(newValue);
+                source.Source = new ObservableCollection<object>(newValue ?? new object[0]);
             }
         }
 
@@ -182,12 +182,20 @@ namespace FenraNo.Data
             if (Source is ObservableCollection<object>)
             {
                 ObservableCollection<object> sourceCollection = Source as ObservableCollection<object>;
-                // Changes are applied as clear, then append new items, then remove old items;
+                // Changes are applied as clear and refill on reset, then append new items, then remove old items;
                 // positions are ignored. Replacing X with Y in [X, Z] appends Y and removes X,
                 // giving [Z, Y].
                 if (e.Action == NotifyCollectionChangedAction.Reset)
                 {
                     sourceCollection.Clear();
+                    IEnumerable items = sender as IEnumerable;
+                    if (items != null)
+                    {
+                        foreach (object o in items)
+                        {
+                            sourceCollection.Add(o);
+                        }
+                    }
                 }
                 if (e.NewItems != null)
                 {
