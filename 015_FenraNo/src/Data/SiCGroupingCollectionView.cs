@@ -64,6 +64,7 @@ namespace FenraNo.Data
             GroupPropertyGetter = groupPropertyGetter;
 
             _observedCollection.CollectionChanged += new NotifyCollectionChangedEventHandler(m_observedCollection_CollectionChanged);
+            HandleReset();
         }
 
         private SiCGroup<TGroupProperty, TItem> GetGroup(TGroupProperty groupKey, bool createAndAddIfNotFound)
@@ -99,6 +100,9 @@ namespace FenraNo.Data
                     HandleReset();
                     break;
                 case NotifyCollectionChangedAction.Replace:
+                    HandleItemsRemoved(e.OldItems);
+                    HandleItemsAdded(e.NewItems);
+                    break;
                 case NotifyCollectionChangedAction.Move:
                     break;
             }
