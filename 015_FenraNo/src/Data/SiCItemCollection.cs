@@ -66,7 +66,9 @@ namespace FenraNo.Data
             }
 
 	        // Parents are reset before the base clear, so the items are already detached when the
-	        // base collection empties.
+	        // base collection empties. Reentrancy is checked first, so a clear that the base
+	        // refuses leaves the parents as they were.
+	        CheckReentrancy();
 	        for (index = 0; index < Count; index++)
 	        {
 	            SetParent(this[index], null);
@@ -125,6 +127,7 @@ namespace FenraNo.Data
                 throw new InvalidOperationException(string.Format("Item[{0}] has another Parent", index));
             }
 
+            CheckReentrancy();
             SetParent(item, null);
             base.RemoveItem(index);
         }
@@ -164,6 +167,7 @@ namespace FenraNo.Data
 
             // The order is: detach the old item, store the new one, then attach it. Unlike
             // RemoveItem, the old item's parent is not checked first.
+            CheckReentrancy();
             SetParent(old, null);
             base.SetItem(index, item);
             SetParent(item, _parent);
