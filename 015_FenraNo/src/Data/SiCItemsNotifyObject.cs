@@ -154,11 +154,21 @@ namespace FenraNo.Data
         {
             base.OnItemsChanged(e);
 
-            // Only Reset empties the list; other actions leave it as it is. After a Reset,
+            // Reset empties the list; Remove and Replace drop the children that left. After a Reset,
             // selected children reappear only when they next report a property change.
             if (e.Action == NotifyCollectionChangedAction.Reset)
             {
                 _selectedItems.Clear();
+            }
+            else if ((e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Replace) && e.OldItems != null)
+            {
+                foreach (object oldItem in e.OldItems)
+                {
+                    if (oldItem is TItem && (e.NewItems == null || !e.NewItems.Contains(oldItem)))
+                    {
+                        _selectedItems.Remove((TItem)oldItem);
+                    }
+                }
             }
         }
 
