@@ -99,6 +99,12 @@ namespace FenraNo.Data
                 return;
             }
 
+            if (current < 0)
+            {
+                base.SetItem(index, item);
+                return;
+            }
+
             // Equivalence to adding the last index.
             if (index < 0)
             {
