@@ -152,7 +152,7 @@ namespace FenraNo.DataTemplateSelectors
 
         return false;
       }
-      return true;
+      return false;
     }
 
   }
