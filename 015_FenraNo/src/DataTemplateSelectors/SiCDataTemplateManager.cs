@@ -106,7 +106,7 @@ namespace FenraNo.DataTemplateSelectors
       if (source == null)
       {
 
-        var result = Application.Current.TryFindResource(resourceKey);
+        var result = Application.Current?.TryFindResource(resourceKey);
         if (result == null)
         {
           var tg = Application.Current?.MainWindow;
