@@ -53,7 +53,7 @@ namespace FenraNo.DataTemplateSelectors
       DataTemplate result = null;
       for (int i = 0; i < Items.Count; i++)
         if (Items[i] is SiCTargetTypeRelation pair)
-          if (IsExactMatchRequired ? pair.TargetType.Equals(targetType) : targetType.IsAssignableFrom(pair.TargetType))
+          if (IsExactMatchRequired ? pair.TargetType.Equals(targetType) : pair.TargetType.IsAssignableFrom(targetType))
           {
             result = pair.Template;
             break;
