@@ -122,7 +122,13 @@ namespace FenraNo.Diagnostics {
       try {
         return string.Format(format, args);
       } catch (Exception) {
-        return string.Format(format, args, string.Empty, string.Empty, string.Empty);
+        List<object> padded = new List<object>(args ?? new object[0]);
+        padded.AddRange(new object[] { string.Empty, string.Empty, string.Empty });
+        try {
+          return string.Format(format, padded.ToArray());
+        } catch (Exception) {
+          return format;
+        }
       }
     }
 
@@ -141,6 +147,7 @@ namespace FenraNo.Diagnostics {
         case SiEDebugReason.Info: return SiELogLevel.Info;
         case SiEDebugReason.Warning: return SiELogLevel.Warning;
         case SiEDebugReason.Error: return SiELogLevel.Error;
+        case SiEDebugReason.Fatal: return SiELogLevel.Fatal;
         default: return SiELogLevel.Trace;
       }
     }
