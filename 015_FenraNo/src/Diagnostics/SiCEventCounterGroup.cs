@@ -87,6 +87,7 @@ namespace FenraNo.Diagnostics {
       lock (_lockObject) {
         for (int i = 0; i < _counters.Count; i++) {
           if (_counters[i].Name == name) {
+            _counters[i].Close();
             _counters.RemoveAt(i);
             return true;
           }
@@ -192,7 +193,11 @@ namespace FenraNo.Diagnostics {
     }
 
     private void MesureTimes() {
+      SiCSampleCollection[] counters;
       lock (_lockObject) {
+        if (_timer == null) {
+          return;
+        }
         double measurTotalMilliseconds = _measureInterval.TotalMilliseconds;
         double oldTimeFactor = _timeFactor;
         _timeFactor = _calcInterval.TotalMilliseconds / measurTotalMilliseconds;
@@ -202,9 +207,11 @@ namespace FenraNo.Diagnostics {
         for (int i = 0; i < _counters.Count; i++) {
           _counters[i].CalcSnapShot(oldTimeFactor);
         }
+        counters = new SiCSampleCollection[_counters.Count];
+        _counters.CopyTo(counters, 0);
       }
-      for (int i = 0; i < _counters.Count; i++) {
-        _counters[i].OnSnapShot(true);
+      for (int i = 0; i < counters.Length; i++) {
+        counters[i].OnSnapShot(true);
       }
       OnMeasure();
     }
@@ -225,7 +232,12 @@ namespace FenraNo.Diagnostics {
     private void Close() {
       this.Enabled = false;
       this._disposed = true;
-      _timer = null;
+      lock (_lockObject) {
+        if (_timer != null) {
+          _timer.Dispose();
+        }
+        _timer = null;
+      }
       PropertyChanged = null;
     }
 
