@@ -137,7 +137,7 @@ namespace FenraNo.Diagnostics
 				foreach( Object listItem in ienum )
 				{
 					String listItemPrefix = String.Format( "{0}{1}", itemPrefix, idx );
-					MemberToStringInternal( tmpSub, listItem, listItemPrefix, itemSuffix, GenerateListItemObjectHeader( name, indentString, joinStr, idx, listItem.GetType( ).Name, sourceCodeMode ), GenerateListItemObjectFooter( listItemPrefix, name, itemSuffix, indentString, parentObjectName, sourceCodeMode ), indentString + "\t", sourceCodeMode, verbosity );
+					MemberToStringInternal( tmpSub, listItem, listItemPrefix, itemSuffix, GenerateListItemObjectHeader( name, indentString, joinStr, idx, listItem?.GetType( ).Name, sourceCodeMode ), GenerateListItemObjectFooter( listItemPrefix, name, itemSuffix, indentString, parentObjectName, sourceCodeMode ), indentString + "\t", sourceCodeMode, verbosity );
 					idx++;
 				}
 
@@ -432,7 +432,7 @@ namespace FenraNo.Diagnostics
 					{
 						Object declaringTypeInstance = null;
 
-						if( memberInfo.DeclaringType.GetConstructor( Type.EmptyTypes ) != null )
+						if( !memberInfo.DeclaringType.IsAbstract && memberInfo.DeclaringType.GetConstructor( Type.EmptyTypes ) != null )
 						{
 							declaringTypeInstance = Activator.CreateInstance( memberInfo.DeclaringType );
 						}
