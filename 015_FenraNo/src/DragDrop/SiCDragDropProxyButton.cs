@@ -328,7 +328,7 @@ namespace FenraNo.DragDrop
             {
                 // Only the first visual child is rendered, such as the template root of a control,
                 // not the element itself.
-                UIElement child = (UIElement)VisualTreeHelper.GetChild(element, 0);
+                UIElement child = VisualTreeHelper.GetChildrenCount(element) > 0 ? (UIElement)VisualTreeHelper.GetChild(element, 0) : null;
                 if (child != null)
                 {
                     // Other elements get a fresh layout pass at the element's DesiredSize. Proxy
