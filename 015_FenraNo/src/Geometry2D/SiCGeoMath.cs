@@ -17,7 +17,7 @@ namespace FenraNo.Geometry2D
         {
             double r = Distance(cp1, cp2);
             double mr = cr1 + cr2;
-            if (r > mr) { return new Point[] {}; }
+            if (r > mr || r < Math.Abs(cr1 - cr2) || r == 0) { return new Point[] {}; }
             Point[] p;
             if (r == mr) { p = new[] {new Point(cr1, 0)}; }
             else
@@ -47,8 +47,8 @@ namespace FenraNo.Geometry2D
                 Point pt = points[i];
                 double x = pt.X + translate1.X;
                 double y = pt.Y + translate1.Y;
-                points[i].X = cos*x + sin*y + translate2.X;
-                points[i].Y = cos*y - sin*x + translate2.Y;
+                points[i].X = cos*x - sin*y + translate2.X;
+                points[i].Y = cos*y + sin*x + translate2.Y;
             }
             return points;
         }
@@ -80,8 +80,8 @@ namespace FenraNo.Geometry2D
                 double x3 = Math.Max(s1.X, s2.X);
                 double x4 = Math.Min(s1.X, s2.X);
                 if (x4 >= x2 && x3 <= x1) { return TranslateRotateRadTranslate(new Point(), m, lp1, s1, s2); }
-                if (x4 >= x2) { return TranslateRotateRadTranslate(new Point(), m, lp1, s1); }
-                if (x3 <= x1) { return TranslateRotateRadTranslate(new Point(), m, lp1, s2); }
+                if (x4 >= x2 && x4 <= x1) { return TranslateRotateRadTranslate(new Point(), m, lp1, s1); }
+                if (x3 <= x1 && x3 >= x2) { return TranslateRotateRadTranslate(new Point(), m, lp1, s2); }
             }
             return new Point[] {};
         }
