@@ -96,8 +96,10 @@ namespace FenraNo.Helper
                 e.Cancel = true; // we must set Cancel property to true!
                 Thread.ResetAbort(); // without it "ThreadAbortException" would be raised again
             }
-            catch (SystemException)
+            catch (SystemException ex)
             {
+                if (!(ex is TypeInitializationException || ex is AppDomainUnloadedException))
+                    throw;
                 // e.g. "TypeInitializationException"
                 // or "AppDomainUnloadedException"
                 // ignored; the thread/application is dying...
