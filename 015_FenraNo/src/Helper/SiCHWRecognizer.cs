@@ -138,6 +138,12 @@ namespace FenraNo.Helper
             // number actually stored, and that number then bounds the loop.
             rval = SiCWin32Handles.GetRawInputDeviceList(devList, ref devCount, size);
 
+            // error => return default
+            if (rval == uint.MaxValue)
+            {
+                return dtype;
+            }
+
             // 3. Loop through all devices
             for (int i = 0; i < (long)devCount; i++)
             {
@@ -162,7 +168,13 @@ namespace FenraNo.Helper
                 // freed.
                 uint pcbSize = (uint)Marshal.SizeOf(typeof(RID_DEVICE_INFO));
                 initBuffer = Marshal.AllocHGlobal((int)pcbSize);
+                Marshal.StructureToPtr(rdi, initBuffer, false);
                 rval = SiCWin32Handles.GetRawInputDeviceInfo(pData, RawInputDeviceInformationCommand.RIDI_DEVICEINFO, initBuffer, ref pcbSize);
+                if (rval == uint.MaxValue)
+                {
+                    Marshal.FreeHGlobal(initBuffer);
+                    continue;
+                }
                 rdi = (RID_DEVICE_INFO)Marshal.PtrToStructure(initBuffer, typeof(RID_DEVICE_INFO));
                 Marshal.FreeHGlobal(initBuffer);
 
