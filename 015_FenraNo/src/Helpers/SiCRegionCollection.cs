@@ -66,7 +66,7 @@ namespace FenraNo.Helpers
             ,new SiCRegionElement("CIV","384","Côte d'Ivoire","Côte d'Ivoire","Côte d'Ivoire","Côte d’Ivoire","Côte d'Ivoire","Costa d'Avorio")
             ,new SiCRegionElement("CMR","120","Cameroon","Cameroon","Kamerun","Cameroun","Camerún","Camerun")
             ,new SiCRegionElement("COD","180","Congo (DRC)","Congo (DRC)","Kongo, Demokratische Republik","Congo (République Démocratique du)","Congo (RDC)","Repubblica democratica del Congo")
-            ,new SiCRegionElement("COG","178","Congo","Congo","Kongo","Congo","República Democrática del Congo","Congo")
+            ,new SiCRegionElement("COG","178","Congo","Congo","Kongo","Congo","Congo","Congo")
             ,new SiCRegionElement("COK","184","Cook Islands","Cook Islands","Cookinseln","Cook (Îles)","Islas Cook","Isole Cook")
             ,new SiCRegionElement("COL","170","Colombia","Colombia","Kolumbien","Colombie","Colombia","Colombia")
             ,new SiCRegionElement("COM","174","Comoros","Comoros","Komoren","Comores","Comoras","Comore")
