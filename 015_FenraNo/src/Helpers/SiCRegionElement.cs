@@ -41,7 +41,7 @@ namespace FenraNo.Helpers
         {
             if (string.IsNullOrEmpty(langCode)) return EnUSName;
 
-            switch (langCode.ToUpper())
+            switch (langCode.ToUpperInvariant())
             {
                 case "EN-GB":
                     return EnGBName;
