@@ -23,7 +23,7 @@ namespace FenraNo.InputControls
 
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
-            base.OnKeyDown(e);
+            base.OnPreviewKeyDown(e);
 
             // Disable space
             if (e.Key == Key.Space)
