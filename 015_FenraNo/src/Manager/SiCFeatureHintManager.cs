@@ -31,9 +31,9 @@ namespace FenraNo.Manager
 
 		private static void OnHintIdChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
-			var id = e.NewValue.ToString();
+			var id = e.NewValue?.ToString();
 
-			if (sender is FrameworkElement d)
+			if (sender is FrameworkElement d && id != null)
 			{
 				var hint = Instance.GetHintFromId(id, d);
 				if (hint == null)
