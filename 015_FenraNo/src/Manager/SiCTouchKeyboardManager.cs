@@ -135,12 +135,18 @@ namespace FenraNo.Manager
         /// <returns></returns>
         private bool IsKeyboardPresent()
         {
-            ManagementObjectSearcher kbdSearcher = new ManagementObjectSearcher("Select Name from Win32_Keyboard");
-            foreach (var kbd in kbdSearcher.Get())
+            using (ManagementObjectSearcher kbdSearcher = new ManagementObjectSearcher("Select Name from Win32_Keyboard"))
+            using (ManagementObjectCollection kbds = kbdSearcher.Get())
             {
-                if (!kbd.GetPropertyValue("Name").Equals(""))
+                foreach (ManagementBaseObject kbd in kbds)
                 {
-                    return true;
+                    using (kbd)
+                    {
+                        if (!kbd.GetPropertyValue("Name").Equals(""))
+                        {
+                            return true;
+                        }
+                    }
                 }
             }
             return false;
@@ -201,7 +207,11 @@ namespace FenraNo.Manager
 
             // Get TouchKeyboard location
             SiCWin32Helper.Types.RECT touchKeyboardRect;
-            IsTouchKeyboardOpened(out touchKeyboardRect);
+            if (!IsTouchKeyboardOpened(out touchKeyboardRect))
+            {
+                IsTouchKeyboardVisible = false;
+                return;
+            }
 
             // Get Window client area
             Rect windowClientRect = SiCWin32Helper.GetClientRectScreenCoords(window);
