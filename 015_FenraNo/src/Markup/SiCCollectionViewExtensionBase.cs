@@ -40,7 +40,7 @@ namespace FenraNo.Markup
             var expression = CreateExpressionOverrideable(serviceProvider);
             if (itemsBinding != null)
             {
-                expression.SetValue(SiCCollectionViewExpression.ItemsSourceProperty, itemsBinding.ProvideValue(serviceProvider));
+                BindingOperations.SetBinding(expression, SiCCollectionViewExpression.ItemsSourceProperty, itemsBinding);
             }
             else
             {
