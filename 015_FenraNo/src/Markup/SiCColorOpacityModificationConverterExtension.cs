@@ -27,10 +27,10 @@ namespace FenraNo.Markup
          {
          object retVal = DependencyProperty.UnsetValue;
          double opacityFactor;
-         if (value is Color && double.TryParse (parameter as string, out opacityFactor))
+         if (value is Color && double.TryParse (parameter as string, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out opacityFactor))
             {
             Color color = (Color)value;
-            retVal = Color.FromArgb ((byte)(opacityFactor * 255), color.R, color.G, color.B);
+            retVal = Color.FromArgb ((byte)(Math.Max (0.0, Math.Min (1.0, opacityFactor)) * 255), color.R, color.G, color.B);
             }
          return retVal;
          }
