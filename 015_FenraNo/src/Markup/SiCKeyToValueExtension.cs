@@ -53,7 +53,7 @@ namespace FenraNo.Markup
 
 			object convertedValue = null;
 			IDictionary dict = Dictionary;
-			if (dict != null)
+			if (dict != null && value != null)
 			{
 				convertedValue = dict[value];
 			}
