@@ -63,7 +63,7 @@ namespace FenraNo.Markup
             }
             else
             {
-                originalUri = Path.GetFileNameWithoutExtension(originalUri) + delimiter + "{0}" + Path.GetExtension(originalUri);
+                originalUri = originalUri.Substring(0, originalUri.Length - Path.GetExtension(originalUri).Length) + delimiter + "{0}" + Path.GetExtension(originalUri);
             }
             var culture = CultureInfo.CurrentUICulture;
             var uriKind = uri.IsAbsoluteUri ? UriKind.Absolute : UriKind.Relative;
