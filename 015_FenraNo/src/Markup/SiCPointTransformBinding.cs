@@ -558,7 +558,7 @@ namespace FenraNo.Markup
                         }
 
                         SiCDebugHelper.ErrorWithSource(new SiCCallSiteInfo(), _binding, "{0} Target = '{1}', Property = '{2}', Source = '{3}', Path = '{4}'{5}",
-                                                       _bindingExpression.Status, SiCDebugHelper.IndentifyObject(_targetObject), SiCDebugHelper.IndentifyObject(_targetProperty), SiCDebugHelper.IndentifyObject(SourceElement), sourceInformation);
+                                                       _bindingExpression.Status, SiCDebugHelper.IndentifyObject(_targetObject), SiCDebugHelper.IndentifyObject(_targetProperty), SiCDebugHelper.IndentifyObject(SourceElement), (_binding.Path != null) ? _binding.Path.Path : null, sourceInformation);
                         OnSourceObjectChanged(SourceElement, null);
                     }
                 }
