@@ -16,6 +16,7 @@ namespace FenraNo.Markup
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             var sb = new StringBuilder();
+            var index = 0;
             foreach (var i in values)
             {
                 if (i is string)
@@ -30,7 +31,7 @@ namespace FenraNo.Markup
                         sb.Append(str);
                     }
                 }
-                if (values[values.Length - 1] != i)
+                if (++index < values.Length)
                 {
                     sb.Append(parameter);
                 }
