@@ -28,9 +28,9 @@ namespace FenraNo.Panels
          if (this.RowDefinitions.Count > 0)
             {
             if (FillDirection == Orientation.Horizontal)
-               row = this.Children.IndexOf (child) / this.ColumnDefinitions.Count;
+               row = this.Children.IndexOf (child) / Math.Max (1, this.ColumnDefinitions.Count);
             else
-               row = this.Children.IndexOf (child) % this.ColumnDefinitions.Count;
+               row = this.Children.IndexOf (child) % this.RowDefinitions.Count;
             }
          return row;
          }
@@ -43,7 +43,7 @@ namespace FenraNo.Panels
             if (FillDirection == Orientation.Horizontal)
                column = this.Children.IndexOf (child) % this.ColumnDefinitions.Count;
             else
-               column = this.Children.IndexOf (child) % this.ColumnDefinitions.Count;
+               column = this.Children.IndexOf (child) / Math.Max (1, this.RowDefinitions.Count);
             }
          return column;
          }
