@@ -278,7 +278,33 @@ namespace FenraNo.Position
 
         private static void TargetElementUnloaded(object sender, RoutedEventArgs e)
         {
-            RemoveTargetElement(sender as FrameworkElement);
+            FrameworkElement element = sender as FrameworkElement;
+            GroupInfo group;
+            if (element != null && _avoidanceGroups.TryGetValue(GetGroupID(element) ?? string.Empty, out group))
+            {
+                GroupMemberElementInfo info = group.GroupMembers.FirstOrDefault((i) => { return i.TargetElement == element; });
+                if (info != null)
+                {
+                    element.Margin = info.DefaultMargin;
+                }
+            }
+            RemoveTargetElement(element);
+            if (element != null)
+            {
+                element.Loaded -= TargetElementLoaded;
+                element.Loaded += TargetElementLoaded;
+            }
+        }
+
+        private static void TargetElementLoaded(object sender, RoutedEventArgs e)
+        {
+            FrameworkElement element = sender as FrameworkElement;
+            if (element != null)
+            {
+                element.Loaded -= TargetElementLoaded;
+                AddTargetElement(element);
+                ScheduleUpdatePosition(element);
+            }
         }
 
         private static void MainWindow_LayoutUpdated(object sender, EventArgs e)
@@ -355,11 +381,6 @@ namespace FenraNo.Position
 
                                     intersectionRect.Intersect(otherTargetBounds);
 
-                                    if (intersectionRect.IsEmpty && GetStrategy(groupTargetInfo.TargetElement) == AvoidanceStrategy.Shrink)
-                                    {
-                                        ShrinkItems?.Invoke(false, new EventArgs());
-                                    }
-
                                     if (!intersectionRect.IsEmpty)
                                     {
                                         if (GetStrategy(groupTargetInfo.TargetElement) == AvoidanceStrategy.Shrink)
@@ -397,6 +418,11 @@ namespace FenraNo.Position
                                         }
                                     }
                                 }
+                            }
+
+                            if (GetStrategy(groupTargetInfo.TargetElement) == AvoidanceStrategy.Shrink)
+                            {
+                                ShrinkItems?.Invoke(false, new EventArgs());
                             }
 
                             if (!groupTargetInfo.TargetElement.Margin.Equals(updatedGroupTargetMargin))
