@@ -76,8 +76,9 @@ namespace FenraNo.Position
                     // bei Maus operationen etc am Element KeyValuePair<Element, Selected> wird Anchor decked und Path hervor gehoben
                     foreach (var pair in _selectedDescriptorList)
                     {
+                        pair.Value.RemoveValueChanged(pair.Key, IsSelectedChanged);
                         pair.Value.AddValueChanged(pair.Key, IsSelectedChanged); // TriggerPropertyChangedListener -> da neues Anchor auf IsSelected reagiert)
-                        if ((bool)pair.Value.GetValue(pair.Key) && ContextNode != null && ContextNode.IsViewSelected) // Wenn Element IsSelected
+                        if ((pair.Value.GetValue(pair.Key) as bool?) == true && ContextNode != null && ContextNode.IsViewSelected) // Wenn Element IsSelected
                             ContextNode.IsSelected = true; // ContextNode.ContextGroup enthaählt Anchor IsSelected
                     }
                 }
@@ -363,6 +364,7 @@ namespace FenraNo.Position
                     ((FrameworkElement)associatedElement).Loaded -= AssociatedElementLoaded;
                     ((FrameworkElement)associatedElement).Unloaded -= AssociatedElementLoaded;
                     ((FrameworkElement)associatedElement).IsVisibleChanged -= SiCPositionAnchor_IsVisibleChanged;
+                    ((FrameworkElement)associatedElement).SizeChanged -= SiCPositionAnchor_SizeChanged;
                 }
 
                 UpdateRegistration(associatedElement);
