@@ -21,8 +21,10 @@ namespace FenraNo.Position
 
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
-            if ((value is SiCPositionAnchor) || (value is InstanceDescriptor))
+            if (value is SiCPositionAnchor)
                 return value;
+            if (value is InstanceDescriptor)
+                return ((InstanceDescriptor)value).Invoke();
             if (value is string)
             {
                 return new SiCPositionAnchor(new SiCPositionKey(value));
