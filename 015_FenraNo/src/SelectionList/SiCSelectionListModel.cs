@@ -172,7 +172,7 @@ namespace FenraNo.SelectionList
 		{
 		    if (this.Items == null || this.Items.Count == 0)
 		    {
-		        return true;
+		        return false;
 		    }
 
             TItem item = GetItemModel(info);
