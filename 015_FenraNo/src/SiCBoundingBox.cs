@@ -180,7 +180,7 @@ namespace FenraNo
 			}
 			else
 			{
-				offsetSize.Width = constraint.Width - offsetSize.Width;
+				offsetSize.Width = Math.Max(0, constraint.Width - offsetSize.Width);
 			}
 			if (IsNaN(constraint.Height) || IsNaN(offsetSize.Height))
 			{
@@ -188,7 +188,7 @@ namespace FenraNo
 			}
 			else
 			{
-				offsetSize.Height = constraint.Height - offsetSize.Height;
+				offsetSize.Height = Math.Max(0, constraint.Height - offsetSize.Height);
 			}
 
 			// measure element with shrunk constraint
@@ -296,12 +296,18 @@ namespace FenraNo
 			FrameworkElement fragmentWrapper = child as FrameworkElement;
 			if (fragmentWrapper != null)
 			{
-				horzAlign = fragmentWrapper.HorizontalAlignment;
+				if (IsNaN(pos) || fragmentWrapper.HorizontalAlignment != System.Windows.HorizontalAlignment.Stretch)
+				{
+					horzAlign = fragmentWrapper.HorizontalAlignment;
+				}
 				if (horzAlign == System.Windows.HorizontalAlignment.Stretch)
 				{
 					childSize.Width = arrangeSize.Width;
 				}
-				vertAlign = fragmentWrapper.VerticalAlignment;
+				if (IsNaN(pos2) || fragmentWrapper.VerticalAlignment != System.Windows.VerticalAlignment.Stretch)
+				{
+					vertAlign = fragmentWrapper.VerticalAlignment;
+				}
 				if (vertAlign == System.Windows.VerticalAlignment.Stretch)
 				{
 					childSize.Height = arrangeSize.Height;
@@ -357,7 +363,7 @@ namespace FenraNo
 			// outer bounds
 			if (!IsNaN(extentWidth) && extentWidth < childSize.Width)
 			{
-				childSize.Width = extentWidth;
+				childSize.Width = Math.Max(0, extentWidth);
 			}
 			if (!IsNaN(bounds.Left) && (bounds.Left > x))
 			{
@@ -374,7 +380,7 @@ namespace FenraNo
 
 			if (!IsNaN(extentHeight) && extentHeight < childSize.Height)
 			{
-				childSize.Height = extentHeight;
+				childSize.Height = Math.Max(0, extentHeight);
 			}
 			if (!IsNaN(bounds.Top) && (bounds.Top > y))
 			{
