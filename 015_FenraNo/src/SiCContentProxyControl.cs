@@ -583,7 +583,7 @@ namespace FenraNo
         {
             var value = this.Value;
             // Wir schreiben nur in die Debug-Ausgabe wenn entweder kein Value gesetzt wurde oder der letzte Wert noch immer gilt.
-            if (value == DependencyProperty.UnsetValue || CurrentEquals((DependencyObject)sender, value))
+            if (DependencyPropertyHelper.GetValueSource(this, ValueProperty).BaseValueSource == BaseValueSource.Default || CurrentEquals((DependencyObject)sender, value))
             {
                 var debugOption = this.DebugOption;
                 var outputOption = this.OutputOption;
