@@ -123,6 +123,13 @@ namespace FenraNo
                     // Marking the event handled stops the DataGrid's own sorting for these
                     // columns. Every other column type falls through to base.OnSorting.
                     eventArgs.Handled = true;
+                    foreach (DataGridColumn otherColumn in Columns)
+                    {
+                        if (otherColumn != column)
+                        {
+                            otherColumn.SortDirection = null;
+                        }
+                    }
                     sortColumn(column);
                 }
             }
@@ -160,8 +167,8 @@ namespace FenraNo
                 customSort = column.CurrentColumnComparer;
                 if (customSort == null)
                 {
-                    // This fallback compares whole row items, not the bound property, because no
-                    // property path is ever given to it.
+                    // This fallback compares whole row items, not the bound property. It is used
+                    // only when no property path is known; otherwise SortDescriptions are used.
                     customSort = new System.Collections.Comparer(Thread.CurrentThread.CurrentUICulture);
                 }
 
@@ -180,8 +187,8 @@ namespace FenraNo
                     }
 
                     // Only a SiCComparatorBase receives the property path and direction. A plain
-                    // comparer, such as the fallback, is given neither, so the direction is only
-                    // recorded on the column.
+                    // comparer is given neither; without a column comparer the path and direction
+                    // are applied through SortDescriptions below.
                     SiCComparatorBase customComparer = customSort as SiCComparatorBase;
 
                     ListSortDirection direction;
@@ -212,7 +219,19 @@ namespace FenraNo
 
                 // Assigning CustomSort re-sorts the view. It is assigned even when the column has
                 // no Binding, in which case the direction was not updated and no path was passed.
-                lcv.CustomSort = customSort;
+                if (column.CurrentColumnComparer == null && !string.IsNullOrEmpty(propertyPath) && column.SortDirection.HasValue)
+                {
+                    using (lcv.DeferRefresh())
+                    {
+                        lcv.CustomSort = null;
+                        lcv.SortDescriptions.Clear();
+                        lcv.SortDescriptions.Add(new SortDescription(propertyPath, column.SortDirection.Value));
+                    }
+                }
+                else
+                {
+                    lcv.CustomSort = customSort;
+                }
             }
         }
 
