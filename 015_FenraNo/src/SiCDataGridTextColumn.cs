@@ -13,7 +13,7 @@ namespace FenraNo
     {
         public static readonly DependencyProperty CurrentColumnComparerProperty =
             DependencyProperty.Register(
-                "ColumnComparer",
+                "CurrentColumnComparer",
                 typeof(IComparer),
                 typeof(SiCDataGridTextColumn),
                 new PropertyMetadata(null));
