@@ -168,6 +168,10 @@ namespace FenraNo {
 
                     item.Unloaded += parent.DotPresenterItem_Unloaded;
                 }
+                else if (!(parent == null) && (!GetIsDotElement(el) || !GetIsDotElementActive(el)) && parent._dotItems.Contains(item)) {
+                    parent._dotItems.Remove(item);
+                    item.Unloaded -= parent.DotPresenterItem_Unloaded;
+                }
             }
         }
 
