@@ -21,10 +21,22 @@ namespace FenraNo
 				if (value == EElementBindingSource.RenderTarget)
 				{
 					SiCRenderTarget.RenderTargetsChanged += SiCRenderTarget_RenderTargetsChanged;
+					FrameworkElement fe = BaseElement as FrameworkElement;
+					if (fe != null)
+					{
+						fe.Loaded += BaseElement_Loaded;
+						fe.Unloaded += BaseElement_Unloaded;
+					}
 				}
 				else if (bindingSource == EElementBindingSource.RenderTarget)
 				{
 					SiCRenderTarget.RenderTargetsChanged -= SiCRenderTarget_RenderTargetsChanged;
+					FrameworkElement fe = BaseElement as FrameworkElement;
+					if (fe != null)
+					{
+						fe.Loaded -= BaseElement_Loaded;
+						fe.Unloaded -= BaseElement_Unloaded;
+					}
 				}
 				bindingSource = value;
 			}
@@ -110,6 +122,18 @@ namespace FenraNo
 		private void SiCRenderTarget_RenderTargetsChanged(object sender, EventArgs e)
 		{
 			UpdateVisualBinding();
+		}
+
+		private void BaseElement_Loaded(object sender, RoutedEventArgs e)
+		{
+			SiCRenderTarget.RenderTargetsChanged -= SiCRenderTarget_RenderTargetsChanged;
+			SiCRenderTarget.RenderTargetsChanged += SiCRenderTarget_RenderTargetsChanged;
+			UpdateVisualBinding();
+		}
+
+		private void BaseElement_Unloaded(object sender, RoutedEventArgs e)
+		{
+			SiCRenderTarget.RenderTargetsChanged -= SiCRenderTarget_RenderTargetsChanged;
 		}
 
 		protected virtual TElement FindElement()
