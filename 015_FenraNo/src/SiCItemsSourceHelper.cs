@@ -158,8 +158,11 @@ namespace FenraNo
 						}
 					}
 
-					groupName = CreateGroupName();
-					SiCItemsSourceHelper.SetGroupName(node, level, groupName);
+					if (groupName == null)
+					{
+						groupName = CreateGroupName();
+						SiCItemsSourceHelper.SetGroupName(node, level, groupName);
+					}
 					return groupName;
 				}
 				return null;
@@ -182,7 +185,7 @@ namespace FenraNo
 					var grp = groupComparer.CompareGroupItems(x, y, level);
 					if (grp == null)
 					{
-						return -1;
+						return source.IndexOf(x).CompareTo(source.IndexOf(y));
 					}
 
 					// compare result
