@@ -69,7 +69,7 @@ namespace FenraNo
 			}
 			if (nextRound.Count > 0)
 			{
-				foreach (DependencyObject child in FindChildrenInternal(nextRound, childType, name))
+				foreach (object child in FindChildrenInternal(nextRound, childType, name))
 				{
 					yield return child;
 				}
