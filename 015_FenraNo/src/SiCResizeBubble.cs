@@ -425,7 +425,7 @@ namespace FenraNo
         {
             if (_splitterColumn != null)
             {
-                _splitterColumn.SetCurrentValue(FrameworkElement.WidthProperty, currentSize.Width);
+                _splitterColumn.SetCurrentValue(ColumnDefinition.WidthProperty, new GridLength(currentSize.Width));
                 if (guardUntilDragged)
                 {
                     _isRealSizeGuarded = true;
@@ -559,7 +559,7 @@ namespace FenraNo
                 
                 // Alte Breite vom Grid-Splitter mit der neuen vergleichen, wenn besser, dann neue
                 // kalkulierte Breite setzen
-                if (neueMax != _splitterColumn.MaxWidth)
+                if (neueMax != _splitterColumn.MaxWidth && neueMax > 0)
                 {
                     _splitterColumn.MaxWidth = neueMax;
                 }
