@@ -18,7 +18,7 @@ namespace FenraNo
         {
             var mapping = KeyToResourceMapping.FirstOrDefault(k => k.Key.Equals(CurrentKey));
             if (mapping != null)
-                return new Uri(mapping.Value);
+                return new Uri(mapping.Value, UriKind.RelativeOrAbsolute);
 
             throw new ArgumentException($"Es wurde keine ResourceDictionary-URI für den Key \"{CurrentKey}\" definiert.");
         }
