@@ -64,9 +64,12 @@ namespace FenraNo
 			UIElement child = Child;
 			if (child != null)
 			{
-				child.Measure(constraint);
+				double scaleX = ScaleX;
+				double scaleY = ScaleY;
+				child.Measure(new Size(scaleX > 0 ? constraint.Width / scaleX : double.PositiveInfinity,
+					scaleY > 0 ? constraint.Height / scaleY : double.PositiveInfinity));
 				Size childSize = child.DesiredSize;
-				return new Size(childSize.Width * ScaleX, childSize.Height * ScaleY);
+				return new Size(childSize.Width * scaleX, childSize.Height * scaleY);
 			}
 			return new Size();
 		}
