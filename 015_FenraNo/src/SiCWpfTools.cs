@@ -161,7 +161,7 @@ namespace FenraNo
                 if ( tpe != null )
                 {
                     UIElement newUIE = ( UIElement )Activator.CreateInstance( tpe );
-                    ( ( Control )newUIE ).Style = stl;
+                    ( ( FrameworkElement )newUIE ).Style = stl;
                     return newUIE;
                 }
             }
