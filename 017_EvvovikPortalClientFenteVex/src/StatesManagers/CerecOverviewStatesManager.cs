@@ -810,7 +810,7 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
                 this.MessageHandler.LogDebug("onStart called again in CerecOrderStatesManager");
 
                 //Add order overview/orderlist view back to uicontainer, because it was removed by previous close of portal client.
-                if (this.guiContainerClient != null && this.guiContainerClient.Children.Count == 0)
+                if (this.guiContainerClient != null && this.guiContainerClient.Children.Count == 0 && this.cerecConnectOrderListView != null)
                 {
                     this.guiContainerClient.Children.Add(this.cerecConnectOrderListView);
                 }
@@ -1030,6 +1030,7 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
                         {
                             this.showWaitingIndicator();
                             await this.portalManagerHub.CallShowOrderAsync(order, PortalClientType.Fusion);
+                            this.hideWaitingIndicator();
                         }
                         else
                         {
