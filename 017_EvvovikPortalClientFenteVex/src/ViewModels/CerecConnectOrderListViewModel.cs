@@ -292,8 +292,14 @@ namespace Evvovik.PortalClient.FenteVex.ViewModels
             if (searchActive == false)
             {
                 searchActive = true;
-                await loadOrdersAccordingToFilterSettingsAsync(parameter);
-                searchActive = false;
+                try
+                {
+                    await loadOrdersAccordingToFilterSettingsAsync(parameter);
+                }
+                finally
+                {
+                    searchActive = false;
+                }
             }
         }
 
@@ -369,40 +375,45 @@ namespace Evvovik.PortalClient.FenteVex.ViewModels
         public async Task LoadOrdersAsync(List<OrderState> orderStates)
         {
             ShowWaitingIndicator();
-            OrderCountWithListRangeText = string.Empty;
-
-            if (orderStates.Count > 0)
+            try
             {
-                HeaderText = orderListHelper.CreateHeaderText(orderStates, runtimeData.ClientType);
+                OrderCountWithListRangeText = string.Empty;
 
-                IsSubmitButtonVisible = false;
-
-                if (orderStates.Count == 1)
+                if (orderStates.Count > 0)
                 {
-                    AcceptedOrdersIsChecked = orderStates.Contains(OrderState.Accepted);
-                    DeclinedOrdersIsChecked = orderStates.Contains(OrderState.DeclinedOrPaused);
-                    OrderedOrdersIsChecked = orderStates.Contains(OrderState.AtServer);
-                    AllOrdersIsChecked = false;
-                }
-                else
-                {
-                    AcceptedOrdersIsChecked = false;
-                    DeclinedOrdersIsChecked = false;
-                    OrderedOrdersIsChecked = false;
-                    AllOrdersIsChecked = true;
-                }
+                    HeaderText = orderListHelper.CreateHeaderText(orderStates, runtimeData.ClientType);
 
-                if (CurrentOrderListViewModel is SubmittedOrderListViewModel == false)
-                {
-                    CurrentOrderListViewModel = SubmittedOrderListViewModel;
-                }
+                    IsSubmitButtonVisible = false;
 
-                var orderListCount = await SubmittedOrderListViewModel.LoadOrderListAsync(orderStates, SearchString);
-                OrderCountWithListRangeText = orderListHelper.CreateOrderCountWithListRangeText(orderListCount,
-                orderStates, runtimeData.User.GetListrange(), runtimeData.ClientType);
+                    if (orderStates.Count == 1)
+                    {
+                        AcceptedOrdersIsChecked = orderStates.Contains(OrderState.Accepted);
+                        DeclinedOrdersIsChecked = orderStates.Contains(OrderState.DeclinedOrPaused);
+                        OrderedOrdersIsChecked = orderStates.Contains(OrderState.AtServer);
+                        AllOrdersIsChecked = false;
+                    }
+                    else
+                    {
+                        AcceptedOrdersIsChecked = false;
+                        DeclinedOrdersIsChecked = false;
+                        OrderedOrdersIsChecked = false;
+                        AllOrdersIsChecked = true;
+                    }
+
+                    if (CurrentOrderListViewModel is SubmittedOrderListViewModel == false)
+                    {
+                        CurrentOrderListViewModel = SubmittedOrderListViewModel;
+                    }
+
+                    var orderListCount = await SubmittedOrderListViewModel.LoadOrderListAsync(orderStates, SearchString);
+                    OrderCountWithListRangeText = orderListHelper.CreateOrderCountWithListRangeText(orderListCount,
+                    orderStates, runtimeData.User.GetListrange(), runtimeData.ClientType);
+                }
             }
-
-            HideWaitingIndicator();
+            finally
+            {
+                HideWaitingIndicator();
+            }
         }
 
         public List<OrderState> GetCurrentFilterSettings()
@@ -434,10 +445,15 @@ namespace Evvovik.PortalClient.FenteVex.ViewModels
         public async Task UpdateOrderListAsync()
         {
             ShowWaitingIndicator();
-
-            var filteringSettings = GetCurrentFilterSettings();
-            await SubmittedOrderListViewModel.UpdateOrderListAsync(filteringSettings);
-            HideWaitingIndicator();
+            try
+            {
+                var filteringSettings = GetCurrentFilterSettings();
+                await SubmittedOrderListViewModel.UpdateOrderListAsync(filteringSettings);
+            }
+            finally
+            {
+                HideWaitingIndicator();
+            }
         }
 
         public override void ShowWaitingIndicator()
