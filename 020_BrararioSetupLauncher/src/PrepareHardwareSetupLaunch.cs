@@ -62,7 +62,8 @@ namespace Brarario.Setup.Launcher
                         Arguments = commandLine
                     };
 
-                    Process process = Process.Start(startInfo);
+                    using (Process process = Process.Start(startInfo))
+                    {
                     // wait until installation is ready
                     process.WaitForExit();
 
@@ -90,6 +91,7 @@ namespace Brarario.Setup.Launcher
                         // BootstrapLaunch finds and starts the bundle in its constructor, so the
                         // instance does not need to be kept.
                         var bootstrapLaunch = new BootstrapLaunch(_launcherApp);                        
+                    }
                     }
                 }
                 else
