@@ -32,9 +32,10 @@ namespace Brarario.Setup.Launcher
 
                     if (regKey.GetValueNames().Length == 0 && regKey.SubKeyCount == 0)
                     {
-                        // GetParent is called with its default hive here, so the parent is opened
-                        // under HKEY_CURRENT_USER.
-                        using (RegistryKey parent = GetParent(regKey))
+                        // GetParent is given the hive of regKey here, so the parent is opened
+                        // under the same hive as the key.
+                        using (RegistryKey parent = GetParent(regKey,
+                            regKey.Name.StartsWith(Registry.CurrentUser.Name + "\\") ? RegistryCategory.CurrentUser : RegistryCategory.LocalMachine))
                         {
                             string kName = regKey.Name.Substring(regKey.Name.LastIndexOf("\\") + 1);
                             parent.DeleteSubKeyTree(kName);
@@ -97,6 +98,7 @@ namespace Brarario.Setup.Launcher
             if (keyIndex < pathParts.Length)
             {
                 res = GetRegistryKey(rg, pathParts, keyIndex);
+                rg.Dispose();
             }
             else res = rg;
 
