@@ -47,11 +47,13 @@ namespace Brarario.Setup.Launcher
                 {
                     // Process.Start throws Win32Exception when the elevation prompt is declined or
                     // the start fails; that case is swallowed and UpdateDone is not raised.
-                    Process process = Process.Start(processStartInfo);
-                    // wait until installation is ready
-                    process.WaitForExit();
-                    if (process.ExitCode == 1)
-                        RebootRequired = true;
+                    using (Process process = Process.Start(processStartInfo))
+                    {
+                        // wait until installation is ready
+                        process.WaitForExit();
+                        if (process.ExitCode == 1)
+                            RebootRequired = true;
+                    }
                     if (UpdateDone != null)
                         UpdateDone(this, EventArgs.Empty);
                 }
