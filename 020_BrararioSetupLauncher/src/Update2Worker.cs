@@ -43,9 +43,11 @@ namespace Brarario.Setup.Launcher
                 {
                     // A declined elevation prompt or other start failure throws Win32Exception,
                     // which is caught, so UpdateDone is not raised.
-                    Process process = Process.Start(processStartInfo);
-                    // wait until installation is ready
-                    process.WaitForExit();
+                    using (Process process = Process.Start(processStartInfo))
+                    {
+                        // wait until installation is ready
+                        process.WaitForExit();
+                    }
                     // Raised synchronously on the thread that called DoWork, after the script has
                     // exited.
                     if (UpdateDone != null)
