@@ -40,9 +40,11 @@ namespace Brarario.Setup.Launcher
                 // these are ignored and UpdateDone is not raised.
                 try
                 {
-                    Process process = Process.Start(processStartInfo);
-                    // Blocks the calling thread for the whole time the script runs.
-                    process.WaitForExit();
+                    using (Process process = Process.Start(processStartInfo))
+                    {
+                        // Blocks the calling thread for the whole time the script runs.
+                        process.WaitForExit();
+                    }
 
                     if (UpdateDone != null)
                         UpdateDone(this, EventArgs.Empty);
