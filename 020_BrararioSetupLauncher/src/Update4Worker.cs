@@ -42,9 +42,11 @@ namespace Brarario.Setup.Launcher
                 {
                     // A Win32Exception from the start, such as a declined elevation prompt, is
                     // caught, and DoWork returns without raising the event.
-                    Process process = Process.Start(processStartInfo);
-                    // wait until installation is ready
-                    process.WaitForExit();
+                    using (Process process = Process.Start(processStartInfo))
+                    {
+                        // wait until installation is ready
+                        process.WaitForExit();
+                    }
 
                     if (UpdateDone != null)
                         UpdateDone(this, EventArgs.Empty);
