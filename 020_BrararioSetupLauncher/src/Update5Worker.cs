@@ -40,9 +40,11 @@ namespace Brarario.Setup.Launcher
                 {
                     // "runas" asks for elevation. Declining it, or any other start failure, throws
                     // Win32Exception, which ends DoWork quietly without raising UpdateDone.
-                    Process process = Process.Start(processStartInfo);
-                    // wait until installation is ready
-                    process.WaitForExit();
+                    using (Process process = Process.Start(processStartInfo))
+                    {
+                        // wait until installation is ready
+                        process.WaitForExit();
+                    }
 
                     if (UpdateDone != null)
                         UpdateDone(this, EventArgs.Empty);
