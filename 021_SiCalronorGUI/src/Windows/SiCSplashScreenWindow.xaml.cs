@@ -448,7 +448,7 @@ namespace SiCalronorGUI.Windows
             {
                 try
                 {
-                    Process pr = Process.GetProcessById((int)_launcherID);
+                    using (Process pr = Process.GetProcessById((int)_launcherID))
                     if (pr.ProcessName.Contains(@"FONASW"))
                     {
                         pr.CloseMainWindow();
