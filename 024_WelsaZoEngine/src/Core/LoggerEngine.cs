@@ -252,7 +252,8 @@ namespace WelsaZo.Engine.Core
         public void Log<TState>(Microsoft.Extensions.Logging.LogLevel logLevel, EventId eventId,
             TState state, Exception exception, Func<TState, Exception, string> formatter)
         {
-            InternalLogger.Log(mapLogLevel(logLevel), string.Format("evendId: {0}. Exception: {1}.", eventId, exception));
+            string message = formatter != null ? formatter(state, exception) : state?.ToString();
+            InternalLogger.Log(mapLogLevel(logLevel), string.Format("evendId: {0}. Message: {1}. Exception: {2}.", eventId, message, exception));
         }
 
         #endregion
