@@ -187,6 +187,13 @@ namespace WelsaZo.Engine.DataExtension
             }
 
             var val = logEntry.Data as ErrorCodeData;
+
+            if (val == null)
+            {
+                hasData = false;
+                return false;
+            }
+
             hasData = true;
 
             if (val.ErrorCode == -2147023294)
