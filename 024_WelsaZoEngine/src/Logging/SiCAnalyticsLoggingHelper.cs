@@ -49,13 +49,13 @@ namespace WelsaZo.Engine.Logging
         {
             // A null argument serializes to the JSON literal null, giving "data":null.
             string dataToSerialize1 = JsonConvert.SerializeObject(dataToSerialize);
-            // The type values go between quotes exactly as given. For example, ui, click, menu and
+            // The type values are written as escaped JSON strings. For example, ui, click, menu and
             // data {X:1} give
             // {"logtype":"ui","actiontype":"click","subtype":"menu","data":{"X":1}}.
             string dataToSerialize2 = "{" +
-                    string.Format("\"{0}\":\"{1}\",", _logTypeString, logType) +
-                    string.Format("\"{0}\":\"{1}\",", _actionTypeString, actionType) +
-                    string.Format("\"{0}\":\"{1}\",", _subTypeString, subType) +
+                    string.Format("\"{0}\":{1},", _logTypeString, JsonConvert.ToString(logType)) +
+                    string.Format("\"{0}\":{1},", _actionTypeString, JsonConvert.ToString(actionType)) +
+                    string.Format("\"{0}\":{1},", _subTypeString, JsonConvert.ToString(subType)) +
                     string.Format("\"{0}\":{1}", _dataString, dataToSerialize1)+
                     "}";
 
@@ -76,8 +76,8 @@ namespace WelsaZo.Engine.Logging
         {
             string dataToSerialize1 = JsonConvert.SerializeObject(dataToSerialize);
             string dataToSerialize2 = "{" +
-                    string.Format("\"{0}\":\"{1}\",", _logTypeString, logType) +
-                    string.Format("\"{0}\":\"{1}\",", _actionTypeString, actionType) +
+                    string.Format("\"{0}\":{1},", _logTypeString, JsonConvert.ToString(logType)) +
+                    string.Format("\"{0}\":{1},", _actionTypeString, JsonConvert.ToString(actionType)) +
                     string.Format("\"{0}\":{1}", _dataString, dataToSerialize1) +
                     "}";
 
@@ -96,9 +96,9 @@ namespace WelsaZo.Engine.Logging
         public void LogToAnalytics(string logType, string actionType, string dataJson)
         {
             string dataToSerialize2 = "{" +
-                 string.Format("\"{0}\":\"{1}\",", _logTypeString, logType) +
-                 string.Format("\"{0}\":\"{1}\",", _actionTypeString, actionType) +
-                 string.Format("\"{0}\":{1}", _dataString, dataJson) +
+                 string.Format("\"{0}\":{1},", _logTypeString, JsonConvert.ToString(logType)) +
+                 string.Format("\"{0}\":{1},", _actionTypeString, JsonConvert.ToString(actionType)) +
+                 string.Format("\"{0}\":{1}", _dataString, dataJson ?? "null") +
                  "}";
 
             object deserializedData = JsonConvert.DeserializeObject(dataToSerialize2);
@@ -115,10 +115,10 @@ namespace WelsaZo.Engine.Logging
         public void LogToAnalytics(string logType, string actionType, string subType, string dataJson)
         {
             string dataToSerialize2 = "{" +
-                 string.Format("\"{0}\":\"{1}\",", _logTypeString, logType) +
-                 string.Format("\"{0}\":\"{1}\",", _actionTypeString, actionType) +
-                 string.Format("\"{0}\":\"{1}\",", _subTypeString, subType) +
-                 string.Format("\"{0}\":{1}", _dataString, dataJson) +
+                 string.Format("\"{0}\":{1},", _logTypeString, JsonConvert.ToString(logType)) +
+                 string.Format("\"{0}\":{1},", _actionTypeString, JsonConvert.ToString(actionType)) +
+                 string.Format("\"{0}\":{1},", _subTypeString, JsonConvert.ToString(subType)) +
+                 string.Format("\"{0}\":{1}", _dataString, dataJson ?? "null") +
                  "}";
 
             object deserializedData = JsonConvert.DeserializeObject(dataToSerialize2);
