@@ -197,7 +197,7 @@ namespace SiConfiguration
             // Worked example: "Connect SW.exe" becomes "CONNECT SW.EXE", then "CONNECT .EXE", then
             // "CONNECT " and finally "CONNECT". "SW4" is stripped before "SW" so that it does not
             // leave a stray "4".
-            string m_productType = tokens[tokens.Length - 1].ToUpper().
+            string m_productType = tokens[tokens.Length - 1].ToUpperInvariant().
                 Replace("SW4", "").Replace("SW", "").Replace(".EXE", "").Replace("WIN10", "").Replace(" ", "");
 
             // Any name that reduces to a string not listed here stops initialisation with an
