@@ -153,6 +153,12 @@ namespace SiConfiguration
       if (this.configFileStreams.ContainsKey(scope))
       {
         fileStream = this.configFileStreams[scope];
+        if (!fileStream.CanRead)
+        {
+          fileStream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+          this.configFileStreams[scope] = fileStream;
+        }
+        fileStream.Position = 0L;
       }
       else
       {
@@ -183,7 +189,11 @@ namespace SiConfiguration
       });
       // Any earlier tree for the scope is replaced, so Add below cannot hit a duplicate key.
       if (this.jsonConfiguration.ContainsKey(scope))
+      {
         this.jsonConfiguration.Remove(scope);
+        foreach (string key in this.configurationCache.Keys.Where(k => k.StartsWith(string.Format("{0}/", (object) scope))).ToList())
+          this.configurationCache.Remove(key);
+      }
       try
       {
         SiCConfigurationObject local = (SiCConfigurationObject) contractJsonSerializer.ReadObject((Stream) fileStream);
@@ -196,6 +206,11 @@ namespace SiConfiguration
         SiCConfigurationArray configurationArray = new SiCConfigurationArray();
         configurationArray.Key = "root";
         this.jsonConfiguration.Add(scope, (SiCConfigurationObject) configurationArray);
+      }
+      finally
+      {
+        if (!this.configFileStreams.ContainsKey(scope))
+          fileStream.Dispose();
       }
     }
 
@@ -213,16 +228,22 @@ namespace SiConfiguration
         fileStream.Close();
         File.WriteAllText(path, string.Empty);
         fileStream = new FileStream(path, FileMode.Create, FileAccess.Write);
-        DataContractJsonSerializer contractJsonSerializer = new DataContractJsonSerializer(typeof (SiCConfigurationObject), (IEnumerable<Type>) new List<Type>()
+        try
         {
-          typeof (SiCConfigurationArray),
-          typeof (SiCConfigurationValue)
-        });
-        // Throws KeyNotFoundException if the scope has no tree.
-        SiCConfigurationObject objectGraph = this.jsonConfiguration[scope];
-        contractJsonSerializer.WriteObject((Stream) fileStream, (object) objectGraph);
-        fileStream.Flush();
-        fileStream.Dispose();
+          DataContractJsonSerializer contractJsonSerializer = new DataContractJsonSerializer(typeof (SiCConfigurationObject), (IEnumerable<Type>) new List<Type>()
+          {
+            typeof (SiCConfigurationArray),
+            typeof (SiCConfigurationValue)
+          });
+          // Throws KeyNotFoundException if the scope has no tree.
+          SiCConfigurationObject objectGraph = this.jsonConfiguration[scope];
+          contractJsonSerializer.WriteObject((Stream) fileStream, (object) objectGraph);
+          fileStream.Flush();
+        }
+        finally
+        {
+          fileStream.Dispose();
+        }
         // The disposed stream stays in configFileStreams. A later call for the same scope closes
         // it again, which does nothing on a disposed FileStream, and rewrites the file.
         fileStream = (FileStream) null;
