@@ -1113,6 +1113,7 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
                     {
                         showWaitingIndicator();
                         await this.portalManagerHub.CallShowOrderAsync(order, PortalClientType.ORTHO);
+                        hideWaitingIndicator();
                     }
                     else
                     {
