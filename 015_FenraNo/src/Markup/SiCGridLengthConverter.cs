@@ -52,7 +52,7 @@ namespace FenraNo.Markup
 
         private GridLength CheckParameter(double value, string param)
         {
-            switch (param?.ToUpper())
+            switch (param?.ToUpperInvariant())
             {
                 case null:
                 case "PIXEL":
