@@ -116,6 +116,32 @@ namespace Configuration.Tests
         }
 
         [Test]
+        public void ReadingTheStoreAgainKeepsItsValues()
+        {
+            Json.SetConfigValue("Debug/Level", "3", SiEConfigScope.System);
+            Json.Deinitialize();
+            Json.InitJsonConfiguration();
+            Json.InitJsonConfiguration();
+
+            var value = Json.GetConfigObject("Debug/Level", SiEConfigScope.System) as SiCConfigurationValue;
+            Assert.That(value?.Value, Is.EqualTo("3"));
+        }
+
+        [Test]
+        public void AValueChangedAfterReadingTheStoreIsSaved()
+        {
+            Json.SetConfigValue("Debug/Mode", "1", SiEConfigScope.System);
+            Json.Deinitialize();
+            Json.InitJsonConfiguration();
+            Json.SetConfigValue("Debug/Mode", "2", SiEConfigScope.System);
+            Json.Deinitialize();
+            Json.InitJsonConfiguration();
+
+            var value = Json.GetConfigObject("Debug/Mode", SiEConfigScope.System) as SiCConfigurationValue;
+            Assert.That(value?.Value, Is.EqualTo("2"));
+        }
+
+        [Test]
         public void LicenceAgreementIsAcceptedPerVersionOrThroughTheRegistry()
         {
             Json.SetConfigValue("Culture", "en-US", SiEConfigScope.App);

@@ -5,7 +5,10 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading;
 using FenraNo.Collections;
+using FenraNo.Data;
+using FenraNo.Helper;
 using NUnit.Framework;
 
 namespace FenraNo.Tests
@@ -75,6 +78,22 @@ namespace FenraNo.Tests
         }
 
         [Test]
+        public void AbortableWorkerReportsAnExceptionOfItsWorkAsError()
+        {
+            RunWorkerCompletedEventArgs completed = null;
+            var done = new ManualResetEventSlim();
+            var worker = new SiCAbortableWorker("worker");
+            worker.DoWork += (sender, e) => throw new InvalidOperationException("no data");
+            worker.RunWorkerCompleted += (sender, e) => { completed = e; done.Set(); };
+
+            worker.RunWorkerAsync();
+
+            Assert.That(done.Wait(5000), Is.True);
+            Assert.That(completed.Error, Is.TypeOf<InvalidOperationException>());
+            Assert.That(completed.Cancelled, Is.False);
+        }
+
+        [Test]
         public void FlattenedListShowsAllSourcesInOrder()
         {
             var first = new ListSource();
@@ -107,6 +126,35 @@ namespace FenraNo.Tests
             Assert.That(changes[0].NewStartingIndex, Is.EqualTo(2));
             Assert.That(changes[1].Action, Is.EqualTo(NotifyCollectionChangedAction.Reset));
             Assert.That(flat, Is.EqualTo(new[] { "c" }));
+        }
+
+        [Test]
+        public void FlattenedListForwardsAReplaceWithItsNewAndOldItems()
+        {
+            var first = new ListSource();
+            first.Items.Add("a");
+            var flat = new SiCObservableListSourcesReadOnlyWrapper<string, ListSource>(new List<ListSource> { first });
+            NotifyCollectionChangedEventArgs change = null;
+            flat.CollectionChanged += (sender, e) => change = e;
+
+            first.Items[0] = "x";
+
+            Assert.That(change.Action, Is.EqualTo(NotifyCollectionChangedAction.Replace));
+            Assert.That(change.NewItems, Is.EqualTo(new[] { "x" }));
+            Assert.That(change.OldItems, Is.EqualTo(new[] { "a" }));
+        }
+
+        [Test]
+        public void GroupingViewGroupsTheItemsPresentAndRegroupsAReplacedItem()
+        {
+            var fruits = new ObservableCollection<string> { "apple", "avocado", "banana" };
+            var view = new SiCGroupingCollectionView<char, string, ObservableCollection<string>>(fruits, s => s[0]);
+            Assert.That(view.Groups.Select(g => g.Key), Is.EqualTo(new[] { 'a', 'b' }));
+
+            fruits[0] = "cherry";
+
+            Assert.That(view.GetGroup('a').Items, Is.EqualTo(new[] { "avocado" }));
+            Assert.That(view.GetGroup('c').Items, Is.EqualTo(new[] { "cherry" }));
         }
     }
 }

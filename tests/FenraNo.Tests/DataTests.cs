@@ -17,6 +17,9 @@ namespace FenraNo.Tests
             public int Count;
         }
 
+        [System.Flags]
+        public enum Parts { None = 0, Crown = 1, Inlay = 2, Bridge = 4 }
+
         [Test]
         public void DataMergerTakesDefaultsThenTheFieldsOfTheData()
         {
@@ -31,6 +34,16 @@ namespace FenraNo.Tests
             Assert.That(data["Name"], Is.EqualTo("crown"));
             Assert.That(((Info)merger.SourceData).Count, Is.EqualTo(3));
             Assert.That(() => merger.Update(null), Throws.ArgumentNullException);
+        }
+
+        [Test]
+        public void EnumToFlagsSetsEachFlagOfTheValue()
+        {
+            var flags = new SiCDynamicObject();
+            flags.EnumToFlags(Parts.Crown | Parts.Inlay);
+            var data = (IDictionary<string, object>)flags.Data;
+
+            Assert.That(new[] { "None", "Crown", "Inlay", "Bridge" }.Select(n => data[n]), Is.EqualTo(new[] { false, true, true, false }));
         }
 
         [Test]

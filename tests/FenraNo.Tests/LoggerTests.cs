@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using FenraNo.Diagnostics;
 using NLog;
@@ -65,6 +66,14 @@ namespace FenraNo.Tests
             SiCLogger.LogWithLoggerName(SiELogLevel.Off, "Portal", "never");
 
             Assert.That(_target.Logs.Single(), Does.StartWith("Info|Portal|entered"));
+        }
+
+        [Test]
+        public void MemberFormatWritesAListWithANullItem()
+        {
+            var text = SiCMessageMemberFormat.MemberToString(new List<string> { "crown", null });
+
+            Assert.That(text, Does.Contain("crown"));
         }
 
         [Test]

@@ -11,6 +11,7 @@ namespace Misc.Tests
         class Probe : Control
         {
             public string Value { get; private set; }
+            public string[] Labels;
             public int SetOnThread, MarkedOnThread, Marked;
 
             public string Setting { set { Value = value; SetOnThread = Thread.CurrentThread.ManagedThreadId; } }
@@ -20,6 +21,9 @@ namespace Misc.Tests
                 Marked = i;
                 MarkedOnThread = Thread.CurrentThread.ManagedThreadId;
             }
+
+            public void Label(string a) { Labels = new[] { a }; }
+            public void Label(string a, string b) { Labels = new[] { a, b }; }
         }
 
         [Test]
@@ -39,6 +43,19 @@ namespace Misc.Tests
                 Assert.That(probe.SetOnThread, Is.EqualTo(ui.ThreadId));
                 Assert.That(probe.Marked, Is.EqualTo(7));
                 Assert.That(probe.MarkedOnThread, Is.EqualTo(ui.ThreadId));
+            }
+        }
+
+        [Test]
+        public void ANullArgumentPicksTheOverloadWithAFittingParameter()
+        {
+            using (var ui = new UiThread(() => new Probe()))
+            {
+                var probe = (Probe)ui.Control;
+
+                CInvokationHelper.InvokeMethodCtrl(probe, "Label", "x", null);
+
+                Assert.That(probe.Labels, Is.EqualTo(new[] { "x", null }));
             }
         }
 

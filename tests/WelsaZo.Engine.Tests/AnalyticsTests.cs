@@ -1,8 +1,10 @@
 using System.IO;
 using System.Linq;
+using Microsoft.Extensions.Logging;
 using NASAnalytics;
 using Newtonsoft.Json;
 using NLog;
+using NLog.Common;
 using NLog.Targets;
 using NUnit.Framework;
 using WelsaZo.Engine.ActivationCollector;
@@ -31,6 +33,40 @@ namespace WelsaZo.Engine.Tests
                 "{\"logtype\":\"ui\",\"actiontype\":\"open\",\"data\":[1,2]}",
                 "{\"name\":\"open\"}"
             }));
+        }
+
+        [Test]
+        public void NullDataJsonIsLoggedAsNullData()
+        {
+            var engine = new LoggerEngine(new StringReader(
+                "<nlog><targets><target name='mem' type='Memory' layout='${message}' /></targets>" +
+                "<rules><logger name='Analytics' minlevel='Info' writeTo='mem' /></rules></nlog>"));
+
+            engine.GetAnalyticsLogger().LogToAnalytics("ui", "open", (string)null);
+            engine.WaitForFlush();
+
+            Assert.That(LogManager.Configuration.FindTargetByName<MemoryTarget>("mem").Logs,
+                Is.EqualTo(new[] { "{\"logtype\":\"ui\",\"actiontype\":\"open\",\"data\":null}" }));
+        }
+
+        [Test]
+        public void InternalLoggerWrapperWritesTheMessageText()
+        {
+            var writer = new StringWriter();
+            var level = InternalLogger.LogLevel;
+            InternalLogger.LogLevel = NLog.LogLevel.Info;
+            InternalLogger.LogWriter = writer;
+            try
+            {
+                new NLogInternalLoggerWrapper().Log(Microsoft.Extensions.Logging.LogLevel.Information, new EventId(1), "upload started", null, (s, e) => s);
+            }
+            finally
+            {
+                InternalLogger.LogWriter = null;
+                InternalLogger.LogLevel = level;
+            }
+
+            Assert.That(writer.ToString(), Does.Contain("upload started"));
         }
 
         [Test]

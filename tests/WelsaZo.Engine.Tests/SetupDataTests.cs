@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using GALRALIX.CADCAM.Setup.Analytics;
 using GALRALIX.CADCAM.Setup.Analytics.Data;
+using GALRALIX.CADCAM.Setup.Analytics.Messages;
 using Newtonsoft.Json;
 using NUnit.Framework;
 using WelsaZo.Base.Capsel;
+using WelsaZo.Engine.DataExtension;
 using WelsaZo.Engine.SetupCollector;
 
 namespace WelsaZo.Engine.Tests
@@ -76,6 +79,15 @@ namespace WelsaZo.Engine.Tests
             Assert.That(((ProductInfoData)messages[0].Data).ProductVersion, Is.EqualTo("5.1.0.1234"));
             Assert.That(((BundleInfoData)messages[2].Data).BundleAction, Is.EqualTo("Install"));
             Assert.That(messages[3].DataType, Is.EqualTo(typeof(object)));
+        }
+
+        [Test]
+        public void FinalResultWithoutAnErrorCodeIsNoAbort()
+        {
+            var log = new List<BaseMessage> { new BaseMessage(Guid.NewGuid(), "FinalResult", "CustomBA", "PC", new BundleInfoData()) };
+
+            Assert.That(log.SetupAborted(out bool hasData), Is.False);
+            Assert.That(hasData, Is.False);
         }
 
         [Test, Platform(Exclude = "Mono", Reason = "WMI (System.Management) is not implemented on Mono")]
