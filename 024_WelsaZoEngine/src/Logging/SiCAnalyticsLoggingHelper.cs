@@ -48,23 +48,23 @@ namespace WelsaZo.Engine.Logging
         public void LogToAnalytics(string logType, string actionType, string subType, object dataToSerialize)
         {
             // A null argument serializes to the JSON literal null, giving "data":null.
-            string dataToSerialize1 = JsonConvert.SerializeObject(dataToSerialize);
+            string dataJson = JsonConvert.SerializeObject(dataToSerialize);
             // The type values are written as escaped JSON strings. For example, ui, click, menu and
             // data {X:1} give
             // {"logtype":"ui","actiontype":"click","subtype":"menu","data":{"X":1}}.
-            string dataToSerialize2 = "{" +
+            string analyticsRecord = "{" +
                     string.Format("\"{0}\":{1},", _logTypeString, JsonConvert.ToString(logType)) +
                     string.Format("\"{0}\":{1},", _actionTypeString, JsonConvert.ToString(actionType)) +
                     string.Format("\"{0}\":{1},", _subTypeString, JsonConvert.ToString(subType)) +
-                    string.Format("\"{0}\":{1}", _dataString, dataToSerialize1)+
+                    string.Format("\"{0}\":{1}", _dataString, dataJson)+
                     "}";
 
             // Parsing the assembled text checks it is JSON before it is logged; the parsed value
             // itself is discarded.
-            object deserializedData = JsonConvert.DeserializeObject(dataToSerialize2);
+            object deserializedData = JsonConvert.DeserializeObject(analyticsRecord);
             if (deserializedData != null)
             {
-                SiCLogger.LogWithLoggerName(_analyticsLogLevel, _analyticsLoggerName, dataToSerialize2);
+                SiCLogger.LogWithLoggerName(_analyticsLogLevel, _analyticsLoggerName, analyticsRecord);
             }
 
         }
@@ -74,17 +74,17 @@ namespace WelsaZo.Engine.Logging
         /// </summary>
         public void LogToAnalytics(string logType, string actionType, object dataToSerialize)
         {
-            string dataToSerialize1 = JsonConvert.SerializeObject(dataToSerialize);
-            string dataToSerialize2 = "{" +
+            string dataJson = JsonConvert.SerializeObject(dataToSerialize);
+            string analyticsRecord = "{" +
                     string.Format("\"{0}\":{1},", _logTypeString, JsonConvert.ToString(logType)) +
                     string.Format("\"{0}\":{1},", _actionTypeString, JsonConvert.ToString(actionType)) +
-                    string.Format("\"{0}\":{1}", _dataString, dataToSerialize1) +
+                    string.Format("\"{0}\":{1}", _dataString, dataJson) +
                     "}";
 
-            object deserializedData = JsonConvert.DeserializeObject(dataToSerialize2);
+            object deserializedData = JsonConvert.DeserializeObject(analyticsRecord);
             if (deserializedData != null)
             {
-                SiCLogger.LogWithLoggerName(_analyticsLogLevel, _analyticsLoggerName, dataToSerialize2);
+                SiCLogger.LogWithLoggerName(_analyticsLogLevel, _analyticsLoggerName, analyticsRecord);
             }
 
         }
@@ -95,16 +95,16 @@ namespace WelsaZo.Engine.Logging
         /// </summary>
         public void LogToAnalytics(string logType, string actionType, string dataJson)
         {
-            string dataToSerialize2 = "{" +
+            string analyticsRecord = "{" +
                  string.Format("\"{0}\":{1},", _logTypeString, JsonConvert.ToString(logType)) +
                  string.Format("\"{0}\":{1},", _actionTypeString, JsonConvert.ToString(actionType)) +
                  string.Format("\"{0}\":{1}", _dataString, dataJson ?? "null") +
                  "}";
 
-            object deserializedData = JsonConvert.DeserializeObject(dataToSerialize2);
+            object deserializedData = JsonConvert.DeserializeObject(analyticsRecord);
             if (deserializedData != null)
             {
-                SiCLogger.LogWithLoggerName(_analyticsLogLevel, _analyticsLoggerName, dataToSerialize2);
+                SiCLogger.LogWithLoggerName(_analyticsLogLevel, _analyticsLoggerName, analyticsRecord);
             }
 
         }
@@ -114,17 +114,17 @@ namespace WelsaZo.Engine.Logging
         /// </summary>
         public void LogToAnalytics(string logType, string actionType, string subType, string dataJson)
         {
-            string dataToSerialize2 = "{" +
+            string analyticsRecord = "{" +
                  string.Format("\"{0}\":{1},", _logTypeString, JsonConvert.ToString(logType)) +
                  string.Format("\"{0}\":{1},", _actionTypeString, JsonConvert.ToString(actionType)) +
                  string.Format("\"{0}\":{1},", _subTypeString, JsonConvert.ToString(subType)) +
                  string.Format("\"{0}\":{1}", _dataString, dataJson ?? "null") +
                  "}";
 
-            object deserializedData = JsonConvert.DeserializeObject(dataToSerialize2);
+            object deserializedData = JsonConvert.DeserializeObject(analyticsRecord);
             if (deserializedData != null)
             {
-                SiCLogger.LogWithLoggerName(_analyticsLogLevel, _analyticsLoggerName, dataToSerialize2);
+                SiCLogger.LogWithLoggerName(_analyticsLogLevel, _analyticsLoggerName, analyticsRecord);
             }
 
         }
