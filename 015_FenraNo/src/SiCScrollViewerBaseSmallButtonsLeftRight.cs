@@ -297,6 +297,42 @@ namespace FenraNo
         /// </summary>
         public SiCScrollViewerBaseSmallButtonsLeftRight() : base()
         {
+            this.Loaded += this.OnLoaded;
+            this.Unloaded += this.OnUnloaded;
+        }
+
+        /// <summary>
+        /// Hängt die Handler der Buttons wieder an, wenn das Control erneut geladen wird.
+        /// </summary>
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            this.OnUnloaded(sender, e);
+
+            if (null != this._toLeftButton)
+            {
+                DependencyPropertyDescriptor.FromProperty(ButtonBase.IsPressedProperty, typeof(ButtonBase)).AddValueChanged(this._toLeftButton, this.OnToLeftButtonIsPressedChanged);
+            }
+
+            if (null != this._toRightButton)
+            {
+                DependencyPropertyDescriptor.FromProperty(ButtonBase.IsPressedProperty, typeof(ButtonBase)).AddValueChanged(this._toRightButton, this.OnToRightButtonIsPressedChanged);
+            }
+        }
+
+        /// <summary>
+        /// Entfernt die Handler der Buttons, da der statische Descriptor sie und das Control sonst festhält.
+        /// </summary>
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (null != this._toLeftButton)
+            {
+                DependencyPropertyDescriptor.FromProperty(ButtonBase.IsPressedProperty, typeof(ButtonBase)).RemoveValueChanged(this._toLeftButton, this.OnToLeftButtonIsPressedChanged);
+            }
+
+            if (null != this._toRightButton)
+            {
+                DependencyPropertyDescriptor.FromProperty(ButtonBase.IsPressedProperty, typeof(ButtonBase)).RemoveValueChanged(this._toRightButton, this.OnToRightButtonIsPressedChanged);
+            }
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace FenraNo
         }
 
         // ------------------------------------------------------------------
-        private void ArrangeLine( double v, double lineV, int start, int end, bool useItemU, double itemU )
+        private void ArrangeLine( Size finalSize, double v, double lineV, int start, int end, bool useItemU, double itemU )
         {
             double u = 0;
             bool isHorizontal = Orientation == Orientation.Horizontal;
@@ -34,11 +34,17 @@ namespace FenraNo
                 {
                     SiCWrapPanel.UVSize sz = new SiCWrapPanel.UVSize( Orientation, child.DesiredSize.Width, child.DesiredSize.Height );
                     double layoutSlotU = useItemU ? itemU : sz.U;
-                    child.Arrange( new Rect(
+                    Rect slot = new Rect(
                                     isHorizontal ? u : v,
                                     isHorizontal ? v : u,
                                     isHorizontal ? layoutSlotU : lineV,
-                                    isHorizontal ? lineV : layoutSlotU) );
+                                    isHorizontal ? lineV : layoutSlotU);
+                    // the lines start from the corner that WrapDirection names
+                    if ( WrapDirection == SiERectPosition.TopRight || WrapDirection == SiERectPosition.BottomRight )
+                        slot.X = finalSize.Width - slot.X - slot.Width;
+                    if ( WrapDirection == SiERectPosition.BottomLeft || WrapDirection == SiERectPosition.BottomRight )
+                        slot.Y = finalSize.Height - slot.Y - slot.Height;
+                    child.Arrange( slot );
                     u += layoutSlotU;
                 }
             }
@@ -82,14 +88,14 @@ namespace FenraNo
                     {
                         //если блок не влезает в оставшееся место контейнера,
                         //оформляем предыдущую строку и новый блок переносим на новую строку
-                        ArrangeLine( accumulatedV, lineSize.V, firstInLine, i, useItemU, itemU );
+                        ArrangeLine( finalSize, accumulatedV, lineSize.V, firstInLine, i, useItemU, itemU );
                         accumulatedV += lineSize.V;
                         lineSize = sz;
                         if ( sz.U > panelSize.U )
                         {
                             //если 1 блок не вмещается в контейнер,
                             //оформияем его строкой
-                            ArrangeLine( accumulatedV, sz.V, i, ++i, useItemU, itemU );
+                            ArrangeLine( finalSize, accumulatedV, sz.V, i, ++i, useItemU, itemU );
 
                             accumulatedV += sz.V;
                             lineSize = new SiCWrapPanel.UVSize( Orientation );
@@ -108,7 +114,7 @@ namespace FenraNo
             if ( firstInLine < children.Count )
             {
                 //оформляем остаток в последней строке
-                ArrangeLine( accumulatedV, lineSize.V, firstInLine, children.Count, useItemU, itemU );
+                ArrangeLine( finalSize, accumulatedV, lineSize.V, firstInLine, children.Count, useItemU, itemU );
             }
 
             return finalSize;

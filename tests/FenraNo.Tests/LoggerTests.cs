@@ -76,6 +76,19 @@ namespace FenraNo.Tests
             Assert.That(text, Does.Contain("crown"));
         }
 
+        public class Restoration
+        {
+            public System.Version Version;
+        }
+
+        [Test]
+        public void MemberFormatWritesAnObjectMemberThatDiffersFromItsDefault()
+        {
+            var text = SiCMessageMemberFormat.MemberToString(new Restoration { Version = new System.Version(1, 2) });
+
+            Assert.That(text, Does.Contain("Version = 1.2"));
+        }
+
         [Test]
         public void WithoutProductNameTheDefaultLoggerIsUsedAndNothingConfiguredMeansNone()
         {

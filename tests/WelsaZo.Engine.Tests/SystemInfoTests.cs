@@ -26,7 +26,7 @@ namespace WelsaZo.Engine.Tests
             Environment.SetEnvironmentVariable("SystemRoot", root);
             try
             {
-                string none = " ", anonym = "anonym";
+                string none = "\0", anonym = "anonym";
                 var records = SystemInfo.GetInfo("cpu", ref none, ref none, ref none, ref anonym, ref anonym, ref anonym);
 
                 Assert.That(records.Properties().Select(p => p.Name), Is.EqualTo(new[] { "1#cpu", "2#cpu", "3#cpu" }));

@@ -420,12 +420,19 @@ namespace Brarario.AppSetup.viewmodels
                     return false;
                 }
 
-                using (var enumerator = Directory.EnumerateFileSystemEntries(checkpath).GetEnumerator())
+                try
                 {
-                    if (enumerator.MoveNext())
+                    using (var enumerator = Directory.EnumerateFileSystemEntries(checkpath).GetEnumerator())
                     {
-                        return false;
+                        if (enumerator.MoveNext())
+                        {
+                            return false;
+                        }
                     }
+                }
+                catch
+                {
+                    return false;
                 }
 
                 var programFilesPath = Environment.ExpandEnvironmentVariables("%ProgramW6432%");

@@ -227,7 +227,7 @@ namespace FenraNo.Converter
 
             if (value is Thickness)
             {
-                string thicknessString = parameter.ToString().Replace('.', ',');
+                string thicknessString = parameter.ToString();
 
                 ThicknessConverter converter = new ThicknessConverter();
 

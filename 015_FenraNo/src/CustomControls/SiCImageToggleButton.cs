@@ -3,7 +3,7 @@
  * count and a drag-over flag as dependency properties without change handling. It also refreshes
  * its content text when the culture changes. The constructor hooks Loaded and Unloaded. Loaded
  * subscribes to the static CultureChanged event of SiCLanguageManager, and Unloaded removes that
- * subscription together with both lifecycle handlers. On each culture change the MultiBinding on
+ * subscription until the button is loaded again. On each culture change the MultiBinding on
  * ContentTextProperty is re-evaluated, if there is one.
  */
 using FenraNo.Manager;
@@ -166,11 +166,6 @@ namespace FenraNo.CustomControls
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
             SiCLanguageManager.CultureChanged -= SiCLanguageManager_CultureChanged;
-            // Because both lifecycle handlers are removed as well, the subscription is made at
-            // most once per instance: if the button is loaded again after being unloaded, OnLoaded
-            // no longer runs.
-            this.Loaded -= OnLoaded;
-            this.Unloaded -= OnUnloaded;
         }
 
         /// <summary>

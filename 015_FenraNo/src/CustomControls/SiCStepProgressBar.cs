@@ -143,11 +143,12 @@ namespace FenraNo.CustomControls
 			// They still take part in the checked/active pass, which indexes Items directly.
 			List<SiCStepProgressBarItem> VisibleItems = Items.Where(item => item.Visibility == Visibility.Visible).ToList();
 
-			if (Items.Count > Value)
+			if (Items.Count > Value && VisibleItems.IndexOf(Items[(int)Value]) > 0)
 			{
 				// Uses the position of the current step among the visible steps. With five visible
 				// steps and Value 2 this is (4 * 2) / 2 - 2 = 2, the number of steps still ahead.
-				// It runs only when Value is below Items.Count.
+				// It runs only when the step at Value is a visible step after the first; else
+				// ValueRest keeps its value.
 				ValueRest = ((VisibleItems.Count - 1) * Value) / VisibleItems.IndexOf(Items[(int)Value]) - Value;
 			}
 

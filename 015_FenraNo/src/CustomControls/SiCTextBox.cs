@@ -852,7 +852,11 @@ namespace FenraNo.CustomControls
                                 ValueOutOfRangeTooltipText = null;
                             }
                         }
-                        Validation.ClearInvalid(GetBindingExpression(TextBox.TextProperty));
+                        var textBinding = GetBindingExpression(TextBox.TextProperty);
+                        if (textBinding != null)
+                        {
+                            Validation.ClearInvalid(textBinding);
+                        }
                     }
                     else
                     {

@@ -123,6 +123,10 @@ namespace FenraNo.CustomControls
                hs.RemoveHook(WndProc);
             }
          }
+         else
+         {
+            HasBeenClosed = false;
+         }
       }
 
       protected override void OnKeyDown(KeyEventArgs e)

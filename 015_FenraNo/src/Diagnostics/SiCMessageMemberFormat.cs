@@ -465,6 +465,10 @@ namespace FenraNo.Diagnostics
 						Boolean isSpecificDefaultValue	= ( verbosity & OutputVerbosity.OmitEmptyStrings ) != 0 && obj is String str && String.IsNullOrEmpty( str );
 						retVal							= isSpecificDefaultValue || isDefaultValue || isIgnoreValue;
 					}
+					else
+					{
+						retVal							= isDefaultValue || isIgnoreValue;
+					}
 				}
 			}
 

@@ -238,7 +238,7 @@ namespace FenraNo.StepMenu
                 if (item.IsSubStep)
                 {
                     var parentItem = SiCVisualTreeTools.FindParent<SiCStepMenuItem>(item);
-                    parentItem.Dispatcher.BeginInvoke(new Action(() => parentItem.AnimateSubSteps()), DispatcherPriority.Background);
+                    parentItem?.Dispatcher.BeginInvoke(new Action(() => parentItem.AnimateSubSteps()), DispatcherPriority.Background);
                 }
             }
         }

@@ -295,7 +295,7 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
         /// </summary>
         protected override async Task closePortalClientAsync()
         {
-            if (this.createdOrder.OrderUploadInfo.UploadState == FileState.Uploaded)
+            if (this.createdOrder?.OrderUploadInfo.UploadState == FileState.Uploaded)
             {
                 await base.closePortalClientAsync();
             }
@@ -587,7 +587,10 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
                 if (result.Status == GetDentistResultCode.Ok)
                 {
                     this.RuntimeData.Dentist = result.Dentist;
-                    this.RuntimeData.CurrentOrder.Dentist = result.Dentist;
+                    if (this.RuntimeData.CurrentOrder != null)
+                    {
+                        this.RuntimeData.CurrentOrder.Dentist = result.Dentist;
+                    }
 
                     if (RuntimeData.AnalyticsEnabled)
                     {
@@ -801,6 +804,10 @@ namespace Evvovik.PortalClient.FenteVex.StatesManagers
                         currentOrder.DentalCaseFile.FileName = Path.GetFileName(dialog.FileName);
                         currentOrder.DentalCaseFile.LocalFileName = dialog.FileName;
                     }
+                }
+                else
+                {
+                    return;
                 }
             }
 

@@ -714,6 +714,29 @@ namespace Evvovik.PortalClient.FenteVex.ViewModels
 		}
 
 		/// <summary>
+		///     Protects the password hash for the current Windows user before it is stored.
+		/// </summary>
+		protected virtual string protectText(string textToProtect)
+		{
+			return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(textToProtect), null, DataProtectionScope.CurrentUser));
+		}
+
+		/// <summary>
+		///     Reads a password hash stored by protectText; none (an empty text) if nothing, or something else, was stored.
+		/// </summary>
+		protected virtual string unprotectText(string protectedText)
+		{
+			try
+			{
+				return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(protectedText), null, DataProtectionScope.CurrentUser));
+			}
+			catch (Exception)
+			{
+				return string.Empty;
+			}
+		}
+
+		/// <summary>
 		///     Raises the dependency changed event and handles changes of the RememberPassword property.
 		/// </summary>
 		/// <param name="e">The DependencyPropertyChangedEventArgs</param>
@@ -949,9 +972,9 @@ namespace Evvovik.PortalClient.FenteVex.ViewModels
 							Username = defaultUserName;
 						}
 						if (lastUserName.Trim() == defaultUserName.Trim() &&
-						    !string.IsNullOrEmpty(
+						    !string.IsNullOrEmpty(unprotectText(
 								runtimeData.NovaConfigurationManager.CallGetPortalConfigString(configScope: ConfigScope.User,
-									subKey: regDefaultPassword, defaultValue: string.Empty)))
+									subKey: regDefaultPassword, defaultValue: string.Empty))))
 						{
 							PasswordForUi = passwordForView;
 							useSavedPassword = true;
@@ -980,11 +1003,11 @@ namespace Evvovik.PortalClient.FenteVex.ViewModels
 			{
 				if (useSavedPassword)
 				{
-					Password =
+					Password = unprotectText(
 						runtimeData.NovaConfigurationManager.CallGetPortalConfigString(
 							configScope: ConfigScope.User,
 							subKey: regDefaultPassword,
-							defaultValue: string.Empty);
+							defaultValue: string.Empty));
 				}
 				else
 				{
@@ -1044,7 +1067,7 @@ namespace Evvovik.PortalClient.FenteVex.ViewModels
 									runtimeData.NovaConfigurationManager.CallSetPortalConfigString(
 										configScope: ConfigScope.User,
 										subKey: regDefaultPassword,
-										value: Password);
+										value: protectText(Password));
 								}
 							}
 							catch

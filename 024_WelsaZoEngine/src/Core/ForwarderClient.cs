@@ -53,8 +53,9 @@ namespace WelsaZo.Engine.Core
             //activate discovery of servers (UDP multicast)
             Evvovik.LoggingForwarderService.LoggingForwarderServiceDiscovery lfsDiscovery = ForwarderClient.GetLfsDiscovery(loggerWrapper, serverCertificatePinningHttpClientFactory, mimeTypeLookup);
 
-            //get client instance from discovery
-            _client = lfsDiscovery.GetClients(_apiKey, "https", true, null).Result.FirstOrDefault();
+            //get client instance from discovery, or from the configured address
+            _client = lfsDiscovery.GetClients(_apiKey, "https", true,
+                string.IsNullOrEmpty(serverAddress) ? null : new UriBuilder(serverAddress) { Port = serverPort }.Uri).Result.FirstOrDefault();
 
             if (_client == null)
             {

@@ -35,12 +35,12 @@ namespace WelsaZo.Engine.Core
                 "partition", "process", "scsicontroller", "service", "sounddev", "startup",
                 "systemenclosure", "systemslot", "memorychip"};
             Dictionary<string,JObject> dict = new Dictionary<string, JObject>();
-            // An empty name is swapped for a single space because String.Replace rejects an empty
-            // search string. The length checks in the helpers skip replacement when all three are
-            // this placeholder.
-            string userToSearchFor = userName.Length == 0 ? " " : userName;
-            string fullToSearchFor = fullName.Length == 0 ? " " : fullName;
-            string domaintoSearchFor = domainName.Length == 0 ? " " : domainName;
+            // An empty name is swapped for a NUL character, which WMIC text does not hold, because
+            // String.Replace rejects an empty search string. The length checks in the helpers skip
+            // replacement when all three are this placeholder.
+            string userToSearchFor = userName.Length == 0 ? "\0" : userName;
+            string fullToSearchFor = fullName.Length == 0 ? "\0" : fullName;
+            string domaintoSearchFor = domainName.Length == 0 ? "\0" : domainName;
 
 
             foreach (var wmic in wmicArray)
@@ -84,7 +84,7 @@ namespace WelsaZo.Engine.Core
             string line;
             Int64 i = 0;
             // Replacement runs only if some search string is longer than one character, so the
-            // single-space placeholders alone never trigger it.
+            // one-character placeholders alone never trigger it.
             bool doReplacement = (userName.Length>1 || fullName.Length>1 || domainName.Length>1);
             
             // ReadLine returns null once WMIC closes its output, which ends the loop.

@@ -240,7 +240,7 @@ namespace WelsaZo.Engine.SetupCollector
             bool isDomainConnect = false;
 
             if (environmentData != null)
-                isDomainConnect = environmentData.UserDomainName.CompareTo(environmentData.MachineName) == -1 ? true : false;
+                isDomainConnect = environmentData.UserDomainName.CompareTo(environmentData.MachineName) != 0 ? true : false;
 
             string systemString = "Evvovik Dental Systems GmbH";
             string systemModel = "";
