@@ -297,17 +297,16 @@ namespace FenraNo
         /// </summary>
         public SiCScrollViewerBaseSmallButtonsLeftRight() : base()
         {
-            this.Loaded += this.OnLoaded;
-            this.Unloaded += this.OnUnloaded;
+            // Der statische Descriptor hält die Buttons und das Control fest, solange die Handler angehängt sind.
+            this.Loaded += (sender, e) => { this.RemoveButtonHandlers(); this.AddButtonHandlers(); };
+            this.Unloaded += (sender, e) => this.RemoveButtonHandlers();
         }
 
         /// <summary>
-        /// Hängt die Handler der Buttons wieder an, wenn das Control erneut geladen wird.
+        /// Hängt die IsPressed-Handler an den linken und rechten Button.
         /// </summary>
-        private void OnLoaded(object sender, RoutedEventArgs e)
+        private void AddButtonHandlers()
         {
-            this.OnUnloaded(sender, e);
-
             if (null != this._toLeftButton)
             {
                 DependencyPropertyDescriptor.FromProperty(ButtonBase.IsPressedProperty, typeof(ButtonBase)).AddValueChanged(this._toLeftButton, this.OnToLeftButtonIsPressedChanged);
@@ -320,9 +319,9 @@ namespace FenraNo
         }
 
         /// <summary>
-        /// Entfernt die Handler der Buttons, da der statische Descriptor sie und das Control sonst festhält.
+        /// Entfernt die IsPressed-Handler vom linken und rechten Button.
         /// </summary>
-        private void OnUnloaded(object sender, RoutedEventArgs e)
+        private void RemoveButtonHandlers()
         {
             if (null != this._toLeftButton)
             {
@@ -426,28 +425,12 @@ namespace FenraNo
         /// </summary>
         public override void OnApplyTemplate()
         {
-            if (null != this._toLeftButton)
-            {
-                DependencyPropertyDescriptor.FromProperty(ButtonBase.IsPressedProperty, typeof(ButtonBase)).RemoveValueChanged(this._toLeftButton, this.OnToLeftButtonIsPressedChanged);
-            }
-
-            if (null != this._toRightButton)
-            {
-                DependencyPropertyDescriptor.FromProperty(ButtonBase.IsPressedProperty, typeof(ButtonBase)).RemoveValueChanged(this._toRightButton, this.OnToRightButtonIsPressedChanged);
-            }
+            this.RemoveButtonHandlers();
 
             this._toLeftButton = this.GetTemplateChild(TemplatePartNameSiCScrollViewerButtonSmallLeft) as ButtonBase;
             this._toRightButton = this.GetTemplateChild(TemplatePartNameSiCScrollViewerButtonSmallRight) as ButtonBase;
 
-            if (null != this._toLeftButton)
-            {
-                DependencyPropertyDescriptor.FromProperty(ButtonBase.IsPressedProperty, typeof(ButtonBase)).AddValueChanged(this._toLeftButton, this.OnToLeftButtonIsPressedChanged);
-            }
-
-            if (null != this._toRightButton)
-            {
-                DependencyPropertyDescriptor.FromProperty(ButtonBase.IsPressedProperty, typeof(ButtonBase)).AddValueChanged(this._toRightButton, this.OnToRightButtonIsPressedChanged);
-            }
+            this.AddButtonHandlers();
         }
 
         /// <summary>
